@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class SwfEmptyObjectToken : ScriptableObject {
+	// testing scriptable object class
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace ScenarioEngine.Plugin
+{
+	public class FinishEffect : Actor.Plugin
+	{
+		public FinishEffect(Actor actor) : base(actor) {}
+
+		public override void Do(Dictionary<string, string> option, Actor.SystemOption systemOption) {
+
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace ScenarioEngine.Plugin
+{
+	public class FlagElse : Actor.Plugin
+	{
+		public FlagElse(Actor actor) : base(actor) { }
+
+		public override void Do(Dictionary<string, string> option, Actor.SystemOption systemOption)
+		{
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace ScenarioEngine.Plugin
+{
+	public class FlagEnd : Actor.Plugin
+	{
+		public FlagEnd(Actor actor) : base(actor) { }
+
+		public override void Do(Dictionary<string, string> option, Actor.SystemOption systemOption)
+		{
+		}
+	}
+}

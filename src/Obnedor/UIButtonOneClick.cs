@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UIButtonOneClickOnly : MonoBehaviour {
+	void OnClick () {
+		gameObject.collider.enabled = false;
+	}
+}

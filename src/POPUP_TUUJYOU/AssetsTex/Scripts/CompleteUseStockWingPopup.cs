@@ -1,0 +1,65 @@
+namespace Obnedor
+{
+    using UnityEngine;
+
+    public class CompleteUseStockWingPopup : MonoBehaviour
+    {
+        #region private プロパティ
+        DataManager dataManager;
+        UseWingOperation UWO;
+        UIWindow window;
+
+        #region Unity Inspector
+        [SerializeField]
+        UILabel stockNum;
+        #endregion
+        #endregion
+
+        #region 継承メソッド
+
+        private void Awake()
+        {
+            window = GetComponent<UIWindow>();
+            dataManager = DataManager.GetDataManager();
+        }
+
+        // Use this for initialization
+        private void Start()
+        {
+            stockNum.text = dataManager.limiterItems.StockWingNum.ToString() + "根";
+        }
+
+        // Update is called once per frame
+        private void Update()
+        {
+        }
+        #endregion
+
+        #region イベントハンドラ
+        #endregion
+
+        #region パブリックメソッド
+        public void InitParameter(UseWingOperation uwo)
+        {
+            UWO = uwo;
+        }
+
+        public void OnOK()
+        {
+            window.Close(UIWindow.AnimationType.Scale);
+            UWO.CompleteUseStockWing();
+        }
+        #endregion
+        #region プライベートメソッド
+        #endregion
+
+        public void OnWingTweenStart()
+        {
+        }
+
+        public void OnWingTweenFinish()
+        {
+        }
+
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class OptionalManagerSettings : ScriptableObject {
+	
+	const string settingsAssetName 		= "OptionalManagerSettings";
+	const string settingsPath 			= "UniLibSettings/Resources";
+	const string settingsAssetExtension	= ".asset";
+	
+	public GameObject[] prefabs;
+	
+	private static OptionalManagerSettings instance;
+	private static OptionalManagerSettings Instance {
+		get {
+			if (instance == null) {
+				instance = Resources.Load(settingsAssetName) as OptionalManagerSettings;
+				if (instance == null) {
+					Debug.Log ("OptionalManagersSetting Not Found");
+					instance = ScriptableObject.CreateInstance<OptionalManagerSettings>();
+				}
+				
+			}
+			return instance;
+		}
+	}
+
+
+	public static GameObject[] Prefabs {
+		get {
+			return Instance.prefabs;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace ScenarioEngine
+{
+    public class Cursor : Layer
+    {
+        public virtual void OnStartAnimation()
+        {
+        }
+
+        public virtual void OnEndAnimation()
+        {
+        }
+    }
+}
