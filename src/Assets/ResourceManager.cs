@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using ScenarioEngine;
 using System;
-using ScenarioEngine.Generic;
 
 
 namespace ScenarioEngine {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ScenarioEngine.Generic;
 
 namespace ScenarioEngine {
   public class ScenarioEngine : Singleton<ScenarioEngine> {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ScenarioEngine.Plugin;
-using ScenarioEngine.Generic;
 
 
 namespace ScenarioEngine {
@@ -73,7 +72,7 @@ namespace ScenarioEngine {
           return new NextScript(actor);
         }
         case PluginFactory.SELECTION: {
-          return new Selection(actor);
+          return new Plugin.Selection(actor);
         }
         case PluginFactory.FLAG_CHECKER: {
           return new FlagChecker(actor);

@@ -252,7 +252,7 @@ namespace Obnedor
 					yield break;
 				}
 
-				infoUpdate.UpdateIndicator();
+				yield return StartCoroutine(infoUpdate.UpdateIndicator());
 
 				Indicator.Stop();
 			}

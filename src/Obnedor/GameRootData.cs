@@ -263,7 +263,7 @@ public class GameRootData : SaveDataBase
 		public MailData(int id)
 		{
 			this.id = id;
-			this.date = System.DateTime.Now.ToString("yyyy/MM/dd HH:mm");
+			this.date = System.DateTime.Now.ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
 			this.read = false;
 		}
 

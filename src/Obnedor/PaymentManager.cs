@@ -125,7 +125,7 @@ namespace Obnedor{
 			DeviceConsole.Log(@"-OZ-:shop_list got");
 
 			//获取所有信息表，回去之后将它的名单进行转换。
-			if(req.requestData.errorType == MFRequest.MobaFrameworkErrorType.NoError){
+			if(req.requestData.errorType == MFRequestErrorType.Non){
 				DeviceConsole.Log(@"-OZ-:shop_list change to Dictionary");
 				var list = req.requestData.data.ToSimpleDictionary();
 				DeviceConsole.Log(@"-OZ-:shop_list changed complete");

@@ -106,7 +106,7 @@ namespace Obnedor
 					tS.animationCurve = curve;
 					if(isEnabled)	TweenColorMultipleWithChildren.Begin(tweenTarget.gameObject, 0f, buttonColorOff);
 				}else{
-					if(!pressed.Equals(tweenTarget.gameObject.transform.localScale))	tweenTarget.gameObject.transform.localScale=pressed;
+					if(!Vector3.Scale(mScale, pressed).Equals(tweenTarget.gameObject.transform.localScale))	tweenTarget.gameObject.transform.localScale=Vector3.Scale(mScale, pressed);
 					TweenScale tS = TweenScale.Begin(tweenTarget.gameObject, end_duration, isPressed ? Vector3.Scale(mScale, pressed) : (UICamera.IsHighlighted(gameObject) ? Vector3.Scale(mScale, hover) : mScale));
 					tS.animationCurve = curve;
 					if(isEnabled)	TweenColorMultipleWithChildren.Begin(tweenTarget.gameObject, 0f, new Color(1f, 1f, 1f));
@@ -125,7 +125,7 @@ namespace Obnedor
 					tS.animationCurve = curve;
 					if(isEnabled)	TweenColorMultipleWithChildren.Begin(tweenTarget.gameObject, 0f, buttonColorOff);
 				}else{
-					if(!hover.Equals(tweenTarget.gameObject.transform.localScale))		tweenTarget.gameObject.transform.localScale=hover;
+					if(!Vector3.Scale(mScale, hover).Equals(tweenTarget.gameObject.transform.localScale))		tweenTarget.gameObject.transform.localScale=Vector3.Scale(mScale, hover);
 					
 					TweenScale tS = TweenScale.Begin(tweenTarget.gameObject, end_duration, isOver ? Vector3.Scale(mScale, hover) : mScale);
 					tS.animationCurve = curve;

@@ -92,8 +92,9 @@ namespace Obnedor {
 			APICallForceMainStatus api = gameObject.AddComponent<APICallForceMainStatus>();
 			yield return StartCoroutine(api.Call());
 			
-			while(api.responseType != APICallForceMainStatus.ResponseType.Registed){
-				yield return null;
+			if(api.responseType != APICallForceMainStatus.ResponseType.Registed){
+				Indicator.Stop();
+				yield break;
 			}
 		}
 
@@ -184,7 +185,7 @@ namespace Obnedor {
 						bMask = true;
 					}
 
-					if (!WingsObject.shopItem[iW00].SetParameters(ObnedorTools.ToInt(Wings[iW00].itemID), Wings[iW00].price, normalPrice, bMask)) {
+					if (!WingsObject.shopItem[iW00].SetParameters((Const.ITEM)ObnedorTools.ToInt(Wings[iW00].itemID), Wings[iW00].price, normalPrice, bMask)) {
 						bError = true;
 					}
 				}
@@ -197,7 +198,7 @@ namespace Obnedor {
 					string	normalPrice	=	string.Empty;
 					CrystalsObject.items[iW00].SetActive(true);
 					if (Crystals[iW00].linkProductID != null && Crystals[iW00].linkProductID.Length > 0) {
-						normalPrice = shopObject.GetItemParameter(Crystals[iW00].linkProductID).price;
+						normalPrice = shopObject.GetItemParameterByItemID(Crystals[iW00].linkProductID).price;
 					}
 					bool	bMask;
 					if (Crystals[iW00].display > 0) {
@@ -206,7 +207,7 @@ namespace Obnedor {
 					else {
 						bMask = true;
 					}
-					if (!CrystalsObject.shopItem[iW00].SetParameters(ObnedorTools.ToInt(Crystals[iW00].itemID), Crystals[iW00].price, normalPrice, bMask)) {
+					if (!CrystalsObject.shopItem[iW00].SetParameters((Const.ITEM)ObnedorTools.ToInt(Crystals[iW00].itemID), Crystals[iW00].price, normalPrice, bMask)) {
 						bError = true;
 					}
 				}

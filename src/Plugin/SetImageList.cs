@@ -159,11 +159,8 @@ public class SetImageList : Plugin
     {
         Debugger.Log("SetImageList CallBack : index is ", index);
         this.texture[index] = texture;
-        for (int i = 0; i < this.texture.Length; i++)
-        {
-            if (this.texture[i] == null)
-                return;
-        }
+        if (++textureLoad < this.texture.Length)
+            return;
 
         if (isOnSkipFinish)
         {

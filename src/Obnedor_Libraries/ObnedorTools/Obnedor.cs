@@ -10,7 +10,7 @@ using System.Linq;
 public static class ObnedorTools
 {
     // object を int へ
-    public static int ToInt(object obj)
+    public static int ToInt(this object obj)
     {
         if (obj == null)
         {
@@ -51,7 +51,7 @@ public static class ObnedorTools
     }
     
     // objectをfloatへ
-    public static float ToFloat(object obj)
+    public static float ToFloat(this object obj)
     {
         if (obj == null)
         {
@@ -88,7 +88,7 @@ public static class ObnedorTools
     }
 
     // object
-    public static Dictionary<string, object> ToSimpleDictionary(object obj)
+    public static Dictionary<string, object> ToSimpleDictionary(this object obj)
     {
         return obj as Dictionary<string, object>;
     }
@@ -98,7 +98,7 @@ public static class ObnedorTools
         return obj as List<object>;
     }
 
-    public static bool ToBool(object obj)
+    public static bool ToBool(this object obj)
     {
         return bool.Parse(obj.ToString());
     }
@@ -476,7 +476,7 @@ public static class ObnedorTools
     }
 
     // UIのPanelのRefreshをかける
-    public static void RefreshPanel(GameObject gameObject)
+    public static void RefreshPanel(this GameObject gameObject)
     {
         for (var target = gameObject.transform; target != null; target = target.parent)
         {

@@ -15,8 +15,8 @@ public class StillChangeViewer : MonoBehaviour
     void Start()
     {
         waitTime = 0;
-        index = Random.Range(0,filePath.Length-1);
-        NextStill();
+        index = Random.Range(0,filePath.Length);
+        if(filePath.Length > 0) NextStill();
     }
     
     // Update is called once per frame

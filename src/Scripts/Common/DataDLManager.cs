@@ -74,7 +74,7 @@ namespace Obnedor
 					sceneFrom = "TopMenu";
 	
 					}
-				nextSceneParam ["SceneFrom"] = "";
+				nextSceneParam.Remove("SceneFrom");
 				SceneChange (sceneFrom, FadeType.Normal);
 				return;
 				}

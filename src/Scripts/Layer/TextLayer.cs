@@ -118,7 +118,7 @@ namespace ScenarioEngine
 				
 				Line currentLine = lines [currentLineNumber];
 				
-				if (((object)c).Equals (LINE_BREAK)) {
+				if (c.chara == LINE_BREAK) {
 					AddLine ();
 				} else if (currentLine.IsOver (c) && IsNotPermittedAtStartCharacter (c)) {
 					// overしてる場合はoverしている文字を次の行にまわす

@@ -69,6 +69,8 @@ public class CommonManager : MonoBehaviour{
 			foreach(GameObject g in OptionalManagerSettings.Prefabs)
 				this.optionManagers.Add(g.name, ObnedorTools.AddChild(this.gameObject, g, false));
 		}
+		seManager = GetOptionManager<SEManager>();
+		bgmManager = GetOptionManager<BGMManager>();
 
 	}
 

@@ -58,9 +58,10 @@ public class PresentCodePopup : MonoBehaviour
                 title = "禮物代碼受理完畢";
                 APICallForceMainStatus api = this.gameObject.AddComponent<APICallForceMainStatus>();
                 yield return StartCoroutine(api.Call());
-                while (api.responseType != APICallForceMainStatus.ResponseType.Registed)
+                if (api.responseType != APICallForceMainStatus.ResponseType.Registed)
                 {
-                    yield return null;
+                    Indicator.Stop();
+                    yield break;
                 }
                 window.Close();
             }

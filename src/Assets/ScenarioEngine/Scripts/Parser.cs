@@ -590,7 +590,7 @@ namespace ScenarioEngine {
                     lines[s] = "</ex=0 l=" + LAYER_TEXTBACK + ">" + "<d=\"" + nightmare 
                         + "\" id=0" + " p=c,320" + " op=1" + " d=1000>"
                         + "<e=\"com/waku_time.png\" p=c,290" + " op=1000" + " l=\"Popup\"><w=1000>"
-                        + "<d=1 id=0 d=1000></e=1000 l=\"Popup\"><ex=\"\" op=0 l=\"" + LAYER_TEXTBACK + "\">";
+                        + "</d=1 id=0 d=1000></e=1000 l=\"Popup\"><ex=\"\" op=0 l=\"" + LAYER_TEXTBACK + "\">";
                 }
                 else if (lines[s].StartsWith("<ウェイト="))
                 {

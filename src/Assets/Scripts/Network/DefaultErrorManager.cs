@@ -19,7 +19,9 @@ public class DefaultErrorManager : MonoBehaviour {
 	{
 		DeviceConsole.Log ("Default ErrorManager OnError");
 
-		switch(request.requestData.errorType)
+		MFRequestErrorType errorType = request.requestData.errorType;
+		if((errorType & (MFRequestErrorType.Http | MFRequestErrorType.SunServer | MFRequestErrorType.InvalidJSON | MFRequestErrorType.NotConnect)) != MFRequestErrorType.Non) errorType = MFRequestErrorType.Http;
+		switch(errorType)
 		{
 		case MFRequestErrorType.Http:
 		case MFRequestErrorType.SunServer:

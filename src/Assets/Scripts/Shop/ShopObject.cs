@@ -203,6 +203,8 @@ namespace Obnedor
 
 			if( req.requestData.errorType != MFRequestErrorType.None )
 			{
+				Indicator.Stop( );
+				ErrorCallBack( );
 				yield break;
 			}
 			if( req.requestData.responseCode == "4170" || req.requestData.responseCode == "4171" )

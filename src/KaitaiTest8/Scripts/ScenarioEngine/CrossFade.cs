@@ -5,7 +5,7 @@ using ScenarioEngine;
 
 namespace ScenarioEngine.Plugin
 {
-	public class CrossFade : Actor.Plugin {
+	public class CrossFade : Plugin {
 
 		private float[] Duration = { 0.2f, 0.5f ,1.0f };
 		private Dictionary<string, string> skipOption;

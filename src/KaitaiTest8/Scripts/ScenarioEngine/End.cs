@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace ScenarioEngine.Plugin
 {
-	public class End : Actor.Plugin
+	public class End : Plugin
 	{
 		public End(Actor actor) : base(actor) { }
 

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using ScenarioEngine.Parser;
 
 namespace ScenarioEngine.Plugin
 {
-	public class EpisodeLink : Plugin.Text
+	public class EpisodeLink : Text
 	{
 		public const string BACK_COLOR = "255,255,0,200";
 		public const string TEXT_COLOR = "0,100,255";

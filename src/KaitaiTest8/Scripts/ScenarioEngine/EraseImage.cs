@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace ScenarioEngine.Plugin
 {
-	public class EraseImage : Actor.Plugin
+	public class EraseImage : Plugin
 	{
 		public EraseImage(Actor actor) : base(actor) {}
 		private string layerNameOnSkip;

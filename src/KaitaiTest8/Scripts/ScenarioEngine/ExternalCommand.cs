@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace ScenarioEngine.Plugin
 {
-	public class ExternalCommand : Actor.Plugin
+	public class ExternalCommand : Plugin
 	{
 		public ExternalCommand(Actor actor) : base(actor) { }
 

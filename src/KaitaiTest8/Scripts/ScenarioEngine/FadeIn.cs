@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ScenarioEngine.Parser;
 
 namespace ScenarioEngine.Plugin
 {
-	public class FadeIn : Actor.Plugin
+	public class FadeIn : Plugin
 	{
 		private Layer parent_in;
 		private Layer parent_out;

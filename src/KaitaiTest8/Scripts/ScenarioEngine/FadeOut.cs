@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ScenarioEngine.Parser;
 
 namespace ScenarioEngine.Plugin
 {
-	public class FadeOut : Actor.Plugin
+	public class FadeOut : Plugin
 	{
 		private Layer parent_in;
 		private Layer parent_out;

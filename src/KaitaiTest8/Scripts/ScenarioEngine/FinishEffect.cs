@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace ScenarioEngine.Plugin
 {
-	public class FinishEffect : Actor.Plugin
+	public class FinishEffect : Plugin
 	{
 		public FinishEffect(Actor actor) : base(actor) {}
 

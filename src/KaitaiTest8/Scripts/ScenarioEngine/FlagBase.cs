@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace ScenarioEngine.Plugin
 {
-	public class FlagBase : Actor.Plugin
+	public class FlagBase : Plugin
 	{
 		public const string GLOBAL = "global";
 		public const string SLOT = "slot";
@@ -94,11 +94,11 @@ namespace ScenarioEngine.Plugin
 				if( IsFlagCheckerClass(token) ) {
 					level++;
 				}
-				else if( IsFlagElseClass(token) ) {
+				else if( IsFlagEndClass(token) ) {
 					level--;
 				}
 
-				if( level == 0 ) {
+				if( level == 1 && IsFlagElseClass(token) ) {
 					elseList = list.GetRange(i + 1, list.Count - (i + 1));
 					break;
 				}

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace ScenarioEngine.Plugin
 {
-	public class FlagElse : Actor.Plugin
+	public class FlagElse : Plugin
 	{
 		public FlagElse(Actor actor) : base(actor) { }
 

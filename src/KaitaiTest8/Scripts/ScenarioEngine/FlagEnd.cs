@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace ScenarioEngine.Plugin
 {
-	public class FlagEnd : Actor.Plugin
+	public class FlagEnd : Plugin
 	{
 		public FlagEnd(Actor actor) : base(actor) { }
 

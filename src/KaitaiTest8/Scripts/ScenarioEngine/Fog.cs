@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace ScenarioEngine.Plugin
 {
-	public class Fog : Actor.Plugin
+	public class Fog : Plugin
 	{
 		public Fog(Actor actor) : base(actor) {}
 
@@ -79,7 +79,7 @@ namespace ScenarioEngine.Plugin
 			}
 
 			if( targetType.alpha == 0.0f ) {
-				if( Regex.IsMatch(color, @"#[0-9a-fA-f]{6}") ) {
+				if( Regex.IsMatch(color, @"#[0-9a-fA-F]{6}") ) {
 					var rgb0 = int.Parse( color.Substring(1,2), System.Globalization.NumberStyles.HexNumber ) / 255.0f;
 					var rgb1 = int.Parse( color.Substring(3,2), System.Globalization.NumberStyles.HexNumber ) / 255.0f;
 					var rgb2 = int.Parse( color.Substring(5,2), System.Globalization.NumberStyles.HexNumber ) / 255.0f;

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace ScenarioEngine.Plugin
 {
-	public class GotoLabel : Actor.Plugin
+	public class GotoLabel : Plugin
 	{
 		public GotoLabel(Actor actor) : base(actor) {
 			label = string.Empty;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace ScenarioEngine.Plugin
 {
-	public class LineBreak : Actor.Plugin
+	public class LineBreak : Plugin
 	{
 		public LineBreak(Actor actor) : base(actor) { }
 

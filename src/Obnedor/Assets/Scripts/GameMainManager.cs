@@ -83,7 +83,7 @@ namespace Obnedor
 				autosave2.time				= System.DateTime.Now.Ticks;
 				autosave2.flags				= autosave.Flags;
 				
-				if( Setting.location == Setting.DataLocation.Assets ){
+				if( Setting.location == Setting.DataLocation.WindowsLocal ){
 					StartEngine();
 
 				}else if( BackDL.haveMinimunDataSet() || BackDL.hasChapter(1) ){
@@ -113,6 +113,7 @@ namespace Obnedor
 			if( list == null ){
 				list = new List<History.Item>();
 			}
+			scenarioEngine.history.items = list;
 			Utility.Delay( ()=>{
 				scenarioEngine.StartEngine();
 				scenarioEngine.actor.RegisterPrePlugin("NextScript",( o )=>{

@@ -45,6 +45,7 @@ namespace Obnedor
 
         public void OnBuy()
         {
+            window.Close(UIWindow.AnimationType.Scale);
             UWO.BuyOneWing();
         }
 

@@ -222,7 +222,7 @@ public class MFRequest : MonoBehaviour
     ///　[request_code]サーバーに要求する処理(パネルの挿入等)を表す、コードIDを入力してください。
     ///   例：choiceの場合　mfRequest.StartRequest("story/choice", "&story_id="+omittedText, ConnectionMode.LongPolling);
     ///  通常は MFRequest.ConnectionMode.LongPollingを使ってください。
-    public IEnumerator StartRequest(string request_code, string request_parm, ConnectionMode mode)
+    public IEnumerator StartRequest(string request_code, string request_parm, ConnectionMode mode = ConnectionMode.Normal)
     {
         DeviceConsole.Log("-OZ-:MFRequest StartRequest");
         this.connectionMode = mode;

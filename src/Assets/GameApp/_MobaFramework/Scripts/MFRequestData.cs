@@ -99,6 +99,11 @@ namespace Obnedor
             return base.GetHashCode();
         }
 
+        public override string ToString()
+        {
+            return code;
+        }
+
         public static bool operator ==(MFResponseCode rc1, MFResponseCode rc2)
         {
             return rc1.code == rc2.code;

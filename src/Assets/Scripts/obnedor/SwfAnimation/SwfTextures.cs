@@ -80,4 +80,78 @@ public class SwfMovieClipFrames
 		}
 	}
 }
+
+// ムービークリップ (TextAsset の名前 = MC名、1行目は各行のフレーム番号) と OBJECTID 順のテクスチャ
+public class SwfTextures : MonoBehaviour
+{
+	public TextAsset[]	MovieClips;
+	public Texture[]	Textures;
+	private System.Collections.Generic.Dictionary<string, SwfMovieClipFrames> MCF;
+
+	// フレームのオブジェクト (深度順)
+	System.Collections.Generic.List<SwfObjectTransform> getObjects(string mc, int frame, out int lastFrame)
+	{
+		if(MCF == null) {
+			MCF = new System.Collections.Generic.Dictionary<string, SwfMovieClipFrames>();
+			foreach(TextAsset ta in MovieClips) MCF[ta.name] = new SwfMovieClipFrames(ta, true);
+		}
+		System.Collections.Generic.List<SwfObjectTransform> res = new System.Collections.Generic.List<SwfObjectTransform>();
+		lastFrame = 0;
+		if(!MCF.ContainsKey(mc)) return res;
+		SwfMovieClipFrames f = MCF[mc];
+		for(int i=0; i < f.FrameIndexs.Length && i+1 < f.SOT.Length; i++) {
+			if(f.SOT[i+1] == null) continue;
+			lastFrame = Mathf.Max(lastFrame, f.FrameIndexs[i]);
+			if(f.FrameIndexs[i] == frame) res.Add(f.SOT[i+1]);
+		}
+		return res;
+	}
+
+	public bool isFrameExists(string mc, int frame)
+	{
+		int last;
+		return getObjects(mc, frame, out last).Count > 0;
+	}
+
+	// align: テンキー配置 (1 左下 … 5 中央 … 9 右上)、0 は PivotObject (NAME が pivotObjectName のオブジェクト)
+	public SwfDisplayTextures getTextureInfo(string mc, int frame, int align, string pivotObjectName)
+	{
+		int last;
+		System.Collections.Generic.List<SwfObjectTransform> objs = getObjects(mc, frame, out last);
+		SwfDisplayTextures dt = new SwfDisplayTextures();
+		dt.bOver = frame > last;
+		dt.Num = objs.Count;
+		dt.TexBuf = new Texture[dt.Num];
+		dt.X = new float[dt.Num];
+		dt.Y = new float[dt.Num];
+		dt.Width = new float[dt.Num];
+		dt.Height = new float[dt.Num];
+		float left = float.MaxValue, top = float.MaxValue, right = float.MinValue, bottom = float.MinValue;
+		float ax = 0, ay = 0;		// 基準点 (SWF座標、y 下向き)
+		for(int i=0; i < dt.Num; i++) {
+			SwfObjectTransform o = objs[i];
+			Texture t = (o.OBJECTID >= 0 && o.OBJECTID < Textures.Length) ? Textures[o.OBJECTID] : null;
+			dt.TexBuf[i] = t;
+			dt.Width[i] = o.SX;
+			dt.Height[i] = o.SY;
+			left = Mathf.Min(left, o.X);
+			top = Mathf.Min(top, o.Y);
+			right = Mathf.Max(right, o.X + (t == null ? 0 : t.width * o.SX));
+			bottom = Mathf.Max(bottom, o.Y + (t == null ? 0 : t.height * o.SY));
+			if(align == 0 && o.NAME == pivotObjectName) {
+				ax = o.X;
+				ay = o.Y;
+			}
+		}
+		if(align != 0 && dt.Num > 0) {
+			ax = left + (right - left) * ((align - 1) % 3) / 2f;
+			ay = bottom - (bottom - top) * ((align - 1) / 3) / 2f;
+		}
+		for(int i=0; i < dt.Num; i++) {
+			dt.X[i] = objs[i].X - ax;
+			dt.Y[i] = ay - objs[i].Y;
+		}
+		return dt;
+	}
+}
 }

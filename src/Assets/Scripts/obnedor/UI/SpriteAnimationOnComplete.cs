@@ -15,7 +15,7 @@ public class SpriteAnimationOnComplete : MonoBehaviour {
 	// Update is called once per frame
 	void Update() {
 		if(spriteAnimation != null) {
-			if(beforPlaying != spriteAnimation.isPlaying && onComplete != null) {
+			if(beforPlaying && !spriteAnimation.isPlaying && onComplete != null) {
 				onComplete(spriteAnimation);
 			}
 			beforPlaying = spriteAnimation.isPlaying;

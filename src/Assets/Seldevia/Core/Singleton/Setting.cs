@@ -492,7 +492,7 @@ public class Setting : Singleton<Setting> {
 		private void ResetSetting(int numOfLine, float heightToWidth, float cellToFontSize) {
 			_numOfLine = numOfLine;
 
-			cellWidth = baseLayerWidth / numOfLine;
+			cellWidth = (float)baseLayerWidth / numOfLine;
 			cellHeight = cellWidth * heightToWidth;
 
 			size = Mathf.CeilToInt(cellWidth * cellToFontSize);

@@ -63,6 +63,7 @@ namespace ScenarioEngine
         {
             base.Clear();
             continuousCharacters.Clear();
+            isProcessing = false; isSkip = false;
             onFinish = null;
             onAddChara = null;
             previousIndex = 0;

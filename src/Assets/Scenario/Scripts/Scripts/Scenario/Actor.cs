@@ -3,7 +3,6 @@ using System;
 using System.Text;
 using System.Linq;
 using System.Collections.Generic;
-using ScenarioEngine.Text.TextRenderer;
 using ScenarioEngine.Plugin;
 
 namespace ScenarioEngine {

@@ -54,7 +54,7 @@ public class History : BaseComponent
 	
 	private void Add(string name, string text)
 	{
-		if (items.Count > Setting.historyLength) {
+		if (items.Count >= Setting.historyLength) {
 			items.RemoveAt(0);
 		}
 		

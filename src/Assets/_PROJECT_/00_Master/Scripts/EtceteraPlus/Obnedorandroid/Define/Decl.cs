@@ -20,6 +20,7 @@ namespace Obnedor
 	public enum DragPickDirection
 	{
 		NON,
+		NONE = NON,
 		VERTICAL,
 		HORIZON,
 	}
@@ -31,6 +32,7 @@ namespace Obnedor
     public enum MFRequestErrorType
 	{
 		Non					= 0,
+		None				= Non,
 		Http				= 1 << 0,	// HTTP通信のエラー
 		SunServer			= 1 << 1,	// サーバ上でのエラー
 		AppVersion			= 1 << 2,	// クライアントのバージョンが古い

@@ -7,7 +7,7 @@ using System.ComponentModel;
 /// </summary>
 public enum TapjoyViewType
 {
-	OFFERWALL,
+	TJC_VIEW_OFFERWALL,
 	FULL_SCREEN_AD,
 	VIDEO_AD
 }

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Obnedor
+{
+	/// <summary>
+	/// BGMのマネージャ（OptionalManagerSettings のオプションマネージャ）
+	/// </summary>
+	public class BGMManager : MonoBehaviour
+	{
+	}
+}
