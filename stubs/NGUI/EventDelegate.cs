@@ -35,23 +35,15 @@ public class EventDelegate
 		set { mMethodName = value; mCallback = null; }
 	}
 
+	// A callback whose object was destroyed, or a missing target, is not run.
 	public bool isValid
 	{
 		get
 		{
-			if (mCallback != null)
-			{
-				Object o = mCallback.Target as Object;
-				return !(mCallback.Target is Object) || o != null;
-			}
+			if (mCallback != null) return !(mCallback.Target is Object) || (mCallback.Target as Object) != null;
 			Resolve();
 			return mTarget != null && !string.IsNullOrEmpty(mMethodName);
 		}
-	}
-
-	public bool isEnabled
-	{
-		get { Resolve(); return mCallback != null && !(mCallback.Target is Behaviour) || mTarget != null && mTarget.enabled; }
 	}
 
 	public void Set (Callback call)
@@ -88,33 +80,31 @@ public class EventDelegate
 		{
 			if (mb != null && FindMethod(mb.GetType(), mMethodName) != null) { mTarget = mb; break; }
 		}
-		if (mTarget == null) Debug.LogError("EventDelegate: no component on " + mTargetObject.name + " has " + mMethodName);
+		if (mTarget != null) return;
+		Debug.LogError("EventDelegate: no component on " + mTargetObject.name + " has " + mMethodName);
+		mTargetObject = null;
 	}
 
 	public bool Execute ()
 	{
-		if (mCallback != null)
-		{
-			if (mCallback.Target is Object && (mCallback.Target as Object) == null) return false;
-			mCallback();
-			return true;
-		}
-		Resolve();
-		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
+		if (!isValid) return false;
+		if (mCallback != null) { mCallback(); return true; }
 		MethodInfo m = FindMethod(mTarget.GetType(), mMethodName);
 		if (m == null)
 		{
 			Debug.LogError("EventDelegate: " + mTarget.GetType() + " has no method " + mMethodName);
 			return false;
 		}
-		object r = m.Invoke(mTarget, null);
+		object r = null;
+		try { r = m.Invoke(mTarget, null); }
+		catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw(); }
 		if (r is IEnumerator) mTarget.StartCoroutine((IEnumerator)r);
 		return true;
 	}
 
 	public override bool Equals (object obj)
 	{
-		if (obj == null) return !isValid;
+		if (obj == null) return false;
 		if (obj is Callback)
 		{
 			Callback cb = (Callback)obj;

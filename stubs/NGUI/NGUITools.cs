@@ -1,4 +1,4 @@
-// Stands in for NGUI's NGUITools helpers and its Localization: only the helpers the game calls.
+// Stands in for NGUI's NGUITools: only the helpers the game calls.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -32,23 +32,6 @@ public static class NGUITools
 	public static GameObject AddChild (GameObject parent)
 	{
 		GameObject go = new GameObject("GameObject");
-		if (parent != null)
-		{
-			Transform t = go.transform;
-			t.parent = parent.transform;
-			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
-			go.layer = parent.layer;
-		}
-		return go;
-	}
-
-	public static GameObject AddChild (GameObject parent, GameObject prefab)
-	{
-		if (prefab == null) return AddChild(parent);
-		GameObject go = (GameObject)Object.Instantiate(prefab);
-		go.name = prefab.name;
 		if (parent != null)
 		{
 			Transform t = go.transform;
@@ -146,21 +129,11 @@ public static class NGUITools
 		Object.Destroy(obj);
 	}
 
-	public static void DestroyImmediate (Object obj) { if (obj != null) Object.DestroyImmediate(obj); }
-
 	public static bool GetActive (Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
 
 	public static bool GetActive (GameObject go) { return go != null && go.activeInHierarchy; }
 
 	public static void SetActive (GameObject go, bool state) { if (go != null) go.SetActive(state); }
-
-	public static void SetActiveSelf (GameObject go, bool state) { if (go != null) go.SetActive(state); }
-
-	public static void SetActiveChildren (GameObject go, bool state)
-	{
-		Transform t = go.transform;
-		for (int i = 0; i < t.childCount; ++i) t.GetChild(i).gameObject.SetActive(state);
-	}
 
 	public static string GetHierarchy (GameObject go)
 	{

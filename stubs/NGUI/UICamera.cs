@@ -150,9 +150,13 @@ public class UICamera : MonoBehaviour
 			Debug.LogError("UICamera.Type: no active UIInput at " + NGUITools.GetHierarchy(go));
 			return;
 		}
-		input.isSelected = true;
-		input.value = text;
-		input.Submit();
+		try
+		{
+			input.isSelected = true;
+			input.value = text;
+			input.Submit();
+		}
+		catch (System.Exception e) { Debug.LogException(e); } // as the player logs a handler's exception and goes on
 		input.isSelected = false;
 	}
 }

@@ -25,11 +25,7 @@ public class UIPanel : UIRect
 	public Vector2 clipSoftness { get { return mClipSoftness; } set { mClipSoftness = value; } }
 	public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
 
-	public int refreshCount { get; private set; }
-
-	public void Refresh () { refreshCount++; }
-	public void SetDirty () { }
-	public void RebuildAllDrawCalls () { }
+	public void Refresh () { }
 }
 
 public class UIRoot : MonoBehaviour

@@ -102,7 +102,8 @@ public abstract class UITweener : MonoBehaviour
 			case Method.BounceIn: val = 1f - Bounce(1f - val); break;
 			case Method.BounceOut: val = Bounce(val); break;
 		}
-		OnUpdate(animationCurve != null ? animationCurve.Evaluate(val) : val, isFinished);
+		// A curve left empty (a scene file that names none) counts as linear rather than a flat 0.
+		OnUpdate(animationCurve != null && animationCurve.length > 0 ? animationCurve.Evaluate(val) : val, isFinished);
 	}
 
 	// A ball dropped on the floor: three ever smaller hops after the first fall.

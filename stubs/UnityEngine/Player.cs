@@ -18,7 +18,8 @@ namespace UnityEngine
 			World.silent = true;
 			try
 			{
-				foreach (GameObject g in World.objects.ToArray()) { foreach (Component c in g.components) c.destroyed = true; g.destroyed = true; }
+				// Prefab templates stay usable: a loaded asset held by a static (OptionalManagerSettings) outlives the reset.
+				foreach (GameObject g in World.objects.ToArray()) { if (g.asset) continue; foreach (Component c in g.components) c.destroyed = true; g.destroyed = true; }
 				World.objects.Clear(); World.behaviours.Clear(); World.coroutines.Clear(); World.invokes.Clear(); World.pendingDestroy.Clear();
 				foreach (WWW w in WWW.pending.ToArray()) w.Dispose();
 				WWW.pending.Clear();

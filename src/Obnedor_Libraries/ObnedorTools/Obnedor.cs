@@ -16,14 +16,14 @@ public static class ObnedorTools
         {
             return 0;
         }
-        string temp = obj.ToString();
+        string temp = Convert.ToString(obj, System.Globalization.CultureInfo.InvariantCulture);
         if (string.IsNullOrEmpty(temp))
         {
             return 0;
         }
         try
         {
-            return int.Parse(temp);
+            return int.Parse(temp, System.Globalization.CultureInfo.InvariantCulture);
         }
         catch (System.SystemException)
         {
@@ -57,14 +57,14 @@ public static class ObnedorTools
         {
             return 0;
         }
-        string temp = obj.ToString();
+        string temp = Convert.ToString(obj, System.Globalization.CultureInfo.InvariantCulture);
         if (string.IsNullOrEmpty(temp))
         {
             return 0.0f;
         }
         try
         {
-            return float.Parse(temp);
+            return float.Parse(temp, System.Globalization.CultureInfo.InvariantCulture);
         }
         catch (System.SystemException)
         {

@@ -116,7 +116,7 @@ namespace Obnedor {
 				page = 1;
 			}
 			if (string.IsNullOrEmpty(datetext)) {
-				datetext = DateTime.Now.ToString("yyyy/MM/dd HH:mm");
+				datetext = DateTime.Now.ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
 			}
 			Chapter = chapter;
 			SubChapter = subchapter;

@@ -298,7 +298,7 @@ namespace Obnedor
 		public void SetNowTimeForForceGoTitle()
 		{
 			DateTime nowDateTime = DateTime.Now;
-			SuccessRequestDate = nowDateTime.ToString( "yyyyMMddHH" );
+			SuccessRequestDate = nowDateTime.ToString( "yyyyMMddHH", System.Globalization.CultureInfo.InvariantCulture );
 			DeviceConsole.Log("SuccessRequestDate : " + SuccessRequestDate );
 			DataManager.GetDataManager().WriteSaveData();			
 		}
@@ -318,8 +318,8 @@ namespace Obnedor
 			
 			int savedDay       = SuccessRequestDate.Substring( 0, 8 ).ToInt();		// 保存時の日
 			int savedTime      = SuccessRequestDate.Substring( 8, 2 ).ToInt();		// 保存時の時間
-			int	nowDay         = nowDateTime.ToString( "yyyyMMdd" ).ToInt();			// 現在の日
-			int nowTime        = nowDateTime.ToString( "HH" ).ToInt();				// 現在の時間
+			int	nowDay         = nowDateTime.ToString( "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture ).ToInt();			// 現在の日
+			int nowTime        = nowDateTime.ToString( "HH", System.Globalization.CultureInfo.InvariantCulture ).ToInt();				// 現在の時間
 			
 			if ( savedDay != nowDay )	
 			{

@@ -1,0 +1,262 @@
+// Issue 6: the TopMenu scene and its popups (menu, status, login bonus, invite, presents, options, restore).
+using System;
+using System.IO;
+using System.Linq;
+using GameServer;
+using Obnedor;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class TopMenuTests
+	{
+		const string P = "GamePopupUIRoot(Clone)/PopupRoot/", Dialog = P + "TwoButtonPopup(Clone)/", Menu = "TopMenu/Top/Menu/";
+
+		// Registers through Title and lands in TopMenu.
+		static World Enter()
+		{
+			var w = new World();
+			w.Load("Title", 4f);
+			w.Tap("Title/TouchButton", 10f);
+			Assert.Equal("TopMenu", Application.loadedLevelName);
+			Assert.True(Player.Find(Menu + "Invite") != null);
+			return w;
+		}
+
+		static User Me(World w) { return w.Server.State.Users[0]; }
+		static DataManager Data { get { return DataManager.GetDataManager(); } }
+
+		// A fresh world on the same data folder: what the save file kept.
+		static DataManager Reopen(World w) { Player.Start(w.Data); return DataManager.GetDataManager(); }
+
+		// What the game printed (OpenURL lines) while the action ran.
+		static string Printed(Action a)
+		{
+			TextWriter old = Console.Out;
+			var sw = new StringWriter();
+			Console.SetOut(sw);
+			try { a(); } finally { Console.SetOut(old); }
+			return sw.ToString();
+		}
+
+		[Theory]
+		[InlineData("ChapterRoot/Button", "ChapterJump")]
+		[InlineData("IllustrationRoot/Button", "Illustration")]
+		[InlineData("ShopRoot/Button", "Shop")]
+		[InlineData("MailRoot/Button", "MailBox")]
+		[InlineData("GameStart", "GameMain")]
+		[InlineData("Return", "Title")]
+		public void MenuButtonChangesScene(string button, string scene)
+		{
+			using (var w = Enter())
+			{
+				w.Tap(Menu + button, 0.2f);
+				Assert.Equal("TopMenu", Application.loadedLevelName);
+				Player.Run(4f);
+				Assert.Equal(scene, Application.loadedLevelName);
+			}
+		}
+
+		[Fact]
+		public void ComingBackPlaysTheCloseAnimation()
+		{
+			using (var w = Enter())
+			{
+				Data.nextSceneParam["SceneFrom"] = "ChapterJump";
+				w.Load("TopMenu", 0.2f);
+				Assert.Equal(new Vector3(0, 420, 0), w.Find("TopMenu/Top").transform.Find("Menu/ChapterRoot").localPosition);
+				Player.Run(4f);
+				Assert.False(Data.nextSceneParam.ContainsKey("SceneFrom"));
+				Assert.Equal(new Vector3(0, 300, 0), w.Find(Menu + "ChapterRoot").transform.localPosition);
+				w.Tap(Menu + "ShopRoot/Button", 4f);	// the animation has ended: buttons work again
+				Assert.NotEqual("TopMenu", Application.loadedLevelName);
+			}
+		}
+
+		[Fact]
+		public void DailyLoginBonusSpinsTheReelAndConsumesTheFlag()
+		{
+			using (var w = Enter())
+			{
+				w.Server.LoginBonus.AddRange(new[] { new PresentCode { ItemId = "100", Quantity = 1 }, new PresentCode { ItemId = "101", Quantity = 10 },
+					new PresentCode { ItemId = "100", Quantity = 2 }, new PresentCode { ItemId = "101", Quantity = 30 },
+					new PresentCode { ItemId = "100", Quantity = 3 }, new PresentCode { ItemId = "101", Quantity = 100 } });
+				Me(w).DailyDay = "";
+				w.Load("TopMenu", 5f);
+				int bonus = Data.systemSaveData.LoginBounus;
+				PresentCode prize = w.Server.LoginBonus[bonus];
+				Assert.Equal(prize.ItemId == "101" ? prize.Quantity : 0, Data.limiterItems.CrystalNum);
+				w.Tap(P + "LoginBonus(Clone)/Start", 4f);
+				Assert.True(Player.Find(P + "LoginBonus(Clone)/Hit") != null);
+				w.Tap(P + "LoginBonus(Clone)/OKButton");
+				string item = prize.ItemId == "101" ? "藍寶石 : " + prize.Quantity + "個" : "口袋中的金羽毛 : " + prize.Quantity + "根";
+				Assert.Contains(item, w.Label(Dialog + "Mess"));
+				w.Tap(Dialog + "LeftButton");
+				Assert.True(Player.Find(Menu + "Invite") != null);
+				DataManager saved = Reopen(w);
+				Assert.False(saved.systemSaveData.ShowGainWingPopup);
+				Assert.Equal(-1, saved.systemSaveData.LoginBounus);
+			}
+		}
+
+		[Fact]
+		public void DailyWingWithoutBonusShowsThePlainDialog()
+		{
+			using (var w = Enter())
+			{
+				Me(w).DailyDay = "";
+				w.Load("TopMenu", 5f);
+				Assert.True(Player.Find(P + "LoginBonus(Clone)") == null);
+				Assert.Equal("今日的金羽毛補充了", w.Label(Dialog + "Mess"));
+				Assert.Equal(Server.DailyPocket, Data.limiterItems.WingNum);
+				Assert.False(Data.systemSaveData.ShowGainWingPopup);
+			}
+		}
+
+		[Fact]
+		public void InviteWithAFriendsCode()
+		{
+			using (var w = Enter())
+			{
+				var friend = new User { Id = 99, Uuid = "friend", InviteCode = "FRIEND22" };
+				w.Server.State.Users.Add(friend);
+				w.Tap(Menu + "Invite");
+				w.Tap(P + "InvitationExplainPopup(Clone)/OKButton");
+				string pop = P + "InvitationPopup(Clone)/";
+				Assert.Equal(Me(w).InviteCode, w.Find(pop + "YourCode").GetComponent<UIInput>().value);
+				Assert.Equal("0人", w.Label(pop + "InviteNum"));
+				Assert.False(w.Find("TopMenu/Top/PresentBadge/New").activeSelf);
+				UICamera.Type(w.Find(pop + "Invited/Input"), "friend22");
+				w.Tap(pop + "Invited/InviteButton", 3f);
+				Assert.Equal("招待代碼受理完畢", w.Label(Dialog + "Title"));
+				Assert.True(Data.systemSaveData.InviteeFlag);
+				Assert.Equal(1, friend.InvitedCount);
+				Assert.True(w.Find("TopMenu/Top/PresentBadge/New").activeSelf);
+			}
+		}
+
+		[Theory]
+		[InlineData("", "請輸入招待代碼")]
+		[InlineData("NOSUCHXX", "招待代碼錯誤\n請再次確認")]
+		[InlineData("OWN", "此招待代碼無法使用")]
+		[InlineData("USED", "已經招待過了")]
+		public void InviteAnswersEachCode(string code, string message)
+		{
+			using (var w = Enter())
+			{
+				if (code == "USED") { Me(w).Invitee = true; code = "FRIEND22"; w.Server.State.Users.Add(new User { Id = 99, Uuid = "f", InviteCode = code }); }
+				if (code == "OWN") code = Me(w).InviteCode;
+				w.Tap(Menu + "Invite");
+				w.Tap(P + "InvitationExplainPopup(Clone)/OKButton");
+				if (code != "") UICamera.Type(w.Find(P + "InvitationPopup(Clone)/Invited/Input"), code);
+				w.Tap(P + "InvitationPopup(Clone)/Invited/InviteButton", 3f);
+				Assert.Equal(message, w.Label(Dialog + "Mess"));
+				Assert.Equal(code == "FRIEND22", Data.systemSaveData.InviteeFlag);
+			}
+		}
+
+		[Theory]
+		[InlineData("wing3", "禮物代碼受理完畢", 3, 0)]
+		[InlineData("CRYSTAL100", "禮物代碼受理完畢", 0, 100)]
+		[InlineData("NOPE", "禮物代碼錯誤了\n請再次確認", 0, 0)]
+		[InlineData("OLDCODE", "活動期限已過", 0, 0)]
+		public void PresentCodeGivesItsDialog(string code, string text, int wings, int crystals)
+		{
+			using (var w = Enter())
+			{
+				w.Tap(Menu + "Present");
+				UICamera.Type(w.Find(P + "PresentCodePopup(Clone)/Input"), code);
+				Player.Run(3f);
+				Assert.Contains(text, w.Label(Dialog + "Title") + w.Label(Dialog + "Mess"));
+				Assert.Equal(wings, Data.limiterItems.StockWingNum);
+				Assert.Equal(crystals, Data.limiterItems.CrystalNum);
+				Assert.Equal(wings > 0 || crystals > 0, Player.Find(P + "PresentCodePopup(Clone)") == null);
+			}
+		}
+
+		[Fact]
+		public void PresentCodeTwiceOrEmpty()
+		{
+			using (var w = Enter())
+			{
+				w.Tap(Menu + "Present");
+				UICamera.Type(w.Find(P + "PresentCodePopup(Clone)/Input"), "");
+				Player.Run(2f);
+				Assert.True(Player.Find(Dialog) == null && Player.Find(P + "PresentCodePopup(Clone)") != null);
+				Me(w).PresentCodes.Add("WING3");
+				UICamera.Type(w.Find(P + "PresentCodePopup(Clone)/Input"), "WING3");
+				Player.Run(3f);
+				Assert.Equal("此禮物已經領取過了", w.Label(Dialog + "Mess"));
+				Assert.Equal(0, Data.limiterItems.StockWingNum);
+			}
+		}
+
+		[Fact]
+		public void PresentHistoryListsEntriesAndClearsTheBadge()
+		{
+			using (var w = Enter())
+			{
+				w.Tap(Menu + "PresentHistory", 2f);
+				Assert.Equal("No Data\n", w.Label(P + "logPopup(Clone)/Scroll/DragView/Label"));
+				w.Tap(P + "logPopup(Clone)/CloseButton");
+				Me(w).History.Add(new Present { Date = "201501021530", Message = "招待", ItemId = "101", Quantity = 5 });
+				w.Load("TopMenu", 5f);
+				Assert.True(w.Find("TopMenu/Top/PresentBadge/New").activeSelf);
+				w.Tap(Menu + "PresentHistory", 2f);
+				Assert.Equal("[2015/01/02 15:30]\n招待\n  藍寶石5個\n\n", w.Label(P + "logPopup(Clone)/Scroll/DragView/Label"));
+				Assert.True(Player.Find("TopMenu/Top/PresentBadge") == null);
+				w.Load("TopMenu", 5f);
+				Assert.False(w.Find("TopMenu/Top/PresentBadge/New").activeSelf);
+			}
+		}
+
+		const string Opt = Menu + "Option/OptionPopup(Clone)/";
+
+		[Fact]
+		public void OptionsSoundWingAndNamesAreSaved()
+		{
+			using (var w = Enter())
+			{
+				w.Tap(Menu + "Option");
+				w.Tap(Opt + "Sound");
+				w.Tap(P + "SoundSelectPopup(Clone)/OffButton");
+				Assert.Equal(0f, AudioListener.volume);
+				Assert.True(Player.Find(P + "SoundSelectPopup(Clone)/StateOFF") != null);
+				w.Tap(P + "SoundSelectPopup(Clone)/CloseButton");
+				w.Tap(Opt + "Wing");
+				w.Tap(P + "ChangeWingSettingPopup(Clone)/ManualButton");
+				Assert.True(Player.Find(P + "ChangeWingSettingPopup(Clone)/NoticeManual") != null);
+				w.Tap(P + "ChangeWingSettingPopup(Clone)/CloseButton");
+				w.Tap(Opt + "Name");
+				UICamera.Type(w.Find(P + "NameConfigPopup(Clone)/LastName"), "");
+				UICamera.Type(w.Find(P + "NameConfigPopup(Clone)/FirstName"), "ABCDEFGH");
+				Player.Run(0.1f);
+				w.Tap(P + "NameConfigPopup(Clone)/OKButton");
+				DataManager saved = Reopen(w);
+				Assert.False(saved.systemSaveData.Sound);
+				Assert.False(saved.systemSaveData.AutoUseWing);
+				Assert.Equal("一條", saved.gameRootData.lastName);
+				Assert.Equal("ABCDE", saved.gameRootData.firstName);
+			}
+		}
+
+		[Fact]
+		public void OptionsLinksInquiryRestoreAndTitle()
+		{
+			using (var w = Enter())
+			{
+				w.Tap(Menu + "Option");
+				string urls = Printed(() => { foreach (string b in new[] { "Guide", "Homepage", "Youtube", "Mail" }) w.Tap(Opt + b, 2f); });
+				foreach (string u in new[] { DataManager.URL_UserGuideTop, DataManager.URL_HomePageTop, DataManager.URL_Youtube, DataManager.URL_HelpSite + "Q" + Me(w).Id.ToString("D8") })
+					Assert.Contains("OpenURL " + u + "\n", urls.Replace("\r", ""));
+				w.Tap(Opt + "Restore", 2f);
+				Assert.Equal("並無未交付的Item", w.Label(Dialog + "Mess"));
+				w.Tap(Dialog + "LeftButton");
+				Assert.True(Player.Find(Opt + "RestorePopup(Clone)") == null);
+				w.Tap(Opt + "Title", 2f);
+				Assert.Equal("Title", Application.loadedLevelName);
+			}
+		}
+	}
+}
