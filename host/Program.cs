@@ -20,6 +20,7 @@ static class Program
 		System.Reflection.Assembly.Load("Game");
 
 		var server = new GameServer.Server(data);
+		server.ResourceFolder = Path.Combine(Player.AssetsRoot, "Download");
 		server.Start();
 		MobaFramework.HostPath = server.Url;
 		Console.WriteLine("server " + server.Url);

@@ -25,7 +25,7 @@ namespace GameServer
 		// ResourceListName (the name ApplicationInfo.ResourceFiles gives) is served from that folder when it exists there,
 		// else generated: one line per file, "relative/path<TAB>size" ('/' separators). The lead wires both.
 		public string ResourceFolder { get; set; }
-		public string ResourceListName { get; set; } = "resource_list.txt";
+		public string ResourceListName { get; set; } = "resource_files";
 		// Clock of the daily wing and dates (tests may move it).
 		public Func<DateTime> Clock = () => DateTime.Now;
 		// Present codes (upper case) → the present; Expired ones answer 4163.

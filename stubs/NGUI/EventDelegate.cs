@@ -14,7 +14,7 @@ public class EventDelegate
 	public bool oneShot = false;
 
 	Callback mCallback;
-	GameObject mTargetObject; // from a scene file: the component with the method is looked up on first use
+	[SerializeField] GameObject mTargetObject; // from a scene file: the component with the method is looked up on first use (kept by Instantiate)
 
 	public EventDelegate () { }
 	public EventDelegate (Callback call) { Set(call); }

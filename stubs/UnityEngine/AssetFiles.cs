@@ -176,6 +176,7 @@ namespace UnityEngine
 					if (p.Value.TryGetProperty("fields", out fields)) SetFields(p.Key, fields, resolve);
 				}
 				foreach (var p in todo) World.FillDefaults(p.Key, p.Key.gameObject, 0);
+				World.keepNull.Clear();
 				return roots;
 			}
 		}
@@ -198,7 +199,8 @@ namespace UnityEngine
 					Type t = tn == null ? null : World.FindType(tn);
 					if (t == null) { Debug.LogError("Unknown component type '" + tn + "' on " + go.name); continue; }
 					Component comp = go.GetComponent(t);
-					if (comp == null || !(t == typeof(Transform) || comp.GetType() == t)) comp = World.Add(go, t, false);
+					// a second component of one type (two UIButtonMessages) is a new one, as in Unity
+					if (comp == null || !(t == typeof(Transform) || comp.GetType() == t) || todo.Exists(p => p.Key == comp)) comp = World.Add(go, t, false);
 					JsonElement en;
 					if (comp is Behaviour b && c.TryGetProperty("enabled", out en) && en.ValueKind == JsonValueKind.False) b.enabled = false;
 					if (comp is Collider col && c.TryGetProperty("enabled", out en) && en.ValueKind == JsonValueKind.False) col.enabled = false;
@@ -242,6 +244,7 @@ namespace UnityEngine
 				{
 					object val = Convert(ft, p.Value, resolve);
 					if (f != null) f.SetValue(target, val); else pi.SetValue(target, val);
+					if (f != null && val == null && p.Value.ValueKind == JsonValueKind.Null) World.keepNull.Add((target, f));
 				}
 				catch (Exception e) { Debug.LogError("Field '" + p.Name + "' on " + target.GetType().FullName + ": " + e.Message); }
 			}
@@ -275,7 +278,8 @@ namespace UnityEngine
 				foreach (object o in items) l.Add(o);
 				return l;
 			}
-			object obj = Activator.CreateInstance(t, true);
+			// Unity builds a [Serializable] class without a parameterless constructor without running one
+			object obj = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			string[] names;
 			if (v.ValueKind == JsonValueKind.Array && structFields.TryGetValue(t, out names))
 			{

@@ -140,8 +140,9 @@ namespace UnityEngine
 		public void PlayDelayed(float delay) { Play(); }
 		public void Stop() { playing = false; time = 0; }
 		public void Pause() { playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public AudioClip lastOneShot { get; private set; }	// stand-in: the last clip played once (for tests)
+		public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}

@@ -11,10 +11,12 @@ namespace UnityEngine
 		public static string AssetsRoot = Path.Combine(AppContext.BaseDirectory, "Assets");
 		internal static string pendingScene;
 
-		/// <summary>Resets the world: every object (DontDestroyOnLoad ones too) is dropped without running game code, time starts at 0,
+		/// <summary>Resets the world: every object (DontDestroyOnLoad ones too) is dropped after their OnDestroy, time starts at 0,
 		/// platform/screen/reachability go back to their defaults (set them after Start).</summary>
 		public static void Start(string dataFolder)
 		{
+			// OnDestroy runs first, so that the old world's scripts let go of static events.
+			foreach (MonoBehaviour mb in World.behaviours.ToArray()) if (mb.awoken && !mb.destroyed && !mb.go.asset) World.Call(mb, "OnDestroy");
 			World.silent = true;
 			try
 			{

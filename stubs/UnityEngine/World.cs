@@ -237,6 +237,8 @@ namespace UnityEngine
 				&& t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System");
 		}
 
+		internal static readonly HashSet<(object, FieldInfo)> keepNull = new HashSet<(object, FieldInfo)>();	// fields a file sets to null on purpose
+
 		// Fills null serialized fields as Unity's loader does; makeChildren (scene/prefab files) also gives
 		// a null GameObject/Component field a blank child object named after the field.
 		internal static void FillDefaults(object o, GameObject makeChildren, int depth)
@@ -246,6 +248,7 @@ namespace UnityEngine
 			{
 				Type t = f.FieldType;
 				object v = f.GetValue(o);
+				if (v == null && keepNull.Contains((o, f))) continue;
 				if (v != null && !(v is Object uo && !uo)) { if (IsCustomClass(t)) FillDefaults(v, null, depth + 1); continue; }
 				if (t == typeof(string)) v = "";
 				else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);

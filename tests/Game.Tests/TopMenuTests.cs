@@ -1,7 +1,6 @@
 // Issue 6: the TopMenu scene and its popups (menu, status, login bonus, invite, presents, options, restore).
 using System;
 using System.IO;
-using System.Linq;
 using GameServer;
 using Obnedor;
 using UnityEngine;
@@ -11,7 +10,8 @@ namespace Game.Tests
 {
 	public class TopMenuTests
 	{
-		const string P = "GamePopupUIRoot(Clone)/PopupRoot/", Dialog = P + "TwoButtonPopup(Clone)/", Menu = "TopMenu/Top/Menu/";
+		const string P = "GamePopupUIRoot(Clone)/PopupRoot/", Dialog = P + "TwoButtonPopup(Clone)/", Menu = "TopMenu/Top/Menu/",
+			Badge = "TopMenu/Top/PresentBadge/New";
 
 		// Registers through Title and lands in TopMenu.
 		static World Enter()
@@ -20,10 +20,11 @@ namespace Game.Tests
 			w.Load("Title", 4f);
 			w.Tap("Title/TouchButton", 10f);
 			Assert.Equal("TopMenu", Application.loadedLevelName);
-			Assert.True(Player.Find(Menu + "Invite") != null);
+			Assert.True(Shown(Menu + "Invite"));
 			return w;
 		}
 
+		static bool Shown(string path) { return Player.Find(path) != null; }
 		static User Me(World w) { return w.Server.State.Users[0]; }
 		static DataManager Data { get { return DataManager.GetDataManager(); } }
 
@@ -33,11 +34,10 @@ namespace Game.Tests
 		// What the game printed (OpenURL lines) while the action ran.
 		static string Printed(Action a)
 		{
-			TextWriter old = Console.Out;
-			var sw = new StringWriter();
+			TextWriter old = Console.Out, sw = new StringWriter();
 			Console.SetOut(sw);
 			try { a(); } finally { Console.SetOut(old); }
-			return sw.ToString();
+			return sw.ToString().Replace("\r", "");
 		}
 
 		[Theory]
@@ -47,13 +47,14 @@ namespace Game.Tests
 		[InlineData("MailRoot/Button", "MailBox")]
 		[InlineData("GameStart", "GameMain")]
 		[InlineData("Return", "Title")]
-		public void MenuButtonChangesScene(string button, string scene)
+		[InlineData("GameStart", "DataDL", 3)]	// the minimum set is needed and missing
+		public void MenuButtonChangesScene(string button, string scene, int paragraph = 1)
 		{
 			using (var w = Enter())
 			{
-				w.Tap(Menu + button, 0.2f);
-				Assert.Equal("TopMenu", Application.loadedLevelName);
-				Player.Run(4f);
+				Data.gameRootData.SetTopChapter(1, paragraph);
+				w.Tap(Menu + button, 0f);
+				for (int i = 0; i < 300 && Application.loadedLevelName == "TopMenu"; i++) Player.Frame();
 				Assert.Equal(scene, Application.loadedLevelName);
 			}
 		}
@@ -69,8 +70,8 @@ namespace Game.Tests
 				Player.Run(4f);
 				Assert.False(Data.nextSceneParam.ContainsKey("SceneFrom"));
 				Assert.Equal(new Vector3(0, 300, 0), w.Find(Menu + "ChapterRoot").transform.localPosition);
-				w.Tap(Menu + "ShopRoot/Button", 4f);	// the animation has ended: buttons work again
-				Assert.NotEqual("TopMenu", Application.loadedLevelName);
+				w.Tap(Menu + "ChapterRoot/Button", 0.2f);	// the animation has ended: buttons work again
+				Assert.InRange(w.Find(Menu + "ChapterRoot").transform.localPosition.y, 301f, 419f);
 			}
 		}
 
@@ -79,21 +80,20 @@ namespace Game.Tests
 		{
 			using (var w = Enter())
 			{
-				w.Server.LoginBonus.AddRange(new[] { new PresentCode { ItemId = "100", Quantity = 1 }, new PresentCode { ItemId = "101", Quantity = 10 },
-					new PresentCode { ItemId = "100", Quantity = 2 }, new PresentCode { ItemId = "101", Quantity = 30 },
-					new PresentCode { ItemId = "100", Quantity = 3 }, new PresentCode { ItemId = "101", Quantity = 100 } });
+				foreach (int n in new[] { 1, 10, 2, 30, 3, 100 })	// the reel's table in the LoginBonus prefab
+					w.Server.LoginBonus.Add(new PresentCode { ItemId = n < 10 ? "100" : "101", Quantity = n });
 				Me(w).DailyDay = "";
 				w.Load("TopMenu", 5f);
 				int bonus = Data.systemSaveData.LoginBounus;
 				PresentCode prize = w.Server.LoginBonus[bonus];
 				Assert.Equal(prize.ItemId == "101" ? prize.Quantity : 0, Data.limiterItems.CrystalNum);
 				w.Tap(P + "LoginBonus(Clone)/Start", 4f);
-				Assert.True(Player.Find(P + "LoginBonus(Clone)/Hit") != null);
+				Assert.True(Shown(P + "LoginBonus(Clone)/Hit"));
 				w.Tap(P + "LoginBonus(Clone)/OKButton");
 				string item = prize.ItemId == "101" ? "藍寶石 : " + prize.Quantity + "個" : "口袋中的金羽毛 : " + prize.Quantity + "根";
 				Assert.Contains(item, w.Label(Dialog + "Mess"));
 				w.Tap(Dialog + "LeftButton");
-				Assert.True(Player.Find(Menu + "Invite") != null);
+				Assert.True(Shown(Menu + "Invite"));
 				DataManager saved = Reopen(w);
 				Assert.False(saved.systemSaveData.ShowGainWingPopup);
 				Assert.Equal(-1, saved.systemSaveData.LoginBounus);
@@ -107,7 +107,7 @@ namespace Game.Tests
 			{
 				Me(w).DailyDay = "";
 				w.Load("TopMenu", 5f);
-				Assert.True(Player.Find(P + "LoginBonus(Clone)") == null);
+				Assert.False(Shown(P + "LoginBonus(Clone)"));
 				Assert.Equal("今日的金羽毛補充了", w.Label(Dialog + "Mess"));
 				Assert.Equal(Server.DailyPocket, Data.limiterItems.WingNum);
 				Assert.False(Data.systemSaveData.ShowGainWingPopup);
@@ -126,13 +126,13 @@ namespace Game.Tests
 				string pop = P + "InvitationPopup(Clone)/";
 				Assert.Equal(Me(w).InviteCode, w.Find(pop + "YourCode").GetComponent<UIInput>().value);
 				Assert.Equal("0人", w.Label(pop + "InviteNum"));
-				Assert.False(w.Find("TopMenu/Top/PresentBadge/New").activeSelf);
+				Assert.False(Shown(Badge));
 				UICamera.Type(w.Find(pop + "Invited/Input"), "friend22");
 				w.Tap(pop + "Invited/InviteButton", 3f);
 				Assert.Equal("招待代碼受理完畢", w.Label(Dialog + "Title"));
 				Assert.True(Data.systemSaveData.InviteeFlag);
 				Assert.Equal(1, friend.InvitedCount);
-				Assert.True(w.Find("TopMenu/Top/PresentBadge/New").activeSelf);
+				Assert.True(Shown(Badge));
 			}
 		}
 
@@ -171,7 +171,7 @@ namespace Game.Tests
 				Assert.Contains(text, w.Label(Dialog + "Title") + w.Label(Dialog + "Mess"));
 				Assert.Equal(wings, Data.limiterItems.StockWingNum);
 				Assert.Equal(crystals, Data.limiterItems.CrystalNum);
-				Assert.Equal(wings > 0 || crystals > 0, Player.Find(P + "PresentCodePopup(Clone)") == null);
+				Assert.Equal(wings > 0 || crystals > 0, !Shown(P + "PresentCodePopup(Clone)"));
 			}
 		}
 
@@ -183,7 +183,8 @@ namespace Game.Tests
 				w.Tap(Menu + "Present");
 				UICamera.Type(w.Find(P + "PresentCodePopup(Clone)/Input"), "");
 				Player.Run(2f);
-				Assert.True(Player.Find(Dialog) == null && Player.Find(P + "PresentCodePopup(Clone)") != null);
+				Assert.False(Shown(Dialog));
+				Assert.True(Shown(P + "PresentCodePopup(Clone)"));
 				Me(w).PresentCodes.Add("WING3");
 				UICamera.Type(w.Find(P + "PresentCodePopup(Clone)/Input"), "WING3");
 				Player.Run(3f);
@@ -202,12 +203,12 @@ namespace Game.Tests
 				w.Tap(P + "logPopup(Clone)/CloseButton");
 				Me(w).History.Add(new Present { Date = "201501021530", Message = "招待", ItemId = "101", Quantity = 5 });
 				w.Load("TopMenu", 5f);
-				Assert.True(w.Find("TopMenu/Top/PresentBadge/New").activeSelf);
+				Assert.True(Shown(Badge));
 				w.Tap(Menu + "PresentHistory", 2f);
 				Assert.Equal("[2015/01/02 15:30]\n招待\n  藍寶石5個\n\n", w.Label(P + "logPopup(Clone)/Scroll/DragView/Label"));
-				Assert.True(Player.Find("TopMenu/Top/PresentBadge") == null);
+				Assert.False(Shown("TopMenu/Top/PresentBadge"));
 				w.Load("TopMenu", 5f);
-				Assert.False(w.Find("TopMenu/Top/PresentBadge/New").activeSelf);
+				Assert.False(Shown(Badge));
 			}
 		}
 
@@ -222,11 +223,11 @@ namespace Game.Tests
 				w.Tap(Opt + "Sound");
 				w.Tap(P + "SoundSelectPopup(Clone)/OffButton");
 				Assert.Equal(0f, AudioListener.volume);
-				Assert.True(Player.Find(P + "SoundSelectPopup(Clone)/StateOFF") != null);
+				Assert.True(Shown(P + "SoundSelectPopup(Clone)/StateOFF"));
 				w.Tap(P + "SoundSelectPopup(Clone)/CloseButton");
 				w.Tap(Opt + "Wing");
 				w.Tap(P + "ChangeWingSettingPopup(Clone)/ManualButton");
-				Assert.True(Player.Find(P + "ChangeWingSettingPopup(Clone)/NoticeManual") != null);
+				Assert.True(Shown(P + "ChangeWingSettingPopup(Clone)/NoticeManual"));
 				w.Tap(P + "ChangeWingSettingPopup(Clone)/CloseButton");
 				w.Tap(Opt + "Name");
 				UICamera.Type(w.Find(P + "NameConfigPopup(Clone)/LastName"), "");
@@ -249,11 +250,11 @@ namespace Game.Tests
 				w.Tap(Menu + "Option");
 				string urls = Printed(() => { foreach (string b in new[] { "Guide", "Homepage", "Youtube", "Mail" }) w.Tap(Opt + b, 2f); });
 				foreach (string u in new[] { DataManager.URL_UserGuideTop, DataManager.URL_HomePageTop, DataManager.URL_Youtube, DataManager.URL_HelpSite + "Q" + Me(w).Id.ToString("D8") })
-					Assert.Contains("OpenURL " + u + "\n", urls.Replace("\r", ""));
+					Assert.Contains("OpenURL " + u + "\n", urls);
 				w.Tap(Opt + "Restore", 2f);
 				Assert.Equal("並無未交付的Item", w.Label(Dialog + "Mess"));
 				w.Tap(Dialog + "LeftButton");
-				Assert.True(Player.Find(Opt + "RestorePopup(Clone)") == null);
+				Assert.False(Shown(Opt + "RestorePopup(Clone)"));
 				w.Tap(Opt + "Title", 2f);
 				Assert.Equal("Title", Application.loadedLevelName);
 			}

@@ -58,8 +58,8 @@ namespace Obnedor
 
 		private IEnumerator SceneChangeExec(string scene, FadeType type)
 		{
-			// フェードイン中の幕が消えるまで待つ
-			while (commonManager.fadeVeil != null) {
+			// フェードイン中の幕が消えるまで待つ（フェードインされずに残った幕は待たない）
+			while (commonManager.fadeVeil != null && commonManager.fadeVeil.state != FadeVeilBase.State.FullFilling) {
 				yield return null;
 			}
 			yield return StartCoroutine(FadeOut(type, scene));

@@ -65,7 +65,7 @@ namespace Obnedor
 
             yield return StartCoroutine(req.StartRequest("handover_regist", param, MFRequest.ConnectionMode.Normal));
 
-            if (req.requestData.errorType == MFRequestErrorType.None || req.requestData.errorType == MFRequestErrorType.ResourceVersion)
+            if ((req.requestData.errorType == MFRequestErrorType.None || req.requestData.errorType == MFRequestErrorType.ResourceVersion) && req.requestData.responseCode.isSuccess)
             {
                 DataManager.GetDataManager().systemSaveData.HandoverLockOFF();
 
@@ -79,7 +79,7 @@ namespace Obnedor
                 DataManager.GetDataManager().WriteSaveData(); // セーブ処理もここに入れておく
                 yield break;
             }
-            else if (req.requestData.errorType == MFRequestErrorType.SunServer)
+            else if (req.requestData.errorType == MFRequestErrorType.SunServer || req.requestData.errorType == MFRequestErrorType.None)
             {
                 TwoButtonPopup popup = TwoButtonPopup.Create();
                 popup.SetButtonLeft("OK", () => { });

@@ -83,6 +83,7 @@ public class SwfAnimation : MonoBehaviour
 
 	public bool setNextFrameAtEnd(int iFrame)
 	{
+		SWFT = SourceSWFdata.GetComponent<SwfTextures>();
 		if(SWFT.isFrameExists(PlayMC, iFrame)) {
 			NextFrameAtEnd = iFrame;
 			return true;
