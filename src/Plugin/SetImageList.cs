@@ -170,6 +170,10 @@ public class SetImageList : Plugin
         {
             actor.StartAnalyze();
         }
+        if (this.texture[0] == null)
+        {
+            return;
+        }
         
         SetPosition();
         ToDrawAction();

@@ -34,8 +34,12 @@ namespace GameServer
 			{ "CRYSTAL100", new PresentCode { ItemId = "101", Quantity = 100 } },
 			{ "OLDCODE", new PresentCode { ItemId = "100", Quantity = 1, Expired = true } },
 		};
-		// Login-bonus reel prizes ("100" wings / "101" crystals); empty: login_bonus is -1 (plain daily popup).
-		public List<PresentCode> LoginBonus = new List<PresentCode>();
+		// Login-bonus reel prizes ("100" wings / "101" crystals), the reel's table in the LoginBonus prefab; empty: login_bonus is -1 (plain daily popup).
+		public List<PresentCode> LoginBonus = new List<PresentCode> {
+			new PresentCode { ItemId = "100", Quantity = 1 }, new PresentCode { ItemId = "101", Quantity = 10 },
+			new PresentCode { ItemId = "100", Quantity = 2 }, new PresentCode { ItemId = "101", Quantity = 30 },
+			new PresentCode { ItemId = "100", Quantity = 3 }, new PresentCode { ItemId = "101", Quantity = 100 },
+		};
 		public string Maintenance;		// non-null: every answer carries maintenance {mode:1, message}
 
 		HttpListener listener;

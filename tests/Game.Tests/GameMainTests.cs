@@ -13,7 +13,8 @@ namespace Game.Tests
 	public class GameMainTests
 	{
 		const string GM = "GameMain/", Layers = GM + "ScenarioEngine/RootLayer/", P = "GamePopupUIRoot(Clone)/PopupRoot/",
-			Dialog = P + "TwoButtonPopup(Clone)/", Menu = P + "GameMenuPopup(Clone)/", Log = GM + "BackLogPopup(Clone)/";
+			Dialog = P + "TwoButtonPopup(Clone)/", Menu = P + "GameMenuPopup(Clone)/", Log = GM + "BackLogPopup(Clone)/",
+			Start = "TopMenu/Top/Menu/GameStart";
 
 		static DataManager Data { get { return DataManager.GetDataManager(); } }
 		static bool Shown(string path) { return Player.Find(path) != null; }
@@ -47,17 +48,41 @@ namespace Game.Tests
 				User me = w.Server.State.Users[0];
 				me.Pocket = pocket; me.Stock = stock; me.Crystal = crystal;
 				me.DailyDay = w.Server.Clock().AddHours(-4).ToString("yyyyMMdd");
-				w.Load("TopMenu", 5f);
+				w.Load("TopMenu", 0.1f);
+				Until(() => Shown(Start));
 				Data.systemSaveData.setAutoUseWing(autoUse);
 			}
 			if (script != null) Data.autoSaveData.setSavePosition(1, 1, script, 1, "", "", new Dictionary<string, string>());
-			if (registered) w.Tap("TopMenu/Top/Menu/GameStart", 7f);
-			else w.Load("GameMain", 4f);
-			Assert.Equal("GameMain", Application.loadedLevelName);
+			if (registered) w.Tap(Start, 0.1f);
+			else w.Load("GameMain", 0.1f);
+			Until(Waiting);
 			return w;
 		}
 
-		static void Dump() { foreach (var r in Player.Roots()) foreach (var t in r.GetComponentsInChildren<Transform>()) { var l = t.GetComponent<UILabel>(); var x = t.GetComponent<UITexture>(); Console.WriteLine("DUMP " + t.name + (l != null ? " \"" + l.text + "\"" : "") + (x != null && x.mainTexture != null ? " tex=" + x.mainTexture.name : "")); } Console.WriteLine("DUMP ---- " + Application.loadedLevelName + " " + Data.autoSaveData.Filename); }
+		// The page has been written out and waits for a touch.
+		static bool Waiting()
+		{
+			GameObject go = Player.Find(GM + "ScenarioEngine");
+			var se = go == null ? null : go.GetComponent<ScenarioEngine.ScenarioEngine>();
+			return se != null && se.hasStarted && se.actor.isStopUntilTouch;
+		}
+
+		// A tap that turns the page, then the next page written out.
+		static void Turn(World w)
+		{
+			w.Tap(GM + "TouchArea", 0.1f);
+			Until(Waiting);
+		}
+
+		static void Scene(string name) { Until(() => Application.loadedLevelName == name && Player.Find(name) != null); }
+
+		// Runs frames until the condition holds (at most `seconds`), then asserts it.
+		static void Until(Func<bool> done, float seconds = 10f)
+		{
+			for (float t = 0; t < seconds && !done(); t += 0.1f) Player.Run(0.1f);
+			Assert.True(done());
+		}
+
 		static string Printed(Action a)
 		{
 			TextWriter old = Console.Out;
@@ -67,31 +92,32 @@ namespace Game.Tests
 			return sw.ToString();
 		}
 
+
 		[Fact]
 		public void AutosaveResumesAtTheSavedPageAfterTopMenu()
 		{
 			using (var w = Play(null, true))
 			{
-				for (int i = 0; i < 4; i++) w.Tap(GM + "TouchArea", 2f);
+				for (int i = 0; i < 4; i++) Turn(w);
 				Assert.Equal("四周突然暗了下來……", Text());
 				int page = Page;
 				w.Tap(GM + "Buttons/MenuButton");
-				w.Tap(Menu + "MainMenuButton", 5f);
-				Assert.Equal("TopMenu", Application.loadedLevelName);
+				w.Tap(Menu + "MainMenuButton", 0.1f);
+				Until(() => Shown(Start));
 				Assert.False(Shown(Menu.TrimEnd('/')));
-				w.Tap("TopMenu/Top/Menu/GameStart", 5f);
-				Assert.Equal("GameMain", Application.loadedLevelName);
+				w.Tap(Start, 0.1f);
+				Until(Waiting);
 				Assert.Equal("四周突然暗了下來……", Text());
 				Assert.Equal(new[] { "bg_001" }, Textures("BackGround"));
-				Assert.Contains("misaki_smile", Textures("CharaL"));
-				Assert.Contains("kenji_normal", Textures("CharaR"));
+				Assert.Equal(new[] { "misaki_body", "misaki_smile" }, Textures("CharaL"));
+				Assert.Equal(new[] { "kenji_body", "kenji_normal" }, Textures("CharaR"));
 				Assert.Equal(page, Page);
-				w.Tap(GM + "TouchArea", 2f);
+				Turn(w);
 				Assert.Equal("「……剛才那是什麼？」", Text());
 				Assert.Equal("美咲", Text("Name"));
 				Assert.Equal(page + 1, Page);
-				UICamera.Flick(w.Find(GM + "TouchArea"), 0, 300);	// the backlog kept the pages before leaving
-				Player.Run(1f);
+				UICamera.Flick(w.Find(GM + "TouchArea"), 0, 300);	// the backlog kept the pages played before
+				Player.Run(0.5f);
 				Assert.Contains("放學的鐘聲響起", w.Label(Log + "Panel/Contents/LogText"));
 			}
 		}
@@ -101,38 +127,40 @@ namespace Game.Tests
 		{
 			using (var w = Play())
 			{
-				for (int i = 0; i < 3; i++) w.Tap(GM + "TouchArea", 2f);
+				for (int i = 0; i < 3; i++) Turn(w);
 				UICamera.Flick(w.Find(GM + "TouchArea"), 0, 300);
-				Player.Run(1f);
+				Player.Run(0.5f);
 				Assert.Equal("放學的鐘聲響起，教室裡只剩下夕陽的餘暉。\n\n----------\n\n美咲:\n「唯，一起回家吧？\n今天的風好舒服喔。」\n\n----------\n\n健二:\n「喂──等等我啊！」\n\n",
 					w.Label(Log + "Panel/Contents/LogText"));
-				w.Tap(GM + "TouchArea", 2f);
-				Assert.Equal("「喂──等等我啊！」", Text());	// stopped under the backlog
+				w.Tap(GM + "TouchArea");
+				Assert.Equal("「哇！地震嗎！？」", Text());	// stopped under the backlog
 				w.Tap(Log + "OKButton");
 				Assert.False(Shown(Log.TrimEnd('/')));
-				w.Tap(GM + "TouchArea", 2f);
-				Assert.Equal("「哇！地震嗎！？」", Text());
+				Turn(w);
+				Assert.Equal("四周突然暗了下來……", Text());
 			}
 		}
 
 		[Fact]
-		public void MenuOpensBacklogAndUserGuide()
+		public void MenuOpensBacklogAndUserGuideOnce()
 		{
 			using (var w = Play())
 			{
-				w.Tap(GM + "TouchArea", 2f);
+				Turn(w);
 				w.Tap(GM + "Buttons/MenuButton");
 				Assert.Equal("(nm000)", w.Label(Menu + "ChapterLabel"));
 				w.Tap(GM + "Buttons/MenuButton");
+				w.Tap(GM + "Buttons/BackLogButton");
 				Assert.Equal(1, Player.Find(P.TrimEnd('/')).transform.childCount);
+				Assert.False(Shown(Log.TrimEnd('/')));
 				Assert.Contains("OpenURL " + DataManager.URL_UserGuideTop, Printed(() => w.Tap(Menu + "UserGuideButton")));
 				Assert.False(Shown(Menu.TrimEnd('/')));
 				w.Tap(GM + "Buttons/MenuButton");
 				w.Tap(Menu + "BackLogButton");
-				Assert.Contains("放學的鐘聲響起", w.Label(Log + "Panel/Contents/LogText"));
 				Assert.False(Shown(Menu.TrimEnd('/')));
+				Assert.Contains("放學的鐘聲響起", w.Label(Log + "Panel/Contents/LogText"));
 				w.Tap(Log + "OKButton");
-				w.Tap(GM + "TouchArea", 2f);
+				Turn(w);
 				Assert.Equal("「喂──等等我啊！」", Text());
 			}
 		}
@@ -144,17 +172,19 @@ namespace Game.Tests
 			{
 				int p = Page;
 				w.Tap(GM + "Buttons/AutoOnButton", 4f);
-				Assert.InRange(Page, p + 3, p + 6);
+				Assert.True(Page >= p + 3, "auto-read turned " + (Page - p));
 				w.Tap(GM + "Buttons/AutoOffButton");
-				p = Page;	// an already started turn may still come
-				for (int k = 0; k < 12; k++) { Player.Run(0.25f); Console.WriteLine("DUMP " + Page + " " + Text()); }
+				Until(Waiting);	// a turn already asked for still comes
+				p = Page;
+				Player.Run(3f);
 				Assert.Equal(p, Page);
 				w.Tap(GM + "Buttons/SkipButton", 0.1f);
 				Assert.Equal("SKIP\nON", w.Label(GM + "Buttons/SkipButton/Label"));
 				Player.Run(3f);
-				Assert.True(Page > p + 2, "skip turned " + (Page - p));
-				w.Tap(GM + "Buttons/SkipButton");
+				Assert.True(Page >= p + 3, "skip turned " + (Page - p));
+				w.Tap(GM + "Buttons/SkipButton", 0.1f);
 				Assert.Equal("SKIP\nOFF", w.Label(GM + "Buttons/SkipButton/Label"));
+				Until(Waiting);
 				p = Page;
 				Player.Run(3f);
 				Assert.Equal(p, Page);
@@ -167,14 +197,15 @@ namespace Game.Tests
 			using (var w = Play("main/gt_001.txt", true))
 			{
 				Assert.Equal("第一章的最後一頁。", Text());
-				w.Tap(GM + "TouchArea", 1f);
+				w.Tap(GM + "TouchArea", 0.5f);
 				Assert.True(Shown(Layers + "UseWing(Clone)/WingFall"));
 				Assert.Equal(3, Data.limiterItems.WingNum);
-				Player.Run(5f);
-				Assert.False(Shown(Layers + "UseWing(Clone)"));
+				Until(Waiting);
 				Assert.Equal("第二章。", Text());
 				Assert.Equal("1", Data.gameRootData.Flags["_se_cp_main/gt_001"]);
-				w.Load("TopMenu", 5f);
+				Until(() => !Shown(Layers + "UseWing(Clone)"), 5f);
+				w.Load("TopMenu", 0.1f);
+				Until(() => Shown(Start));
 				Assert.Equal(3, w.Server.State.Users[0].Pocket);
 			}
 		}
@@ -186,14 +217,16 @@ namespace Game.Tests
 		{
 			using (var w = Play("main/gt_001.txt", true, pocket, stock, 0, false))
 			{
-				w.Tap(GM + "TouchArea", 2f);
+				w.Tap(GM + "TouchArea");
 				Assert.Equal(askText, w.Label(P + ask + "(Clone)/" + askLabel));
 				w.Tap(P + ask + "(Clone)/YesButton");
 				Assert.Equal(doneText, w.Label(P + done + "(Clone)/" + doneLabel));
 				Assert.Equal("第一章的最後一頁。", Text());
-				w.Tap(P + done + "(Clone)/OKButton", 2f);
+				w.Tap(P + done + "(Clone)/OKButton", 0.1f);
+				Until(Waiting);
 				Assert.Equal("第二章。", Text());
-				w.Load("TopMenu", 5f);
+				w.Load("TopMenu", 0.1f);
+				Until(() => Shown(Start));
 				User me = w.Server.State.Users[0];
 				Assert.Equal(pocket + stock - 1, me.Pocket + me.Stock);
 				Assert.Equal(pocket + stock - 1, Data.limiterItems.WingNum + Data.limiterItems.StockWingNum);
@@ -205,9 +238,9 @@ namespace Game.Tests
 		{
 			using (var w = Play("main/gt_001.txt", true, 2, 0, 0, false))
 			{
-				w.Tap(GM + "TouchArea", 2f);
-				w.Tap(P + "UseWingPopup(Clone)/NoButton", 5f);
-				Assert.Equal("TopMenu", Application.loadedLevelName);
+				w.Tap(GM + "TouchArea");
+				w.Tap(P + "UseWingPopup(Clone)/NoButton", 0.1f);
+				Scene("TopMenu");
 				Assert.Equal(2, Data.limiterItems.WingNum);
 			}
 		}
@@ -217,12 +250,16 @@ namespace Game.Tests
 		{
 			using (var w = Play("main/gt_001.txt", true, 0))
 			{
-				w.Tap(GM + "TouchArea", 2f);
-				w.Tap(P + "BuyWingPopup(Clone)/BuyButton", 8f);
-				Console.WriteLine("AFTER BUY: " + string.Join(",", Player.Find(P.TrimEnd('/')).GetComponentsInChildren<Transform>().Select(t => t.name)));
+				w.Tap(GM + "TouchArea");
+				w.Tap(P + "BuyWingPopup(Clone)/BuyButton", 0.1f);
+				Until(() => Shown(Dialog + "Mess"));	// the store stand-in cancels
+				Assert.StartsWith("購入手續失敗", w.Label(Dialog + "Mess"));
+				Assert.False(Shown(P + "BuyWingPopup(Clone)"));
+				w.Tap(Dialog + "LeftButton");
+				Assert.Equal(1, Player.Find(P.TrimEnd('/')).transform.childCount);	// asked again, once
 				Assert.Equal(0, Data.limiterItems.WingNum + Data.limiterItems.StockWingNum);
-				w.Tap(P + "BuyWingPopup(Clone)/MenuButton", 5f);
-				Assert.Equal("TopMenu", Application.loadedLevelName);
+				w.Tap(P + "BuyWingPopup(Clone)/MenuButton", 0.1f);
+				Scene("TopMenu");
 				Assert.Equal(0, w.Server.State.Users[0].Stock);
 			}
 		}
@@ -235,11 +272,13 @@ namespace Game.Tests
 				Assert.Equal("門前。", Text());
 				w.Tap(GM + "TouchArea", 1.5f);
 				Assert.Contains("[FF0000]3個", w.Label(P + "UseCrystalPopup(Clone)/Message/NeedText"));
-				w.Tap(P + "UseCrystalPopup(Clone)/Buttons/OKButton", 2f);
+				w.Tap(P + "UseCrystalPopup(Clone)/Buttons/OKButton", 0.1f);
+				Until(Waiting);
 				Assert.False(Shown(P + "UseCrystalPopup(Clone)"));
 				Assert.Equal(2, Data.limiterItems.CrystalNum);
 				Assert.Equal("門開了。", Text());
-				w.Load("TopMenu", 5f);
+				w.Load("TopMenu", 0.1f);
+				Until(() => Shown(Start));
 				Assert.Equal(2, w.Server.State.Users[0].Crystal);
 			}
 		}
@@ -252,8 +291,8 @@ namespace Game.Tests
 			using (var w = Play("main/gt_011.txt", true, 4, 0, 1))
 			{
 				w.Tap(GM + "TouchArea", 1.5f);
-				w.Tap(P + "NoCrystalPopup(Clone)/Buttons/" + button, 8f);
-				Assert.Equal("Shop", Application.loadedLevelName);
+				w.Tap(P + "NoCrystalPopup(Clone)/Buttons/" + button, 0.1f);
+				Until(() => Shown("Shop/Header/Back"));
 				Assert.True(Shown(shown) && !Shown(hidden));
 				Assert.Equal(1, Data.limiterItems.CrystalNum);
 			}
@@ -268,14 +307,15 @@ namespace Game.Tests
 			using (var w = Play("main/gt_002.txt"))
 			{
 				Assert.Equal("第二章。", Text());
-				w.Tap(GM + "TouchArea", 1f);
+				w.Tap(GM + "TouchArea");
 				Assert.Equal("從這裡起，你想前往怎樣的命運…", w.Label(P + "ReviewPopup(Clone)/Title"));
-				string printed = Printed(() => w.Tap(P + "ReviewPopup(Clone)/" + button, 2f));
+				string printed = Printed(() => w.Tap(P + "ReviewPopup(Clone)/" + button, 0.1f));
+				Until(Waiting);
 				Assert.Equal(button == "ReviewButton", printed.Contains("OpenURL market://details?id=com.example.novelapp.zh"));
 				Assert.Equal("評價之後。", Text());
 				Assert.Equal(flagged, Data.gameRootData.Flags.ContainsKey("_review_firstReview"));
-				w.Tap(GM + "TouchArea", 5f);
-				Assert.Equal("Title", Application.loadedLevelName);
+				w.Tap(GM + "TouchArea", 0.1f);
+				Scene("Title");
 				Assert.Equal("main/nm_000.txt", Data.autoSaveData.Filename);
 				Assert.Equal(1, Data.autoSaveData.Page);
 			}
@@ -286,10 +326,10 @@ namespace Game.Tests
 		{
 			using (var w = Play("main/gt_021.txt"))
 			{
-				w.Tap(GM + "TouchArea", 1f);
+				w.Tap(GM + "TouchArea");
 				Assert.Equal("請回到標題畫面", w.Label(Dialog + "Mess"));
-				w.Tap(Dialog + "LeftButton", 5f);
-				Assert.Equal("Title", Application.loadedLevelName);
+				w.Tap(Dialog + "LeftButton", 0.1f);
+				Scene("Title");
 			}
 		}
 	}

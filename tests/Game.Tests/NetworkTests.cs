@@ -85,6 +85,7 @@ namespace Game.Tests
 				Assert.Equal(new[] { 3, 3, 125 }, new[] { Data.limiterItems.WingNum, Data.limiterItems.StockWingNum, Data.limiterItems.CrystalNum });
 				Assert.Contains("main/nm_003.txt", u.SaveData);
 
+				w.Server.LoginBonus.Clear();
 				w.Server.Clock = () => DateTime.Now.AddDays(1);
 				Call<APICallMainStatus>();
 				Assert.Equal(5, Data.limiterItems.WingNum);

@@ -158,6 +158,7 @@ namespace Game.Tests
 			using (var w = Registered("DebugMode"))
 			{
 				User me = w.Server.State.Users[0];
+				w.Server.LoginBonus.Clear();
 				Assert.NotEqual("", me.DailyDay);
 				w.Tap(D + "LoginBonus", 2f);
 				Assert.Equal("", me.DailyDay);

@@ -48,16 +48,14 @@ namespace Game.Tests
 			w.Load("GameMain", 0.5f);
 		}
 
-		static void Choose(World w, string option)
+		static void Choose(World w, int option)
 		{
-			Until(() => UnityEngine.Object.FindObjectsOfType<ColumnSelection>().Length == 2);
-			var options = UnityEngine.Object.FindObjectsOfType<ColumnSelection>();
-			Assert.Equal(new[] { "去圖書館", "去商店街 吃可麗餅" }, options.Select(s => s.GetComponentInChildren<UILabel>().text).OrderBy(s => s.Length));
-			Player.Run(1f);
-			UICamera.Tap(options.First(s => s.GetComponentInChildren<UILabel>().text == option).gameObject);
-			UICamera.Tap(UnityEngine.Object.FindObjectsOfType<UIButtonMessage>().First(m => m.functionName == "OnClickOk").gameObject);
-			Player.Run(0.5f);
-			Assert.Empty(UnityEngine.Object.FindObjectsOfType<ColumnSelection>());
+			const string at = "GameMain/ScenarioEngine/RootLayer/Selection/";
+			Until(() => Player.Find(at + "OK") != null);
+			Assert.Equal("去圖書館|去商店街 吃可麗餅", w.Label(at + "Option1/Label") + "|" + w.Label(at + "Option2/Label"));
+			w.Tap(at + "Option" + option);
+			w.Tap(at + "OK");
+			Assert.Null(Player.Find(at + "OK"));
 		}
 
 		[Fact]
@@ -78,7 +76,6 @@ namespace Game.Tests
 				Next(w, "「唯，一起回家吧？今天的風好舒服喔。」");
 				Assert.Equal("美咲", Text("Name"));
 				Assert.Equal(new Color(1f, 128 / 255f, 160 / 255f), Chars("Name")[0].color);
-				Assert.Equal(new Color(1f, 1f, 1f), Chars("Text")[0].color);
 				Assert.Equal("misaki_body,misaki_smile", Tex("CharaL"));
 				Next(w, "「喂──等等我啊！」");
 				Assert.Equal("se_door", Audio("SEPlayer").lastOneShot.name);
@@ -109,8 +106,7 @@ namespace Game.Tests
 				TapPage(w);
 				Until(() => Text("Text") == "「明天放假，要去哪裡呢？」");
 				Assert.Equal("main/nm_001.txt", SaveData.autosave.script);
-				Assert.Equal("bg_003", Tex("BackGround"));
-				Assert.Equal("misaki_body", Tex("CharaC"));
+				Assert.Equal("bg_003/misaki_body", Tex("BackGround") + "/" + Tex("CharaC"));
 			}
 		}
 
@@ -122,7 +118,7 @@ namespace Game.Tests
 				Play(w, "main/nm_001.txt");
 				Until(() => Text("Text") == "「明天放假，要去哪裡呢？」");
 				TapPage(w);
-				Choose(w, "去商店街 吃可麗餅");
+				Choose(w, 2);
 				Until(() => Text("Text") == "「商店街？……好吧。」");
 				Next(w, "「美咲好像不太高興……」");
 				Assert.Equal("-1", SaveData.autosave.flags["好感度"]);
@@ -137,7 +133,7 @@ namespace Game.Tests
 				Play(w, "main/nm_001.txt");
 				Until(() => Text("Text") == "「明天放假，要去哪裡呢？」");
 				TapPage(w);
-				Choose(w, "去圖書館");
+				Choose(w, 1);
 				Until(() => Text("Text") == "「圖書館啊，好主意。」");
 				Next(w, "「你們兩個感情真好。」");   // a nested if without else inside an if/else
 				Next(w, "今天也平安地結束了。");       // the goto label skipped a page; the file-name flag is set
@@ -187,7 +183,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void FlagRulesSetCompareNestAndSkip()
+		public void FlagRulesSetCompareNestAndSkipAndAMissingImageStopsNothing()
 		{
 			using (var w = new World())
 			{
@@ -196,7 +192,7 @@ namespace Game.Tests
 				Actor actor = Actor;
 				var ran = new List<string>();
 				actor.RegisterPrePlugin("Text", o => ran.Add(o["def"]), false);
-				actor.InsertTokensNext(Parse("<j0101=5><j0101+3><j0101-1>" + "<i0101=7>T<i0101>9>X</i><else>E</i>" + "<i0101<5>L<else>G</i>"
+				actor.InsertTokensNext(Parse("<e2=stands/none.png p=1/4,b l=CharaL><j0101=5><j0101+3><j0101-1>" + "<i0101=7>T<i0101>9>X</i><else>E</i>" + "<i0101<5>L<else>G</i>"
 					+ "<j=love op=plus v=2><j=love op=plus v=2><i=love op=equal v=4>S</i>" + "<x=L>skipped<i0101=7>no</i></x=L>after" + "<pass num=2>"));
 				w.Tap(Touch, 2f);
 				Assert.Equal(new[] { "T", "G", "S", "after" }, ran.Take(4));

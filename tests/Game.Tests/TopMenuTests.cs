@@ -80,8 +80,6 @@ namespace Game.Tests
 		{
 			using (var w = Enter())
 			{
-				foreach (int n in new[] { 1, 10, 2, 30, 3, 100 })	// the reel's table in the LoginBonus prefab
-					w.Server.LoginBonus.Add(new PresentCode { ItemId = n < 10 ? "100" : "101", Quantity = n });
 				Me(w).DailyDay = "";
 				w.Load("TopMenu", 5f);
 				int bonus = Data.systemSaveData.LoginBounus;
@@ -105,6 +103,7 @@ namespace Game.Tests
 		{
 			using (var w = Enter())
 			{
+				w.Server.LoginBonus.Clear();
 				Me(w).DailyDay = "";
 				w.Load("TopMenu", 5f);
 				Assert.False(Shown(P + "LoginBonus(Clone)"));

@@ -21,11 +21,13 @@ public class Selection : Plugin {
 		List<string> texts = TakeTexts(option);
 		Setting.Selection setting = Setting.selection.Find(s => s.name == Setting.DEFAULT_KEY);
 		Layer parent = LayerManager.CreateFrontLayer();
+		parent.name = "Selection";	// 選択肢の場所を名前で指せるように（登録名はそのまま）
 		actor.StopAnalyze();
 
 		for (int i = 0; i < texts.Count; i++) {
 			int index = i;
 			var item = Utility.InstantiatePrefabFromResource<global::ScenarioEngine.Selection>(setting.prefabName, parent.gameObject);
+			item.name = "Option" + (i + 1);
 			int column = setting.numOfColumn > 0 ? setting.numOfColumn : Math.Max(1, (int)(Setting.width / Math.Max(1f, item.width + item.padding.x)));
 			item.x += (i % column) * (item.width + item.padding.x);
 			item.y -= (i / column) * (item.height + item.padding.y);

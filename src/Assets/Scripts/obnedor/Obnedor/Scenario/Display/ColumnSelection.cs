@@ -175,6 +175,7 @@ namespace Obnedor
 			ResourceManager.LoadTextureQueue( textureOkName, (Texture t)=>
 		    {
 				UITexture ok = NGUITools.AddWidget<UITexture>( parent.gameObject );
+				ok.name = "OK";
 				ok.mainTexture = t;
 				ok.depth       = - (int)parent.z;
 				ok.MakePixelPerfect();
