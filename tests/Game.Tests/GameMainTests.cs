@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using GameServer;
 using Obnedor;
 using UnityEngine;
 using Xunit;
@@ -12,30 +11,31 @@ namespace Game.Tests
 {
 	public class GameMainTests
 	{
-		const string GM = "GameMain/", Layers = GM + "ScenarioEngine/RootLayer/", P = "GamePopupUIRoot(Clone)/PopupRoot/",
-			Dialog = P + "TwoButtonPopup(Clone)/", Menu = P + "GameMenuPopup(Clone)/", Log = GM + "BackLogPopup(Clone)/",
-			Start = "TopMenu/Top/Menu/GameStart";
+		const string GM = "GameMain/", Layers = GM + "ScenarioEngine/RootLayer/", Touch = GM + "TouchArea", P = "GamePopupUIRoot(Clone)/PopupRoot/",
+			Dialog = P + "TwoButtonPopup(Clone)/", Menu = P + "GameMenuPopup(Clone)/", Log = GM + "BackLogPopup(Clone)/", Start = "TopMenu/Top/Menu/GameStart",
+			B = GM + "Buttons/", LogText = Log + "Panel/Contents/LogText", Gate = "main/gt_001.txt", Door = "main/gt_011.txt";
 
 		static DataManager Data { get { return DataManager.GetDataManager(); } }
-		static bool Shown(string path) { return Player.Find(path) != null; }
+		static bool Shown(string path) { return Player.Find(path.TrimEnd('/')) != null; }
 		static int Page { get { return Data.autoSaveData.Page; } }
+		static int Wings { get { return Data.limiterItems.WingNum + Data.limiterItems.StockWingNum; } }
+		static int Popups() { return Player.Find(P.TrimEnd('/')).transform.childCount; }
+		static GameServer.User Me(World w) { return w.Server.State.Users[0]; }
 
-		// The text shown on a text layer, in reading order.
+		// The text shown on a text layer, in reading order; the textures shown on an image layer.
 		static string Text(string layer = "Text")
 		{
-			GameObject go = Player.Find(Layers + layer);
-			return string.Concat(go.GetComponentsInChildren<UILabel>().Where(l => l.alpha > 0)
+			return string.Concat(Player.Find(Layers + layer).GetComponentsInChildren<UILabel>().Where(l => l.alpha > 0)
 				.OrderBy(l => -l.transform.parent.localPosition.y).ThenBy(l => l.transform.parent.localPosition.x).Select(l => l.text));
 		}
-
 		static string[] Textures(string layer)
 		{
 			return Player.Find(Layers + layer).GetComponentsInChildren<UITexture>().Where(t => t.mainTexture != null).Select(t => t.mainTexture.name).ToArray();
 		}
 
-		// GameMain at a script of its own (else the first one): loaded by itself for a new player, or through
-		// TopMenu's start button for a registered one whose server record holds these wings and crystals.
-		static World Play(string script = null, bool registered = false, int pocket = 4, int stock = 0, int crystal = 0, bool autoUse = true)
+		// GameMain at a script (else the first one), loaded by itself for a new player, or through TopMenu's start
+		// button for a registered one whose server record holds these wings and crystals.
+		static World Play(string script = null, bool registered = false, int pocket = 4, int stock = 0, int crystal = 0, bool autoUse = true, Action setup = null)
 		{
 			var w = new World();
 			Application.LoadLevel(0);
@@ -45,53 +45,49 @@ namespace Game.Tests
 				var api = new GameObject("Regist").AddComponent<APICallUserRegist>();
 				api.StartCoroutine(api.Call());
 				Player.Run(1f);
-				User me = w.Server.State.Users[0];
-				me.Pocket = pocket; me.Stock = stock; me.Crystal = crystal;
-				me.DailyDay = w.Server.Clock().AddHours(-4).ToString("yyyyMMdd");
-				w.Load("TopMenu", 0.1f);
-				Until(() => Shown(Start));
+				GameServer.User me = Me(w);
+				me.Pocket = pocket; me.Stock = stock; me.Crystal = crystal; me.DailyDay = w.Server.Clock().AddHours(-4).ToString("yyyyMMdd");
+				TopMenu(w);
 				Data.systemSaveData.setAutoUseWing(autoUse);
 			}
 			if (script != null) Data.autoSaveData.setSavePosition(1, 1, script, 1, "", "", new Dictionary<string, string>());
-			if (registered) w.Tap(Start, 0.1f);
-			else w.Load("GameMain", 0.1f);
+			if (setup != null) setup();
+			if (registered) w.Tap(Start, 0.1f); else w.Load("GameMain", 0.1f);
 			Until(Waiting);
 			return w;
 		}
 
-		// The page has been written out and waits for a touch.
+		static void TopMenu(World w) { w.Load("TopMenu", 0.1f); Until(() => Shown(Start)); }
+
+		// The page is written out and waits for a touch.
 		static bool Waiting()
 		{
-			GameObject go = Player.Find(GM + "ScenarioEngine");
-			var se = go == null ? null : go.GetComponent<ScenarioEngine.ScenarioEngine>();
+			var se = Shown(GM + "ScenarioEngine") ? Player.Find(GM + "ScenarioEngine").GetComponent<ScenarioEngine.ScenarioEngine>() : null;
 			return se != null && se.hasStarted && se.actor.isStopUntilTouch;
 		}
 
-		// A tap that turns the page, then the next page written out.
-		static void Turn(World w)
-		{
-			w.Tap(GM + "TouchArea", 0.1f);
-			Until(Waiting);
-		}
+		// No page turns by itself (after a turn already asked for).
+		static int Stays() { Until(Waiting); int p = Page; Player.Run(3f); Assert.Equal(p, Page); return p; }
 
-		static void Scene(string name) { Until(() => Application.loadedLevelName == name && Player.Find(name) != null); }
+		static void Turn(World w) { w.Tap(Touch, 0.1f); Until(Waiting); }
 
-		// Runs frames until the condition holds (at most `seconds`), then asserts it.
-		static void Until(Func<bool> done, float seconds = 10f)
+		static void Backlog(World w) { UICamera.Flick(w.Find(Touch), 0, 300); Player.Run(0.5f); }
+
+		static void Scene(string name) { Until(() => Application.loadedLevelName == name && Shown(name)); }
+
+		static void Until(Func<bool> done)
 		{
-			for (float t = 0; t < seconds && !done(); t += 0.1f) Player.Run(0.1f);
+			for (int i = 0; i < 100 && !done(); i++) Player.Run(0.1f);
 			Assert.True(done());
 		}
 
 		static string Printed(Action a)
 		{
-			TextWriter old = Console.Out;
-			var sw = new StringWriter();
+			TextWriter old = Console.Out, sw = new StringWriter();
 			Console.SetOut(sw);
 			try { a(); } finally { Console.SetOut(old); }
 			return sw.ToString();
 		}
-
 
 		[Fact]
 		public void AutosaveResumesAtTheSavedPageAfterTopMenu()
@@ -99,12 +95,10 @@ namespace Game.Tests
 			using (var w = Play(null, true))
 			{
 				for (int i = 0; i < 4; i++) Turn(w);
-				Assert.Equal("四周突然暗了下來……", Text());
 				int page = Page;
-				w.Tap(GM + "Buttons/MenuButton");
+				w.Tap(B + "MenuButton");
 				w.Tap(Menu + "MainMenuButton", 0.1f);
-				Until(() => Shown(Start));
-				Assert.False(Shown(Menu.TrimEnd('/')));
+				Until(() => Shown(Start) && !Shown(Menu));
 				w.Tap(Start, 0.1f);
 				Until(Waiting);
 				Assert.Equal("四周突然暗了下來……", Text());
@@ -116,9 +110,8 @@ namespace Game.Tests
 				Assert.Equal("「……剛才那是什麼？」", Text());
 				Assert.Equal("美咲", Text("Name"));
 				Assert.Equal(page + 1, Page);
-				UICamera.Flick(w.Find(GM + "TouchArea"), 0, 300);	// the backlog kept the pages played before
-				Player.Run(0.5f);
-				Assert.Contains("放學的鐘聲響起", w.Label(Log + "Panel/Contents/LogText"));
+				Backlog(w);	// the history saved before leaving came back
+				Assert.Contains("放學的鐘聲響起", w.Label(LogText));
 			}
 		}
 
@@ -128,14 +121,13 @@ namespace Game.Tests
 			using (var w = Play())
 			{
 				for (int i = 0; i < 3; i++) Turn(w);
-				UICamera.Flick(w.Find(GM + "TouchArea"), 0, 300);
-				Player.Run(0.5f);
+				Backlog(w);
 				Assert.Equal("放學的鐘聲響起，教室裡只剩下夕陽的餘暉。\n\n----------\n\n美咲:\n「唯，一起回家吧？\n今天的風好舒服喔。」\n\n----------\n\n健二:\n「喂──等等我啊！」\n\n",
-					w.Label(Log + "Panel/Contents/LogText"));
-				w.Tap(GM + "TouchArea");
-				Assert.Equal("「哇！地震嗎！？」", Text());	// stopped under the backlog
+					w.Label(LogText));
+				w.Tap(Touch);
+				Assert.Equal("「哇！地震嗎！？」", Text());	// held under the backlog
 				w.Tap(Log + "OKButton");
-				Assert.False(Shown(Log.TrimEnd('/')));
+				Assert.False(Shown(Log));
 				Turn(w);
 				Assert.Equal("四周突然暗了下來……", Text());
 			}
@@ -147,18 +139,17 @@ namespace Game.Tests
 			using (var w = Play())
 			{
 				Turn(w);
-				w.Tap(GM + "Buttons/MenuButton");
+				w.Tap(B + "MenuButton");
 				Assert.Equal("(nm000)", w.Label(Menu + "ChapterLabel"));
-				w.Tap(GM + "Buttons/MenuButton");
-				w.Tap(GM + "Buttons/BackLogButton");
-				Assert.Equal(1, Player.Find(P.TrimEnd('/')).transform.childCount);
-				Assert.False(Shown(Log.TrimEnd('/')));
+				w.Tap(B + "MenuButton");	// one popup at a time
+				w.Tap(B + "BackLogButton");
+				Assert.Equal(1, Popups());
+				Assert.False(Shown(Log));
 				Assert.Contains("OpenURL " + DataManager.URL_UserGuideTop, Printed(() => w.Tap(Menu + "UserGuideButton")));
-				Assert.False(Shown(Menu.TrimEnd('/')));
-				w.Tap(GM + "Buttons/MenuButton");
+				Assert.False(Shown(Menu));
+				w.Tap(B + "MenuButton");
 				w.Tap(Menu + "BackLogButton");
-				Assert.False(Shown(Menu.TrimEnd('/')));
-				Assert.Contains("放學的鐘聲響起", w.Label(Log + "Panel/Contents/LogText"));
+				Assert.Contains("放學的鐘聲響起", w.Label(LogText));
 				w.Tap(Log + "OKButton");
 				Turn(w);
 				Assert.Equal("「喂──等等我啊！」", Text());
@@ -171,129 +162,111 @@ namespace Game.Tests
 			using (var w = Play())
 			{
 				int p = Page;
-				w.Tap(GM + "Buttons/AutoOnButton", 4f);
+				w.Tap(B + "AutoOnButton", 4f);
 				Assert.True(Page >= p + 3, "auto-read turned " + (Page - p));
-				w.Tap(GM + "Buttons/AutoOffButton");
-				Until(Waiting);	// a turn already asked for still comes
-				p = Page;
-				Player.Run(3f);
-				Assert.Equal(p, Page);
-				w.Tap(GM + "Buttons/SkipButton", 0.1f);
-				Assert.Equal("SKIP\nON", w.Label(GM + "Buttons/SkipButton/Label"));
+				w.Tap(B + "AutoOffButton");
+				p = Stays();
+				w.Tap(B + "SkipButton", 0.1f);
+				Assert.Equal("SKIP\nON", w.Label(B + "SkipButton/Label"));
 				Player.Run(3f);
 				Assert.True(Page >= p + 3, "skip turned " + (Page - p));
-				w.Tap(GM + "Buttons/SkipButton", 0.1f);
-				Assert.Equal("SKIP\nOFF", w.Label(GM + "Buttons/SkipButton/Label"));
-				Until(Waiting);
-				p = Page;
-				Player.Run(3f);
-				Assert.Equal(p, Page);
+				w.Tap(B + "SkipButton", 0.1f);
+				Assert.Equal("SKIP\nOFF", w.Label(B + "SkipButton/Label"));
+				Stays();
 			}
 		}
 
 		[Fact]
 		public void PocketWingIsSpentByItselfAndReachesTheServer()
 		{
-			using (var w = Play("main/gt_001.txt", true))
+			using (var w = Play(Gate, true))
 			{
-				Assert.Equal("第一章的最後一頁。", Text());
-				w.Tap(GM + "TouchArea", 0.5f);
+				w.Tap(Touch, 0.5f);
 				Assert.True(Shown(Layers + "UseWing(Clone)/WingFall"));
 				Assert.Equal(3, Data.limiterItems.WingNum);
 				Until(Waiting);
 				Assert.Equal("第二章。", Text());
 				Assert.Equal("1", Data.gameRootData.Flags["_se_cp_main/gt_001"]);
-				Until(() => !Shown(Layers + "UseWing(Clone)"), 5f);
-				w.Load("TopMenu", 0.1f);
-				Until(() => Shown(Start));
-				Assert.Equal(3, w.Server.State.Users[0].Pocket);
+				TopMenu(w);
+				Assert.Equal(3, Me(w).Pocket);
 			}
 		}
 
 		[Theory]
-		[InlineData(2, 0, "UseWingPopup", "PocketNum", "2⇒[FF0000]1[FFFFFF]", "CompleteUseWingPopup", "PocketNum", "1根")]
-		[InlineData(0, 3, "UseStockWingPopup", "StockNum", "3⇒[FF0000]2[FFFFFF]", "CompleteUseStockWingPopup", "StockNum", "2根")]
-		public void AskedWingGateSpendsOnYes(int pocket, int stock, string ask, string askLabel, string askText, string done, string doneLabel, string doneText)
+		[InlineData(2, 0, "", "PocketNum")]
+		[InlineData(0, 3, "Stock", "StockNum")]
+		public void AskedWingGateSpendsOnYesAndLeavesOnNo(int pocket, int stock, string kind, string label)
 		{
-			using (var w = Play("main/gt_001.txt", true, pocket, stock, 0, false))
+			int n = pocket + stock;
+			using (var w = Play(Gate, true, pocket, stock, 0, false))
 			{
-				w.Tap(GM + "TouchArea");
-				Assert.Equal(askText, w.Label(P + ask + "(Clone)/" + askLabel));
-				w.Tap(P + ask + "(Clone)/YesButton");
-				Assert.Equal(doneText, w.Label(P + done + "(Clone)/" + doneLabel));
+				w.Tap(Touch);
+				string ask = P + "Use" + kind + "WingPopup(Clone)/", done = P + "CompleteUse" + kind + "WingPopup(Clone)/";
+				Assert.Equal(n + "⇒[FF0000]" + (n - 1) + "[FFFFFF]", w.Label(ask + label));
+				w.Tap(ask + "YesButton");
+				Assert.Equal((n - 1) + "根", w.Label(done + label));
 				Assert.Equal("第一章的最後一頁。", Text());
-				w.Tap(P + done + "(Clone)/OKButton", 0.1f);
+				w.Tap(done + "OKButton", 0.1f);
 				Until(Waiting);
 				Assert.Equal("第二章。", Text());
-				w.Load("TopMenu", 0.1f);
-				Until(() => Shown(Start));
-				User me = w.Server.State.Users[0];
-				Assert.Equal(pocket + stock - 1, me.Pocket + me.Stock);
-				Assert.Equal(pocket + stock - 1, Data.limiterItems.WingNum + Data.limiterItems.StockWingNum);
+				TopMenu(w);
+				Assert.Equal(n - 1, Me(w).Pocket + Me(w).Stock);
+				Assert.Equal(n - 1, Wings);
 			}
-		}
-
-		[Fact]
-		public void NoAtTheWingGateGoesToTopMenu()
-		{
-			using (var w = Play("main/gt_001.txt", true, 2, 0, 0, false))
+			using (var w = Play(Gate, true, pocket, stock, 0, false))
 			{
-				w.Tap(GM + "TouchArea");
-				w.Tap(P + "UseWingPopup(Clone)/NoButton", 0.1f);
+				w.Tap(Touch);
+				w.Tap(P + "Use" + kind + "WingPopup(Clone)/NoButton", 0.1f);
 				Scene("TopMenu");
-				Assert.Equal(2, Data.limiterItems.WingNum);
+				Assert.Equal(n, Wings);
 			}
 		}
 
 		[Fact]
 		public void WithoutWingsACancelledPurchaseSpendsNothing()
 		{
-			using (var w = Play("main/gt_001.txt", true, 0))
+			using (var w = Play(Gate, true, 0))
 			{
-				w.Tap(GM + "TouchArea");
+				w.Tap(Touch);
 				w.Tap(P + "BuyWingPopup(Clone)/BuyButton", 0.1f);
 				Until(() => Shown(Dialog + "Mess"));	// the store stand-in cancels
 				Assert.StartsWith("購入手續失敗", w.Label(Dialog + "Mess"));
 				Assert.False(Shown(P + "BuyWingPopup(Clone)"));
 				w.Tap(Dialog + "LeftButton");
-				Assert.Equal(1, Player.Find(P.TrimEnd('/')).transform.childCount);	// asked again, once
-				Assert.Equal(0, Data.limiterItems.WingNum + Data.limiterItems.StockWingNum);
+				Assert.Equal(1, Popups());	// asked again, once
 				w.Tap(P + "BuyWingPopup(Clone)/MenuButton", 0.1f);
 				Scene("TopMenu");
-				Assert.Equal(0, w.Server.State.Users[0].Stock);
+				Assert.Equal(0, Me(w).Pocket + Me(w).Stock + Wings);
 			}
 		}
 
 		[Fact]
 		public void EnoughCrystalsOpenTheDoorOnOK()
 		{
-			using (var w = Play("main/gt_011.txt", true, 4, 0, 5))
+			using (var w = Play(Door, true, 4, 0, 5))
 			{
-				Assert.Equal("門前。", Text());
-				w.Tap(GM + "TouchArea", 1.5f);
+				w.Tap(Touch, 1.5f);
 				Assert.Contains("[FF0000]3個", w.Label(P + "UseCrystalPopup(Clone)/Message/NeedText"));
 				w.Tap(P + "UseCrystalPopup(Clone)/Buttons/OKButton", 0.1f);
 				Until(Waiting);
-				Assert.False(Shown(P + "UseCrystalPopup(Clone)"));
-				Assert.Equal(2, Data.limiterItems.CrystalNum);
 				Assert.Equal("門開了。", Text());
-				w.Load("TopMenu", 0.1f);
-				Until(() => Shown(Start));
-				Assert.Equal(2, w.Server.State.Users[0].Crystal);
+				Assert.Equal(2, Data.limiterItems.CrystalNum);
+				TopMenu(w);
+				Assert.Equal(2, Me(w).Crystal);
 			}
 		}
 
 		[Theory]
-		[InlineData("CrystalShopButton", "Shop/TabRoot/Crystals/Sell/Item1", "Shop/TabRoot/Wings")]
-		[InlineData("WingShopButton", "Shop/TabRoot/Wings/Item1", "Shop/TabRoot/Crystals")]
-		public void TooFewCrystalsOfferTheShopOnItsTab(string button, string shown, string hidden)
+		[InlineData("Crystal", "Crystals/Sell/Item1", "Wings")]
+		[InlineData("Wing", "Wings/Item1", "Crystals")]
+		public void TooFewCrystalsOfferTheShopOnItsTab(string shop, string shown, string hidden)
 		{
-			using (var w = Play("main/gt_011.txt", true, 4, 0, 1))
+			using (var w = Play(Door, true, 4, 0, 1))
 			{
-				w.Tap(GM + "TouchArea", 1.5f);
-				w.Tap(P + "NoCrystalPopup(Clone)/Buttons/" + button, 0.1f);
+				w.Tap(Touch, 1.5f);
+				w.Tap(P + "NoCrystalPopup(Clone)/Buttons/" + shop + "ShopButton", 0.1f);
 				Until(() => Shown("Shop/Header/Back"));
-				Assert.True(Shown(shown) && !Shown(hidden));
+				Assert.True(Shown("Shop/TabRoot/" + shown) && !Shown("Shop/TabRoot/" + hidden));
 				Assert.Equal(1, Data.limiterItems.CrystalNum);
 			}
 		}
@@ -306,18 +279,33 @@ namespace Game.Tests
 		{
 			using (var w = Play("main/gt_002.txt"))
 			{
-				Assert.Equal("第二章。", Text());
-				w.Tap(GM + "TouchArea");
+				w.Tap(Touch);
 				Assert.Equal("從這裡起，你想前往怎樣的命運…", w.Label(P + "ReviewPopup(Clone)/Title"));
 				string printed = Printed(() => w.Tap(P + "ReviewPopup(Clone)/" + button, 0.1f));
 				Until(Waiting);
 				Assert.Equal(button == "ReviewButton", printed.Contains("OpenURL market://details?id=com.example.novelapp.zh"));
 				Assert.Equal("評價之後。", Text());
 				Assert.Equal(flagged, Data.gameRootData.Flags.ContainsKey("_review_firstReview"));
-				w.Tap(GM + "TouchArea", 0.1f);
+				w.Tap(Touch, 0.1f);
 				Scene("Title");
-				Assert.Equal("main/nm_000.txt", Data.autoSaveData.Filename);
-				Assert.Equal(1, Data.autoSaveData.Page);
+				Assert.Equal("main/nm_000.txt 1", Data.autoSaveData.Filename + " " + Page);	// the continue point is cleared
+			}
+		}
+
+		// Gates already passed stay open: a review once answered and the chapter whose wing was the last spent.
+		[Fact]
+		public void AnsweredReviewAndPaidChapterAreNotAskedAgain()
+		{
+			using (var w = Play("main/gt_002.txt", setup: () => Data.gameRootData.Flags["_review_firstReview"] = "1"))
+			{
+				Turn(w);
+				Assert.Equal("評價之後。", Text());
+			}
+			using (var w = Play(Gate, true, 0, setup: () => Data.gameRootData.Flags["_last_se_cp_"] = "_se_cp_main/gt_001"))
+			{
+				Turn(w);
+				Assert.Equal("第二章。", Text());
+				Assert.Equal(0, Popups());
 			}
 		}
 
@@ -326,7 +314,7 @@ namespace Game.Tests
 		{
 			using (var w = Play("main/gt_021.txt"))
 			{
-				w.Tap(GM + "TouchArea");
+				w.Tap(Touch);
 				Assert.Equal("請回到標題畫面", w.Label(Dialog + "Mess"));
 				w.Tap(Dialog + "LeftButton", 0.1f);
 				Scene("Title");

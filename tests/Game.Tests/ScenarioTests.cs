@@ -159,16 +159,15 @@ namespace Game.Tests
 			using (var w = new World())
 			{
 				w.Load("GameMain", 0.5f);
-				var t = Parse("// a comment\n</*>a block\ncomment<*/><キャラ左=美咲_笑顔+汗>\n美咲「你好@#唯#」 // note\n<改ページ>\n<音楽=日常>\n<効果音=消し>\n<unknown=1>\n<b txt=\"a b \\\"c\\\"\" k='d e' f>\n== section\n");
-				Assert.Equal("SetImageList SetImage SetName PageClear AutoSave Text LineBreak Text TouchController SetName SetImage PageClear AutoSave BGM SE Selection", Names(t));
+				var t = Parse("// a comment\n</*>a block\ncomment<*/><キャラ左=美咲_笑顔+汗>\n美咲「你好@#唯#」 // note\n旁白\n<改ページ>\n<音楽=日常>\n<効果音=消し>\n<unknown=1>\n<b txt=\"a b \\\"c\\\"\" k='d e' f>\n== section\n");
+				Assert.Equal("SetImageList PageClear AutoSave SetImage SetName Text LineBreak Text TouchController PageClear AutoSave SetName SetImage Text TouchController PageClear AutoSave BGM SE Selection", Names(t));
 				Assert.Equal("stands/misaki_body.png,stands/misaki_smile.png,stands/misaki_sweat.png", t[0].option["def"]);
-				Assert.Equal("1/4,b", t[0].option["p"]);
-				Assert.Equal("CharaL", t[0].option["l"]);
-				Assert.Equal("NameBack", t[1].option["l"]);
-				Assert.Equal(new[] { "美咲", "c", "255,128,160" }, new[] { t[2].option["def"], t[2].option["a"], t[2].option["c"] });
-				Assert.Equal("「你好|唯」", t[5].option["def"] + "|" + t[7].option["def"]);
-				Assert.Equal("/se", t[14].option["sourceCommand"]);
-				Assert.Equal(new[] { "a b \"c\"", "d e", "" }, new[] { t[15].option["txt"], t[15].option["k"], t[15].option["f"] });
+				Assert.Equal("1/4,b CharaL NameBack", t[0].option["p"] + " " + t[0].option["l"] + " " + t[3].option["l"]);
+				Assert.Equal(new[] { "美咲", "c", "255,128,160" }, new[] { t[4].option["def"], t[4].option["a"], t[4].option["c"] });
+				Assert.Equal("「你好|唯」|旁白", t[5].option["def"] + "|" + t[7].option["def"] + "|" + t[13].option["def"]);
+				Assert.Equal("/ex", t[12].option["sourceCommand"]);   // the name goes at the next page
+				Assert.Equal("/se", t[18].option["sourceCommand"]);
+				Assert.Equal(new[] { "a b \"c\"", "d e", "" }, new[] { t[19].option["txt"], t[19].option["k"], t[19].option["f"] });
 
 				t = Parse("<背景=教室,黒>\n<選択肢>\n左\n右\n<選択肢終>\n<チェック=1>\n<メールフラグ=12>\n<スチルフラグ=3>\n<j0101+3><i0101>5>\n<終了>");
 				Assert.Equal("SetImage FadeOut SetImage FadeIn SetImage SetImage Selection Selection Selection FlagChecker FlagController FlagController FlagController FlagChecker", Names(t));

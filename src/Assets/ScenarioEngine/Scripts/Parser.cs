@@ -234,7 +234,8 @@ namespace ScenarioEngine {
                         }
                         lines[s] +="<cr>" + text0;
                     } else {
-                        lines[s] = "<p>" + text0 + "<cr>";
+                        // 名前は次の<p>の後で消す（履歴は<p>の時点の名前と文を組にする）
+                        lines[s] = "<p><na=\"\"></ex=0 l=\"NameBack\">" + text0 + "<cr>";
                     }
                     // 名前背景を追加
                     if ( text1 != string.Empty )
@@ -243,7 +244,8 @@ namespace ScenarioEngine {
                         if (oreNameColorList.ContainsKey(text1) ) {
                             text0 = " " + oreNameColorList[text1];
                         }
-                        lines[s] = "<ex=\"\" op=0 l=\"NameBack\"><na=\"" + text1 + "\" a=c"+text0+">" + lines[s] + "<na=\"\"></ex=0 l=\"NameBack\">" ;
+                        text0 = "<ex=\"\" op=0 l=\"NameBack\"><na=\"" + text1 + "\" a=c"+text0+">";
+                        lines[s] = isCenter ? text0 + lines[s] + "<na=\"\"></ex=0 l=\"NameBack\">" : lines[s].Replace("<p><na=\"\"></ex=0 l=\"NameBack\">", "<p>" + text0);
                     }
 					continue;			
                 }
