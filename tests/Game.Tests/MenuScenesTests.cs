@@ -36,17 +36,6 @@ namespace Game.Tests
 			Player.Run(1f);
 		}
 
-		// Runs until the scene is loaded, or asked for when its file is someone else's and not there yet.
-		static void Reaches(string scene)
-		{
-			TextWriter old = Console.Out;
-			var log = new StringWriter();
-			Console.SetOut(log);
-			try { for (int i = 0; i < 300 && Application.loadedLevelName != scene && !log.ToString().Contains("Level '" + scene + "'"); i++) Player.Frame(); }
-			finally { Console.SetOut(old); }
-			Assert.True(Application.loadedLevelName == scene || log.ToString().Contains("Level '" + scene + "'"), "did not go to " + scene);
-		}
-
 		[Fact]
 		public void ChapterJumpSpendsCrystalsOnAnOpenedChapterAndJumps()
 		{
@@ -64,7 +53,7 @@ namespace Game.Tests
 				Assert.Contains(dm.itemConsumeData, q => q.type == ItemConsumeQueue.QueueType.use_crystal_jump);
 				Assert.Equal("main/nm_001.txt", dm.autoSaveData.Filename);
 				Assert.Null(dm.historyData.Load());
-				Reaches("GameMain");
+				World.Reaches("GameMain");
 			}
 		}
 
@@ -87,7 +76,7 @@ namespace Game.Tests
 				Assert.Equal(100, dm.limiterItems.CrystalNum);
 				Assert.Equal("main/nm_000.txt", dm.autoSaveData.Filename);
 				Assert.Equal("GameMain", dm.nextSceneParam["SceneFrom"]);
-				Reaches("DataDL");
+				World.Reaches("DataDL");
 			}
 		}
 
@@ -114,7 +103,7 @@ namespace Game.Tests
 				w.Tap(L1 + "Chapter0");
 				Popup("章節移動", "RightButton");
 				w.Tap("ChapterJump/MoveRoot/Header/Back");
-				Reaches("TopMenu");
+				World.Reaches("TopMenu");
 			}
 		}
 
@@ -168,7 +157,7 @@ namespace Game.Tests
 				Assert.Equal("一條 唯", w.Label("Illustration/MoveRoot/CommonStill/UserName"));
 				w.Tap("Illustration/MoveRoot/Header/Back");
 				w.Tap("Illustration/MoveRoot/Header/Back");
-				Reaches("TopMenu");
+				World.Reaches("TopMenu");
 			}
 		}
 
@@ -202,7 +191,7 @@ namespace Game.Tests
 				Assert.Equal("給小明的信", list.GetChild(0).Find("Title").GetComponent<UILabel>().text);
 				Assert.True(list.GetChild(0).Find("IconRead").gameObject.activeSelf);
 				w.Tap("MailBox/MoveRoot/Header/Back");
-				Reaches("TopMenu");
+				World.Reaches("TopMenu");
 				dm = Reload(w);
 				Assert.Equal(1, dm.gameRootData.mailData[0].id);
 				Assert.True(dm.gameRootData.mailData[0].read);

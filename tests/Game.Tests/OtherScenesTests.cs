@@ -25,17 +25,6 @@ namespace Game.Tests
 			return w;
 		}
 
-		// Runs frames until the scene is loaded (or, while another helper's scene file is missing, requested).
-		static void Reaches(string scene)
-		{
-			TextWriter old = Console.Out;
-			var log = new StringWriter();
-			Console.SetOut(log);
-			try { for (int i = 0; i < 300 && Application.loadedLevelName != scene && !log.ToString().Contains("Level '" + scene + "'"); i++) Player.Frame(); }
-			finally { Console.SetOut(old); }
-			Assert.True(Application.loadedLevelName == scene || log.ToString().Contains("Level '" + scene + "'"), "did not go to " + scene);
-		}
-
 		[Theory]
 		[InlineData("DebugMode", "Return", "Title")]
 		[InlineData("DebugMode", "ForceDataDL", "DataDL")]
@@ -47,7 +36,7 @@ namespace Game.Tests
 			{
 				w.Load(scene);
 				w.Tap(scene + "/" + button, 0f);
-				Reaches(target);
+				World.Reaches(target);
 			}
 		}
 
@@ -62,7 +51,7 @@ namespace Game.Tests
 				w.Tap(D + "OnChapterJump", 0f);
 				Assert.Equal("main/nm_005.txt", Data.autoSaveData.Filename);
 				Assert.Equal(1, Data.autoSaveData.Chapter);
-				Reaches("GameMain");
+				World.Reaches("GameMain");
 			}
 		}
 
@@ -164,7 +153,7 @@ namespace Game.Tests
 				Assert.Equal("", me.DailyDay);
 				Assert.Contains("已過了1日", w.Label(Dialog + "Mess"));
 				w.Tap(Dialog + "LeftButton", 0f);
-				Reaches("TopMenu");
+				World.Reaches("TopMenu");
 				Player.Run(5f);
 				Assert.Equal("今日的金羽毛補充了", w.Label(Dialog + "Mess"));
 			}
@@ -211,7 +200,7 @@ namespace Game.Tests
 				w.Tap("DataLoad/BackButton");
 				w.Tap("GameMainMenu/Continue");
 				w.Tap(Popup + "OKButton", 0f);
-				Reaches(scene);
+				World.Reaches(scene);
 				Assert.Equal(scene == "DataDL", Data.nextSceneParam.ContainsKey("SceneFrom"));
 			}
 		}
@@ -229,7 +218,7 @@ namespace Game.Tests
 				w.Tap("GameMainMenu/NewGame", 0f);
 				Assert.Equal("main/nm_000.txt", Data.autoSaveData.Filename);
 				Assert.Equal(1, Data.autoSaveData.Chapter);
-				Reaches(scene);
+				World.Reaches(scene);
 			}
 		}
 	}

@@ -47,6 +47,13 @@ namespace Game.Tests
 			return Find(path).GetComponent<UILabel>().text;
 		}
 
+		// Runs frames until the scene is loaded.
+		public static void Reaches(string scene)
+		{
+			for (int i = 0; i < 300 && Application.loadedLevelName != scene; i++) Player.Frame();
+			Assert.Equal(scene, Application.loadedLevelName);
+		}
+
 		public void Dispose()
 		{
 			Server.Stop();
