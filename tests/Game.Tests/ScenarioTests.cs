@@ -122,6 +122,7 @@ namespace Game.Tests
 				Until(() => Text("Text") == "「商店街？……好吧。」");
 				Next(w, "「美咲好像不太高興……」");
 				Assert.Equal("-1", SaveData.autosave.flags["好感度"]);
+				Assert.DoesNotContain(Obnedor.DataManager.GetDataManager().gameRootData.mailData, m => m != null && m.id == 999);	// the choice slot is no mail
 			}
 		}
 

@@ -305,7 +305,7 @@ namespace Obnedor
 			dataManager.gameRootData.Flags = new_system.flags;
 
 			SaveData.Autosave new_autosave	= SaveData.autosave;
-			for( int i=0; i<1000; i++ ){
+			for( int i=0; i<999; i++ ){
 				string flag_index_str = string.Format("{0:D3}",i);
 				if(new_autosave.flags.ContainsKey( flag_index_str )){
 					dataManager.gameRootData.insertMailDeta(i);
