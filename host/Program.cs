@@ -91,8 +91,12 @@ static class Program
 		if (input != null) s += " input=\"" + input.value + "\"";
 		UIWidget widget = go.GetComponent<UIWidget>();
 		if (widget != null && widget.alpha < 1f) s += " alpha=" + widget.alpha.ToString("0.##", CultureInfo.InvariantCulture);
+		Vector3 sc = go.transform.localScale;
+		if (sc.x != 1f || sc.y != 1f) s += string.Format(CultureInfo.InvariantCulture, " scale={0:0.##},{1:0.##}", sc.x, sc.y);
 		foreach (AudioSource audio in go.GetComponents<AudioSource>())
-			if (audio.isPlaying && audio.clip != null) s += " playing=" + audio.clip.name;
+			if (audio.lastOneShot != null) s += " played=" + audio.lastOneShot.name;	// the last sound played once (SE)
+		foreach (AudioSource audio in go.GetComponents<AudioSource>())
+			if (audio.isPlaying && audio.clip != null) s += " playing=" + audio.clip.name + (AudioListener.volume < 1f ? " (listener volume " + AudioListener.volume.ToString("0.##", CultureInfo.InvariantCulture) + ")" : "");
 		Console.WriteLine(s);
 		for (int i = 0; i < go.transform.childCount; i++) Show(go.transform.GetChild(i).gameObject, indent + "  ");
 	}

@@ -64,6 +64,7 @@ namespace UnityEngine
 		{
 			try
 			{
+				if (arg != null && m.GetParameters().Length == 1 && !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg)) m = FindMethod(target.GetType(), m.Name, false);	// the overload that takes no argument, as Unity picks
 				object r = m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null);
 				if (r is IEnumerator e && target is MonoBehaviour mb) return mb.StartCoroutine(e, m.Name);
 				return r;

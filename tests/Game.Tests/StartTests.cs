@@ -38,7 +38,6 @@ namespace Game.Tests
 				TwoButtonPopup popup = TwoButtonPopup.Create();
 				popup.SetTexts("錯誤", "發生嚴重錯誤。");
 				popup.SetButtonRight("OK", () => called = true);
-				popup.SetButtonLeft(null, null);
 				Player.Run(1f);
 				Assert.Equal("發生嚴重錯誤。", w.Label(Popup + "Mess"));
 				Assert.True(Player.Find(Popup + "LeftButton") == null);

@@ -227,7 +227,7 @@ namespace Game.Tests
 				w.Tap(Opt + "Wing");
 				w.Tap(P + "ChangeWingSettingPopup(Clone)/ManualButton");
 				Assert.True(Shown(P + "ChangeWingSettingPopup(Clone)/NoticeManual"));
-				w.Tap(P + "ChangeWingSettingPopup(Clone)/CloseButton");
+				Assert.DoesNotContain("[Exception]", Printed(() => w.Tap(P + "ChangeWingSettingPopup(Clone)/CloseButton")));	// UIWindow.Close() is the overload picked
 				w.Tap(Opt + "Name");
 				UICamera.Type(w.Find(P + "NameConfigPopup(Clone)/LastName"), "");
 				UICamera.Type(w.Find(P + "NameConfigPopup(Clone)/FirstName"), "ABCDEFGH");
