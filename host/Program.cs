@@ -2,6 +2,8 @@
 // and turns the commands read on standard input into touches through NGUI's UICamera.
 using System;
 using System.IO;
+using System.Collections.Generic;
+using System.Linq;
 using System.Globalization;
 using UnityEngine;
 
@@ -98,6 +100,10 @@ static class Program
 		foreach (AudioSource audio in go.GetComponents<AudioSource>())
 			if (audio.isPlaying && audio.clip != null) s += " playing=" + audio.clip.name + (AudioListener.volume < 1f ? " (listener volume " + AudioListener.volume.ToString("0.##", CultureInfo.InvariantCulture) + ")" : "");
 		Console.WriteLine(s);
-		for (int i = 0; i < go.transform.childCount; i++) Show(go.transform.GetChild(i).gameObject, indent + "  ");
+		// Siblings of one name (pooled text characters) are listed as they read: top to bottom, left to right.
+		var children = new List<Transform>();
+		for (int i = 0; i < go.transform.childCount; i++) children.Add(go.transform.GetChild(i));
+		foreach (Transform child in children.OrderBy(c => children.FindIndex(d => d.name == c.name)).ThenBy(c => -c.localPosition.y).ThenBy(c => c.localPosition.x))
+			Show(child.gameObject, indent + "  ");
 	}
 }
