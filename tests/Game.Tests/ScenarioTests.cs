@@ -142,6 +142,7 @@ namespace Game.Tests
 				GameRootData saved = DataManager.GetDataManager().gameRootData;
 				Assert.Equal("1", saved.Flags["0101"]);
 				Assert.Equal("1", saved.Flags["_pass_main/nm_001"]);
+				Assert.Equal(1, saved.mailData[0].id);	// the library branch sent a mail
 				Assert.Equal("1", DataManager.GetDataManager().autoSaveData.Flags["好感度"]);
 			}
 		}
