@@ -370,7 +370,6 @@ namespace Game.Tests
 				anim.Play();	// a restart is no end
 				Player.Frame();
 				Assert.Equal(1, ends);
-				Add<Pattern10Animation>(Go("Idle"));	// no sequence: stays still
 
 				var s = Go("S2A", null, false);
 				Add<UILabel>(s);

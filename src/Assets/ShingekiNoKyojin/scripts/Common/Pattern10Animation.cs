@@ -33,7 +33,6 @@ public class Pattern10Animation : MonoBehaviour {
 	// Update is called once per frame
 	void Update ()
     {
-		if ( indexList.Length == 0 ) return;
 		dTime -= Time.deltaTime;
 		if ( dTime <= 0 )
 		{
