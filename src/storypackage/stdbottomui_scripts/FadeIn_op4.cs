@@ -4,10 +4,6 @@ namespace ScenarioEngine
 {
 	// FadeOut_op4 の逆：横帯を細くして開ける
 	public class FadeIn_op4 : FadeInBase {
-		UISprite					tex;
-		float[]						speed = new float[]{0.5f,1.0f,2.0f};
-		float						twtTime = 0.1f;
-
 		protected override void OnAwake(){
 			tex = CreateStrip(720, 16);
 		}
@@ -19,16 +15,6 @@ namespace ScenarioEngine
 			}
 			if( !Skip ) mActor.StartWaitLoop(twtTime);
 			Destroy(tex.gameObject);
-		}
-
-		protected override void setColor (ScriptsParameter.Col col)
-		{
-			tex.color = sp.GetColor(col);
-		}
-
-		protected override void setSpeed(int idx)
-		{
-			if( (idx >= 0) && (idx < speed.Length) ) twtTime = speed[idx];
 		}
 	}
 }

@@ -6,8 +6,6 @@ namespace ScenarioEngine
 	public class FadeIn_op5 : FadeInBase {
 		UISprite					tex1;
 		UISprite					tex2;
-		float[]						speed = new float[]{0.5f,1.0f,2.0f};
-		float						twtTime = 0.1f;
 
 		protected override void OnAwake(){
 			tex1 = CreateStrip(720, 16);
@@ -32,11 +30,6 @@ namespace ScenarioEngine
 		{
 			tex1.color = sp.GetColor(col);
 			tex2.color = sp.GetColor(col);
-		}
-
-		protected override void setSpeed(int idx)
-		{
-			if( (idx >= 0) && (idx < speed.Length) ) twtTime = speed[idx];
 		}
 	}
 }

@@ -4,12 +4,9 @@ namespace ScenarioEngine
 {
 	// FadeOut_op6 の逆：上の帯から順に細くして開ける
 	public class FadeIn_op6 : FadeInBase {
-		UISprite					tex;
-		float[]						speed = new float[]{1.0f,2.0f,4.0f};
-		float						twtTime = 0.1f;
-
 		protected override void OnAwake(){
 			tex = CreateStrip(720, 32);
+			speed = new float[]{1.0f,2.0f,4.0f};
 		}
 
 		protected override void action(){
@@ -25,16 +22,6 @@ namespace ScenarioEngine
 			t -= Interval;
 			if( !Skip ) mActor.StartWaitLoop(t+Duration);
 			Destroy(tex.gameObject);
-		}
-
-		protected override void setColor (ScriptsParameter.Col col)
-		{
-			tex.color = sp.GetColor(col);
-		}
-
-		protected override void setSpeed(int idx)
-		{
-			if( (idx >= 0) && (idx < speed.Length) ) twtTime = speed[idx];
 		}
 	}
 }

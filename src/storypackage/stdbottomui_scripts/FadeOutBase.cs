@@ -10,6 +10,9 @@ namespace ScenarioEngine
 		protected bool				Skip;
 		protected Actor				mActor;
 		protected ScriptsParameter	sp;
+		protected UISprite			tex;
+		protected float[]			speed = new float[]{0.5f,1.0f,2.0f};
+		protected float				twtTime = 0.1f;
 
 		void Awake(){
 			OnAwake();
@@ -42,8 +45,12 @@ namespace ScenarioEngine
 		protected virtual void initParam( Actor act ){
 			this.transform.localPosition = new Vector3(-(Width-640)/2, (Height-960)/2, this.transform.localPosition.z);
 		}
-		protected virtual void setColor( ScriptsParameter.Col col ){}
-		protected virtual void setSpeed( int idx ){}
+		protected virtual void setColor( ScriptsParameter.Col col ){
+			tex.color = sp.GetColor(col);
+		}
+		protected virtual void setSpeed( int idx ){
+			if( (idx >= 0) && (idx < speed.Length) ) twtTime = speed[idx];
+		}
 
 		// 白い帯（左上基準）を作る。op4～6 と同じ作り方
 		protected UISprite CreateStrip( int w, int h ){

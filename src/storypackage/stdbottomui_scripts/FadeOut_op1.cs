@@ -4,10 +4,6 @@ namespace ScenarioEngine
 {
 	// 左から右へ覆う
 	public class FadeOut_op1 : FadeOutBase {
-		UISprite					tex;
-		float[]						speed = new float[]{0.5f,1.0f,2.0f};
-		float						twtTime = 0.1f;
-
 		protected override void OnAwake(){
 			tex = CreateStrip(720, 1138);
 		}
@@ -19,16 +15,6 @@ namespace ScenarioEngine
 			ScaleCopy( tex.gameObject, Vector3.zero, new Vector3(0,1,1), Vector3.one, twtTime, 0 );
 			if( !Skip ) mActor.StartWaitLoop(twtTime);
 			Destroy(tex.gameObject);
-		}
-
-		protected override void setColor (ScriptsParameter.Col col)
-		{
-			tex.color = sp.GetColor(col);
-		}
-
-		protected override void setSpeed(int idx)
-		{
-			if( (idx >= 0) && (idx < speed.Length) ) twtTime = speed[idx];
 		}
 	}
 }
