@@ -21,11 +21,9 @@ namespace GameServer
 		public string Url { get; private set; }
 		public ServerState State { get; private set; }
 		public string StateFile { get; private set; }
-		// Resources for the downloader: any path other than /index.php is a file under ResourceFolder (GET or POST).
-		// ResourceListName (the name ApplicationInfo.ResourceFiles gives) is served from that folder when it exists there,
-		// else generated: one line per file, "relative/path<TAB>size" ('/' separators). The lead wires both.
+		// Resources for the downloader: any path other than /index.php is a file under ResourceFolder (GET or POST),
+		// the list that ApplicationInfo.ResourceFiles names among them.
 		public string ResourceFolder { get; set; }
-		public string ResourceListName { get; set; } = "resource_files";
 		// Clock of the daily wing and dates (tests may move it).
 		public Func<DateTime> Clock = () => DateTime.Now;
 		// Present codes (upper case) → the present; Expired ones answer 4163.
@@ -136,12 +134,7 @@ namespace GameServer
 		{
 			if (string.IsNullOrEmpty(ResourceFolder) || rel.Split('/').Contains("..")) return null;
 			string file = Path.Combine(ResourceFolder, rel);
-			if (File.Exists(file)) return File.ReadAllBytes(file);
-			if (rel != ResourceListName || !Directory.Exists(ResourceFolder)) return null;
-			var sb = new StringBuilder();
-			foreach (string f in Directory.GetFiles(ResourceFolder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
-				sb.Append(Path.GetRelativePath(ResourceFolder, f).Replace('\\', '/')).Append('\t').Append(new FileInfo(f).Length).Append('\n');
-			return Encoding.UTF8.GetBytes(sb.ToString());
+			return File.Exists(file) ? File.ReadAllBytes(file) : null;
 		}
 
 		// ---- the API ----

@@ -154,7 +154,7 @@ namespace UnityEngine
 			Application.loadedLevelName = name;
 			Application.loadedLevel = Array.FindIndex(BuildScenes(), s => s.Equals(name, StringComparison.OrdinalIgnoreCase));
 			Time.levelStart = Time.time;
-			foreach (GameObject r in roots) if (!r.destroyed && r.activeInHierarchy) World.Activate(r, false);
+			foreach (GameObject r in roots) if (!r.destroyed && r.activeInHierarchy) World.Activate(r);
 		}
 
 		static readonly JsonDocumentOptions Options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
@@ -278,8 +278,7 @@ namespace UnityEngine
 				foreach (object o in items) l.Add(o);
 				return l;
 			}
-			// Unity builds a [Serializable] class without a parameterless constructor without running one
-			object obj = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+			object obj = World.NewSerialized(t);
 			string[] names;
 			if (v.ValueKind == JsonValueKind.Array && structFields.TryGetValue(t, out names))
 			{

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
 
 namespace UnityEngine
 {
@@ -113,7 +112,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static void Activate(GameObject root, bool unused) { Activate(root.Tree(false).SelectMany(g => g.components).ToArray()); }
+		internal static void Activate(GameObject root) { Activate(root.Tree(false).SelectMany(g => g.components).ToArray()); }
 		internal static void Activate(Component[] comps)
 		{
 			foreach (Component c in comps)
@@ -140,7 +139,7 @@ namespace UnityEngine
 		internal static void ActiveChanged(GameObject go, bool was)
 		{
 			bool now = go.activeInHierarchy;
-			if (now && !was) Activate(go, false);
+			if (now && !was) Activate(go);
 			else if (!now && was) Deactivate(go);
 		}
 
@@ -272,6 +271,12 @@ namespace UnityEngine
 			}
 		}
 
+		// A [Serializable] value as Unity builds it: by its parameterless constructor when it has one, else without a constructor.
+		internal static object NewSerialized(Type t)
+		{
+			return t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+		}
+
 		// ---- Instantiate ----
 		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
 		{
@@ -292,7 +297,7 @@ namespace UnityEngine
 			foreach (var p in pairs)
 				foreach (FieldInfo f in SerializedFields(p.Key.GetType()))
 					f.SetValue(p.Value, Copy(f.GetValue(p.Key), map, 0));
-			if (clone.activeInHierarchy) Activate(clone, false);
+			if (clone.activeInHierarchy) Activate(clone);
 			return map[original];
 		}
 
@@ -340,7 +345,7 @@ namespace UnityEngine
 			}
 			if (IsCustomClass(t) || (t.IsValueType && t.Namespace != "UnityEngine"))
 			{
-				object r = t.IsValueType ? v : Activator.CreateInstance(t, true);
+				object r = t.IsValueType ? v : NewSerialized(t);
 				foreach (FieldInfo f in SerializedFields(t)) f.SetValue(r, Copy(f.GetValue(v), map, depth + 1));
 				return r;
 			}

@@ -27,8 +27,7 @@ namespace Obnedor
 		{
 			Vector3 from = obj.transform.localPosition;
 			for (float t = 0f; t < SlideTime; t += Time.deltaTime) {
-				float rate = t / SlideTime;
-				obj.transform.localPosition = new Vector3(from.x + (to.x - from.x) * rate, from.y + (to.y - from.y) * rate, from.z + (to.z - from.z) * rate);
+				obj.transform.localPosition = Vector3.Lerp(from, to, t / SlideTime);
 				yield return null;
 			}
 			obj.transform.localPosition = to;
