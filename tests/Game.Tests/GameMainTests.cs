@@ -16,7 +16,6 @@ namespace Game.Tests
 			B = GM + "Buttons/", LogText = Log + "Panel/Contents/LogText", Gate = "main/gt_001.txt", Door = "main/gt_011.txt";
 
 		static DataManager Data { get { return DataManager.GetDataManager(); } }
-		static bool Shown(string path) { return Player.Find(path.TrimEnd('/')) != null; }
 		static int Page { get { return Data.autoSaveData.Page; } }
 		static int Wings { get { return Data.limiterItems.WingNum + Data.limiterItems.StockWingNum; } }
 		static int Popups() { return Player.Find(P.TrimEnd('/')).transform.childCount; }
@@ -57,12 +56,12 @@ namespace Game.Tests
 			return w;
 		}
 
-		static void TopMenu(World w) { w.Load("TopMenu", 0.1f); Until(() => Shown(Start)); }
+		static void TopMenu(World w) { w.Load("TopMenu", 0.1f); Until(() => World.Shown(Start)); }
 
 		// The page is written out and waits for a touch.
 		static bool Waiting()
 		{
-			var se = Shown(GM + "ScenarioEngine") ? Player.Find(GM + "ScenarioEngine").GetComponent<ScenarioEngine.ScenarioEngine>() : null;
+			var se = World.Shown(GM + "ScenarioEngine") ? Player.Find(GM + "ScenarioEngine").GetComponent<ScenarioEngine.ScenarioEngine>() : null;
 			return se != null && se.hasStarted && se.actor.isStopUntilTouch;
 		}
 
@@ -73,20 +72,12 @@ namespace Game.Tests
 
 		static void Backlog(World w) { UICamera.Flick(w.Find(Touch), 0, 300); Player.Run(0.5f); }
 
-		static void Scene(string name) { Until(() => Application.loadedLevelName == name && Shown(name)); }
+		static void Scene(string name) { Until(() => Application.loadedLevelName == name && World.Shown(name)); }
 
 		static void Until(Func<bool> done)
 		{
 			for (int i = 0; i < 100 && !done(); i++) Player.Run(0.1f);
 			Assert.True(done());
-		}
-
-		static string Printed(Action a)
-		{
-			TextWriter old = Console.Out, sw = new StringWriter();
-			Console.SetOut(sw);
-			try { a(); } finally { Console.SetOut(old); }
-			return sw.ToString();
 		}
 
 		[Fact]
@@ -98,7 +89,7 @@ namespace Game.Tests
 				int page = Page;
 				w.Tap(B + "MenuButton");
 				w.Tap(Menu + "MainMenuButton", 0.1f);
-				Until(() => Shown(Start) && !Shown(Menu));
+				Until(() => World.Shown(Start) && !World.Shown(Menu));
 				w.Tap(Start, 0.1f);
 				Until(Waiting);
 				Assert.Equal("四周突然暗了下來……", Text());
@@ -127,7 +118,7 @@ namespace Game.Tests
 				w.Tap(Touch);
 				Assert.Equal("「哇！地震嗎！？」", Text());	// held under the backlog
 				w.Tap(Log + "OKButton");
-				Assert.False(Shown(Log));
+				Assert.False(World.Shown(Log));
 				Turn(w);
 				Assert.Equal("四周突然暗了下來……", Text());
 			}
@@ -144,9 +135,9 @@ namespace Game.Tests
 				w.Tap(B + "MenuButton");	// one popup at a time
 				w.Tap(B + "BackLogButton");
 				Assert.Equal(1, Popups());
-				Assert.False(Shown(Log));
-				Assert.Contains("OpenURL " + DataManager.URL_UserGuideTop, Printed(() => w.Tap(Menu + "UserGuideButton")));
-				Assert.False(Shown(Menu));
+				Assert.False(World.Shown(Log));
+				Assert.Contains("OpenURL " + DataManager.URL_UserGuideTop, World.Printed(() => w.Tap(Menu + "UserGuideButton")));
+				Assert.False(World.Shown(Menu));
 				w.Tap(B + "MenuButton");
 				w.Tap(Menu + "BackLogButton");
 				Assert.Contains("放學的鐘聲響起", w.Label(LogText));
@@ -182,7 +173,7 @@ namespace Game.Tests
 			using (var w = Play(Gate, true))
 			{
 				w.Tap(Touch, 0.5f);
-				Assert.True(Shown(Layers + "UseWing(Clone)/WingFall"));
+				Assert.True(World.Shown(Layers + "UseWing(Clone)/WingFall"));
 				Assert.Equal(3, Data.limiterItems.WingNum);
 				Until(Waiting);
 				Assert.Equal("第二章。", Text());
@@ -229,9 +220,9 @@ namespace Game.Tests
 			{
 				w.Tap(Touch);
 				w.Tap(P + "BuyWingPopup(Clone)/BuyButton", 0.1f);
-				Until(() => Shown(Dialog + "Mess"));	// the store stand-in cancels
+				Until(() => World.Shown(Dialog + "Mess"));	// the store stand-in cancels
 				Assert.StartsWith("購入手續失敗", w.Label(Dialog + "Mess"));
-				Assert.False(Shown(P + "BuyWingPopup(Clone)"));
+				Assert.False(World.Shown(P + "BuyWingPopup(Clone)"));
 				w.Tap(Dialog + "LeftButton");
 				Assert.Equal(1, Popups());	// asked again, once
 				w.Tap(P + "BuyWingPopup(Clone)/MenuButton", 0.1f);
@@ -265,8 +256,8 @@ namespace Game.Tests
 			{
 				w.Tap(Touch, 1.5f);
 				w.Tap(P + "NoCrystalPopup(Clone)/Buttons/" + shop + "ShopButton", 0.1f);
-				Until(() => Shown("Shop/Header/Back"));
-				Assert.True(Shown("Shop/TabRoot/" + shown) && !Shown("Shop/TabRoot/" + hidden));
+				Until(() => World.Shown("Shop/Header/Back"));
+				Assert.True(World.Shown("Shop/TabRoot/" + shown) && !World.Shown("Shop/TabRoot/" + hidden));
 				Assert.Equal(1, Data.limiterItems.CrystalNum);
 			}
 		}
@@ -281,7 +272,7 @@ namespace Game.Tests
 			{
 				w.Tap(Touch);
 				Assert.Equal("從這裡起，你想前往怎樣的命運…", w.Label(P + "ReviewPopup(Clone)/Title"));
-				string printed = Printed(() => w.Tap(P + "ReviewPopup(Clone)/" + button, 0.1f));
+				string printed = World.Printed(() => w.Tap(P + "ReviewPopup(Clone)/" + button, 0.1f));
 				Until(Waiting);
 				Assert.Equal(button == "ReviewButton", printed.Contains("OpenURL market://details?id=com.example.novelapp.zh"));
 				Assert.Equal("評價之後。", Text());

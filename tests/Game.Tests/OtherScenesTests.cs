@@ -13,7 +13,6 @@ namespace Game.Tests
 		const string D = "DebugMode/", P = "GamePopupUIRoot(Clone)/PopupRoot/", Dialog = P + "TwoButtonPopup(Clone)/", Popup = "DataLoad/DataLoadPopup/";
 
 		static DataManager Data { get { return DataManager.GetDataManager(); } }
-		static bool Shown(string path) { return Player.Find(path) != null; }
 
 		// Registers through Title, then opens the scene.
 		static World Registered(string scene)
@@ -114,10 +113,10 @@ namespace Game.Tests
 			{
 				w.Load("DebugMode");
 				w.Tap(D + "Tapjoy");		// no Tapjoy ids: connects at once, shows nothing
-				Assert.False(Shown(P + "Indicator"));
+				Assert.False(World.Shown(P + "Indicator"));
 				w.Tap(D + "Indicator_show", 15f);
-				Assert.True(Shown(P + "Indicator/IndicatorLoop(Clone)"));
-				Assert.False(Shown(Dialog));
+				Assert.True(World.Shown(P + "Indicator/IndicatorLoop(Clone)"));
+				Assert.False(World.Shown(Dialog));
 				Player.Run(6f);
 				Assert.Contains("讓您久等十分抱歉", w.Label(Dialog + "Mess"));
 			}
@@ -177,10 +176,10 @@ namespace Game.Tests
 			using (var w = new World())
 			{
 				w.Load("GameMainMenu");
-				Assert.False(Shown("GameMainMenu/ChapterJump/Lock"));
+				Assert.False(World.Shown("GameMainMenu/ChapterJump/Lock"));
 				w.Tap("GameMainMenu/QuickMenu");
 				w.Tap(P + "QuickMenuPopup(Clone)/CloseButton");
-				Assert.False(Shown(P + "QuickMenuPopup(Clone)"));
+				Assert.False(World.Shown(P + "QuickMenuPopup(Clone)"));
 			}
 		}
 
@@ -196,7 +195,7 @@ namespace Game.Tests
 				w.Tap("GameMainMenu/Continue");
 				Assert.Equal("DataLoad", Application.loadedLevelName);
 				w.Tap(Popup + "CancelButton");
-				Assert.False(Shown(Popup));
+				Assert.False(World.Shown(Popup));
 				w.Tap("DataLoad/BackButton");
 				w.Tap("GameMainMenu/Continue");
 				w.Tap(Popup + "OKButton", 0f);

@@ -26,7 +26,6 @@ namespace Game.Tests
 			return dm;
 		}
 
-		static bool Shown(string path) { return Player.Find(path) != null; }
 		static int PopupCount() { return Player.Find(Popups.TrimEnd('/')).transform.childCount; }
 
 		[Fact]
@@ -36,15 +35,15 @@ namespace Game.Tests
 			{
 				OpenShop(w);
 				Assert.Equal("NT$150.00\nNT$60.00", w.Label(Wings + "Item1/Price"));	// set1 with its linked set2's price
-				Assert.True(Shown(Wings + "Item1/Slash") && Shown(Wings + "Item1/Icon/0"));
+				Assert.True(World.Shown(Wings + "Item1/Slash") && World.Shown(Wings + "Item1/Icon/0"));
 				Assert.Equal(new[] { "NT$300.00", "NT$590.00", "NT$2490.00" }, new[] { 2, 3, 4 }.Select(i => w.Label(Wings + "Item" + i + "/Price")));
-				Assert.True(Shown(Wings + "Item4/Icon/7") && !Shown(Wings + "Item5") && !Shown(Crystals));
+				Assert.True(World.Shown(Wings + "Item4/Icon/7") && !World.Shown(Wings + "Item5") && !World.Shown(Crystals));
 				w.Tap("Shop/TabRoot/CrystalTab");
-				Assert.False(Shown(Wings));
+				Assert.False(World.Shown(Wings));
 				Assert.Equal(new[] { "NT$30.00", "NT$60.00", "NT$90.00" }, new[] { 1, 2, 3 }.Select(i => w.Label(Crystals + "Item" + i + "/Price")));
-				Assert.True(!Shown(Crystals + "Item4") && !Shown(Crystals + "Item1/Slash"));
+				Assert.True(!World.Shown(Crystals + "Item4") && !World.Shown(Crystals + "Item1/Slash"));
 				w.Tap("Shop/TabRoot/WingTab");
-				Assert.True(Shown(Wings) && !Shown(Crystals));
+				Assert.True(World.Shown(Wings) && !World.Shown(Crystals));
 			}
 		}
 
@@ -54,10 +53,10 @@ namespace Game.Tests
 			using (var w = new World())
 			{
 				DataManager dm = OpenShop(w, ShopManager.SHOP_TAB_CRYSTAL);
-				Assert.True(Shown(Crystals + "Item1") && !Shown(Wings) && !dm.nextSceneParam.ContainsKey(ShopManager.SHOP_TAB));
+				Assert.True(World.Shown(Crystals + "Item1") && !World.Shown(Wings) && !dm.nextSceneParam.ContainsKey(ShopManager.SHOP_TAB));
 				Assert.Equal(0, PopupCount());			// no restore dialog, no error
-				Assert.True(Shown("Shop/Header/Back"));	// loading finished
-				Assert.False(Shown("Shop/TabRoot/Crystals/Tapjoy"));	// no Tapjoy app id
+				Assert.True(World.Shown("Shop/Header/Back"));	// loading finished
+				Assert.False(World.Shown("Shop/TabRoot/Crystals/Tapjoy"));	// no Tapjoy app id
 				Assert.Equal(Vector3.zero, w.Find(Crystals.TrimEnd('/')).transform.localPosition);
 			}
 		}
@@ -71,10 +70,10 @@ namespace Game.Tests
 				foreach (var (item, slot) in new[] { (Wings + "Item1", 0), (Wings + "Item2", 2), (Wings + "Item3", 3), (Wings + "Item4", 7),
 					(Crystals + "Item1", 4), (Crystals + "Item2", 5), (Crystals + "Item3", 6) })
 				{
-					if (item.StartsWith(Crystals) && !Shown(Crystals)) w.Tap("Shop/TabRoot/CrystalTab");
+					if (item.StartsWith(Crystals) && !World.Shown(Crystals)) w.Tap("Shop/TabRoot/CrystalTab");
 					w.Tap(item + "/Explain");
 					string popup = Popups + "ShopItemExplainPopup(Clone)/";
-					Assert.Equal(new[] { slot }, Enumerable.Range(0, 8).Where(i => Shown(popup + "Item" + i)));
+					Assert.Equal(new[] { slot }, Enumerable.Range(0, 8).Where(i => World.Shown(popup + "Item" + i)));
 					w.Tap(popup + "OKButton");
 					Assert.Equal(0, PopupCount());
 				}
@@ -112,7 +111,7 @@ namespace Game.Tests
 				Assert.Equal("此Item並無販賣", w.Label(Dialog + "Mess"));
 				w.Tap(Dialog + "RightButton");
 				w.Tap(Wings + "Item2/Explain");	// usable again
-				Assert.True(Shown(Popups + "ShopItemExplainPopup(Clone)"));
+				Assert.True(World.Shown(Popups + "ShopItemExplainPopup(Clone)"));
 			}
 		}
 
@@ -160,7 +159,7 @@ namespace Game.Tests
 				Assert.StartsWith("發生了通信錯誤", w.Label(Dialog + "Mess"));	// DefaultErrorManager's dialog, the only popup
 				Assert.Equal(1, PopupCount());
 				w.Tap(Wings + "Item2/Explain");
-				Assert.True(Shown(Popups + "ShopItemExplainPopup(Clone)"));
+				Assert.True(World.Shown(Popups + "ShopItemExplainPopup(Clone)"));
 				w.Tap(Dialog + "LeftButton", 3f);
 				Assert.Equal("Splash", Application.loadedLevelName);
 			}

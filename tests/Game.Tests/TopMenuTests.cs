@@ -20,11 +20,10 @@ namespace Game.Tests
 			w.Load("Title", 4f);
 			w.Tap("Title/TouchButton", 10f);
 			Assert.Equal("TopMenu", Application.loadedLevelName);
-			Assert.True(Shown(Menu + "Invite"));
+			Assert.True(World.Shown(Menu + "Invite"));
 			return w;
 		}
 
-		static bool Shown(string path) { return Player.Find(path) != null; }
 		static User Me(World w) { return w.Server.State.Users[0]; }
 		static DataManager Data { get { return DataManager.GetDataManager(); } }
 
@@ -32,14 +31,6 @@ namespace Game.Tests
 		static DataManager Reopen(World w) { Player.Start(w.Data); return DataManager.GetDataManager(); }
 
 		// What the game printed (OpenURL lines) while the action ran.
-		static string Printed(Action a)
-		{
-			TextWriter old = Console.Out, sw = new StringWriter();
-			Console.SetOut(sw);
-			try { a(); } finally { Console.SetOut(old); }
-			return sw.ToString().Replace("\r", "");
-		}
-
 		[Theory]
 		[InlineData("ChapterRoot/Button", "ChapterJump")]
 		[InlineData("IllustrationRoot/Button", "Illustration")]
@@ -86,12 +77,12 @@ namespace Game.Tests
 				PresentCode prize = w.Server.LoginBonus[bonus];
 				Assert.Equal(prize.ItemId == "101" ? prize.Quantity : 0, Data.limiterItems.CrystalNum);
 				w.Tap(P + "LoginBonus(Clone)/Start", 4f);
-				Assert.True(Shown(P + "LoginBonus(Clone)/Hit"));
+				Assert.True(World.Shown(P + "LoginBonus(Clone)/Hit"));
 				w.Tap(P + "LoginBonus(Clone)/OKButton");
 				string item = prize.ItemId == "101" ? "藍寶石 : " + prize.Quantity + "個" : "口袋中的金羽毛 : " + prize.Quantity + "根";
 				Assert.Contains(item, w.Label(Dialog + "Mess"));
 				w.Tap(Dialog + "LeftButton");
-				Assert.True(Shown(Menu + "Invite"));
+				Assert.True(World.Shown(Menu + "Invite"));
 				DataManager saved = Reopen(w);
 				Assert.False(saved.systemSaveData.ShowGainWingPopup);
 				Assert.Equal(-1, saved.systemSaveData.LoginBounus);
@@ -106,7 +97,7 @@ namespace Game.Tests
 				w.Server.LoginBonus.Clear();
 				Me(w).DailyDay = "";
 				w.Load("TopMenu", 5f);
-				Assert.False(Shown(P + "LoginBonus(Clone)"));
+				Assert.False(World.Shown(P + "LoginBonus(Clone)"));
 				Assert.Equal("今日的金羽毛補充了", w.Label(Dialog + "Mess"));
 				Assert.Equal(Server.DailyPocket, Data.limiterItems.WingNum);
 				Assert.False(Data.systemSaveData.ShowGainWingPopup);
@@ -125,13 +116,13 @@ namespace Game.Tests
 				string pop = P + "InvitationPopup(Clone)/";
 				Assert.Equal(Me(w).InviteCode, w.Find(pop + "YourCode").GetComponent<UIInput>().value);
 				Assert.Equal("0人", w.Label(pop + "InviteNum"));
-				Assert.False(Shown(Badge));
+				Assert.False(World.Shown(Badge));
 				UICamera.Type(w.Find(pop + "Invited/Input"), "friend22");
 				w.Tap(pop + "Invited/InviteButton", 3f);
 				Assert.Equal("招待代碼受理完畢", w.Label(Dialog + "Title"));
 				Assert.True(Data.systemSaveData.InviteeFlag);
 				Assert.Equal(1, friend.InvitedCount);
-				Assert.True(Shown(Badge));
+				Assert.True(World.Shown(Badge));
 			}
 		}
 
@@ -170,7 +161,7 @@ namespace Game.Tests
 				Assert.Contains(text, w.Label(Dialog + "Title") + w.Label(Dialog + "Mess"));
 				Assert.Equal(wings, Data.limiterItems.StockWingNum);
 				Assert.Equal(crystals, Data.limiterItems.CrystalNum);
-				Assert.Equal(wings > 0 || crystals > 0, !Shown(P + "PresentCodePopup(Clone)"));
+				Assert.Equal(wings > 0 || crystals > 0, !World.Shown(P + "PresentCodePopup(Clone)"));
 			}
 		}
 
@@ -182,8 +173,8 @@ namespace Game.Tests
 				w.Tap(Menu + "Present");
 				UICamera.Type(w.Find(P + "PresentCodePopup(Clone)/Input"), "");
 				Player.Run(2f);
-				Assert.False(Shown(Dialog));
-				Assert.True(Shown(P + "PresentCodePopup(Clone)"));
+				Assert.False(World.Shown(Dialog));
+				Assert.True(World.Shown(P + "PresentCodePopup(Clone)"));
 				Me(w).PresentCodes.Add("WING3");
 				UICamera.Type(w.Find(P + "PresentCodePopup(Clone)/Input"), "WING3");
 				Player.Run(3f);
@@ -202,12 +193,12 @@ namespace Game.Tests
 				w.Tap(P + "logPopup(Clone)/CloseButton");
 				Me(w).History.Add(new Present { Date = "201501021530", Message = "招待", ItemId = "101", Quantity = 5 });
 				w.Load("TopMenu", 5f);
-				Assert.True(Shown(Badge));
+				Assert.True(World.Shown(Badge));
 				w.Tap(Menu + "PresentHistory", 2f);
 				Assert.Equal("[2015/01/02 15:30]\n招待\n  藍寶石5個\n\n", w.Label(P + "logPopup(Clone)/Scroll/DragView/Label"));
-				Assert.False(Shown("TopMenu/Top/PresentBadge"));
+				Assert.False(World.Shown("TopMenu/Top/PresentBadge"));
 				w.Load("TopMenu", 5f);
-				Assert.False(Shown(Badge));
+				Assert.False(World.Shown(Badge));
 			}
 		}
 
@@ -222,12 +213,12 @@ namespace Game.Tests
 				w.Tap(Opt + "Sound");
 				w.Tap(P + "SoundSelectPopup(Clone)/OffButton");
 				Assert.Equal(0f, AudioListener.volume);
-				Assert.True(Shown(P + "SoundSelectPopup(Clone)/StateOFF"));
+				Assert.True(World.Shown(P + "SoundSelectPopup(Clone)/StateOFF"));
 				w.Tap(P + "SoundSelectPopup(Clone)/CloseButton");
 				w.Tap(Opt + "Wing");
 				w.Tap(P + "ChangeWingSettingPopup(Clone)/ManualButton");
-				Assert.True(Shown(P + "ChangeWingSettingPopup(Clone)/NoticeManual"));
-				Assert.DoesNotContain("[Exception]", Printed(() => w.Tap(P + "ChangeWingSettingPopup(Clone)/CloseButton")));	// UIWindow.Close() is the overload picked
+				Assert.True(World.Shown(P + "ChangeWingSettingPopup(Clone)/NoticeManual"));
+				Assert.DoesNotContain("[Exception]", World.Printed(() => w.Tap(P + "ChangeWingSettingPopup(Clone)/CloseButton")));	// UIWindow.Close() is the overload picked
 				w.Tap(Opt + "Name");
 				UICamera.Type(w.Find(P + "NameConfigPopup(Clone)/LastName"), "");
 				UICamera.Type(w.Find(P + "NameConfigPopup(Clone)/FirstName"), "ABCDEFGH");
@@ -247,13 +238,13 @@ namespace Game.Tests
 			using (var w = Enter())
 			{
 				w.Tap(Menu + "Option");
-				string urls = Printed(() => { foreach (string b in new[] { "Guide", "Homepage", "Youtube", "Mail" }) w.Tap(Opt + b, 2f); });
+				string urls = World.Printed(() => { foreach (string b in new[] { "Guide", "Homepage", "Youtube", "Mail" }) w.Tap(Opt + b, 2f); });
 				foreach (string u in new[] { DataManager.URL_UserGuideTop, DataManager.URL_HomePageTop, DataManager.URL_Youtube, DataManager.URL_HelpSite + "Q" + Me(w).Id.ToString("D8") })
 					Assert.Contains("OpenURL " + u + "\n", urls);
 				w.Tap(Opt + "Restore", 2f);
 				Assert.Equal("並無未交付的Item", w.Label(Dialog + "Mess"));
 				w.Tap(Dialog + "LeftButton");
-				Assert.False(Shown(Opt + "RestorePopup(Clone)"));
+				Assert.False(World.Shown(Opt + "RestorePopup(Clone)"));
 				w.Tap(Opt + "Title", 2f);
 				Assert.Equal("Title", Application.loadedLevelName);
 			}

@@ -47,6 +47,20 @@ namespace Game.Tests
 			return Find(path).GetComponent<UILabel>().text;
 		}
 
+		public static bool Shown(string path)
+		{
+			return Player.Find(path) != null;
+		}
+
+		// What the game prints while a runs.
+		public static string Printed(Action a)
+		{
+			TextWriter old = Console.Out, sw = new StringWriter();
+			Console.SetOut(sw);
+			try { a(); } finally { Console.SetOut(old); }
+			return sw.ToString().Replace("\r", "");
+		}
+
 		// Runs frames until the scene is loaded.
 		public static void Reaches(string scene)
 		{
