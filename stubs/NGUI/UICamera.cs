@@ -90,9 +90,9 @@ public class UICamera : MonoBehaviour
 
 	static void Release (GameObject go, bool click)
 	{
+		hoveredObject = null; // a finger has no hover: released, nothing is highlighted
 		Notify(go, "OnPress", false);
 		if (click) Notify(go, "OnClick", null);
-		hoveredObject = null;
 		currentTouch = null;
 		currentTouchID = -1;
 		current = null;

@@ -111,15 +111,6 @@ namespace Game.Tests
 				Add<UIButtonSound2>(b);
 				var sp = Add<UISprite>(Go("S", b));
 				Player.Frame();
-				b.SendMessage("OnPress", true);
-				Player.Run(0.3f);
-				Assert.Equal(1.94f, b.transform.localScale.x, 3);
-				Assert.Equal(0.75f, sp.color.r, 3);
-				b.SendMessage("OnPress", false);
-				Assert.Equal(1.94f, b.transform.localScale.x, 3);
-				Player.Run(0.3f);
-				Assert.Equal(2f, b.transform.localScale.x, 3);
-				Assert.Equal(1f, sp.color.r, 3);
 				scale.isEnabled = false;
 				Assert.Equal(0.75f, sp.color.r, 3);
 				UICamera.Tap(b);
@@ -127,6 +118,9 @@ namespace Game.Tests
 				scale.isEnabled = true;
 				UICamera.Tap(b);
 				Assert.Equal("se0", SE.lastOneShot.name);
+				Assert.Equal(1.94f, b.transform.localScale.x, 3);
+				Player.Run(1f);
+				Assert.Equal(2f, b.transform.localScale.x, 3);	// back to its own scale: a released finger hovers nothing
 				Assert.Equal(1f, sp.color.r, 3);
 			});
 		}

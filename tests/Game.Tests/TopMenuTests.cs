@@ -21,6 +21,7 @@ namespace Game.Tests
 			w.Tap("Title/TouchButton", 10f);
 			Assert.Equal("TopMenu", Application.loadedLevelName);
 			Assert.True(World.Shown(Menu + "Invite"));
+			Assert.Equal(0f, w.Find("TopMenu/Top/TopBack").GetComponent<UITexture>().alpha);	// faded in only while a menu is open
 			return w;
 		}
 
