@@ -38,8 +38,6 @@ namespace GameServer
 			new PresentCode { ItemId = "100", Quantity = 2 }, new PresentCode { ItemId = "101", Quantity = 30 },
 			new PresentCode { ItemId = "100", Quantity = 3 }, new PresentCode { ItemId = "101", Quantity = 100 },
 		};
-		public string Maintenance;		// non-null: every answer carries maintenance {mode:1, message}
-
 		HttpListener listener;
 		Thread thread;
 		readonly Random random = new Random();
@@ -242,7 +240,7 @@ namespace GameServer
 				break;
 			case "shop_purchase":	// not a game API: the billing stand-in's receipt, when a test makes the store pay
 				Product bought = Shop.ByProductId(Arg(a, "product_id"));
-				if (bought == null) { code = "4170"; break; }
+				if (bought == null || !MobaFramework.StorePaysForTests) { code = "4170"; break; }
 				u.Stock += bought.Wing;
 				u.Crystal += bought.Crystal;
 				data = UserData(u);
@@ -265,13 +263,19 @@ namespace GameServer
 			if (data != null) ans["data"] = data;
 			if (message != null) ans["message"] = message;
 			ans["system"] = 0;
-			ans["app_version_result"] = "ok";
-			if (Maintenance != null) ans["maintenance"] = new Dictionary<string, object> { { "mode", 1 }, { "message", Maintenance } };
+			ans["app_version_result"] = Older(Arg(a, "current_appversion"), State.AppVersion ?? "") ? "ng" : "ok";
+			if (!string.IsNullOrEmpty(State.Maintenance)) ans["maintenance"] = new Dictionary<string, object> { { "mode", 1 }, { "message", State.Maintenance } };
 			return ans;
 		}
 
 		static string Arg(Dictionary<string, string> a, string k) { string v; return a.TryGetValue(k, out v) ? v : ""; }
 		static int ToInt(object o) { int n; return o != null && int.TryParse(o.ToString(), out n) ? n : 0; }
+		// The app's version is below the lowest one the server accepts (none set: any is accepted).
+		static bool Older(string version, string lowest)
+		{
+			Version v, min;
+			return Version.TryParse(lowest, out min) && (!Version.TryParse(version, out v) || v < min);
+		}
 
 		User NewUser(string uuid)
 		{

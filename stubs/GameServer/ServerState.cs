@@ -33,6 +33,8 @@ namespace GameServer
 	public class ServerState
 	{
 		public int NextId = 1;
+		public string Maintenance = "";	// the maintenance message every answer carries (empty: none)
+		public string AppVersion = "";	// the lowest app version the server accepts (empty: any)
 		public List<User> Users = new List<User>();
 
 		public User FindById(int id) { return Users.Find(u => u.Id == id); }

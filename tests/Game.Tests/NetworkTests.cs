@@ -122,16 +122,24 @@ namespace Game.Tests
 			}
 		}
 
-		[Fact]
-		public void AMaintenanceAnswerShowsTheMaintenanceText()
+		[Theory]
+		[InlineData("伺服器維護中\n14:00 結束", "", "伺服器維護中\n14:00 結束")]
+		[InlineData("", "1.0.1", "有新的版本\n請升級應用版本")]
+		[InlineData("", "1.0.0", null)]	// the app's own version is accepted
+		public void MaintenanceOrANewerAppVersionInTheServersStateGivesItsDialog(string maintenance, string lowest, string text)
 		{
 			using (var w = new World())
 			{
 				w.Load("Title");
-				w.Server.Maintenance = "伺服器維護中\n14:00 結束";
+				w.Server.State.Maintenance = maintenance;
+				w.Server.State.AppVersion = lowest;
 				APICallForceMainStatus api = Call<APICallForceMainStatus>();
-				Assert.Equal(APICallForceMainStatus.ResponseType.SystemNetworkError, api.responseType);
-				Assert.Equal("伺服器維護中\n14:00 結束", w.Label(Popup + "/Mess"));
+				if (text == null) Assert.Equal(APICallForceMainStatus.ResponseType.NoRegist, api.responseType);
+				else
+				{
+					Assert.Equal(APICallForceMainStatus.ResponseType.SystemNetworkError, api.responseType);
+					Assert.Equal(text, w.Label(Popup + "/Mess"));
+				}
 			}
 		}
 
