@@ -561,7 +561,6 @@ namespace Game.Tests
 				Add<TextVRAM>(vram.gameObject);
 				Player.Frame();
 				Assert.Equal("", vram.text);	// shown on the Windows player only
-				TextVRAM.TVRAM.OnWriteSaveStatus();
 
 				var go = Go("Holder");
 				var stack = ParameterStacker.GetObject(go);
@@ -580,8 +579,11 @@ namespace Game.Tests
 				Player.Frame();
 				Assert.Empty(go.GetComponents<LambdaCallback>());
 
-				Add<launch>(go);
+				BackDL dl = CommonManager.GetInstance().GetOptionManager<BackDL>();	// ResetBackDL swaps it for a fresh downloader
+				GameObject dlo = dl.gameObject;
+				Add<ResetBackDL>(dlo);
 				Player.Frame();
+				Assert.True(dl == null && dlo.GetComponent<BackDL>() != null && dlo.GetComponent<ResetBackDL>() == null);
 			});
 		}
 

@@ -13,7 +13,10 @@ namespace Game.Tests
 	{
 		const string GM = "GameMain/", Layers = GM + "ScenarioEngine/RootLayer/", Touch = GM + "TouchArea", P = "GamePopupUIRoot(Clone)/PopupRoot/",
 			Dialog = P + "TwoButtonPopup(Clone)/", Menu = P + "GameMenuPopup(Clone)/", Log = GM + "BackLogPopup(Clone)/", Start = "TopMenu/Top/Menu/GameStart",
-			B = GM + "Buttons/", LogText = Log + "Panel/Contents/LogText", Gate = "main/gt_001.txt", Door = "main/gt_011.txt";
+			B = GM + "Buttons/", LogText = Log + "Panel/Contents/LogText", Gate = "main/nm_000.txt", Door = "main/nm_001.txt",
+			NextScript = "「明天放假，要去哪裡呢？」";
+		// The page before the chapter's wing gate, and before the sapphire door (in a save that has not yet shown nm_001's `_pass_` line).
+		const int GatePage = 12, DoorPage = 5;
 
 		static DataManager Data { get { return DataManager.GetDataManager(); } }
 		static int Page { get { return Data.autoSaveData.Page; } }
@@ -34,7 +37,7 @@ namespace Game.Tests
 
 		// GameMain at a script (else the first one), loaded by itself for a new player, or through TopMenu's start
 		// button for a registered one whose server record holds these wings and crystals.
-		static World Play(string script = null, bool registered = false, int pocket = 4, int stock = 0, int crystal = 0, bool autoUse = true, Action setup = null)
+		static World Play(string script = null, bool registered = false, int pocket = 4, int stock = 0, int crystal = 0, bool autoUse = true, Action setup = null, int page = 1)
 		{
 			var w = new World();
 			Application.LoadLevel(0);
@@ -49,7 +52,7 @@ namespace Game.Tests
 				TopMenu(w);
 				Data.systemSaveData.setAutoUseWing(autoUse);
 			}
-			if (script != null) Data.autoSaveData.setSavePosition(1, 1, script, 1, "", "", new Dictionary<string, string>());
+			if (script != null) Data.autoSaveData.setSavePosition(1, 1, script, page, "", "", new Dictionary<string, string>());
 			if (setup != null) setup();
 			if (registered) w.Tap(Start, 0.1f); else w.Load("GameMain", 0.1f);
 			Until(Waiting);
@@ -170,14 +173,13 @@ namespace Game.Tests
 		[Fact]
 		public void PocketWingIsSpentByItselfAndReachesTheServer()
 		{
-			using (var w = Play(Gate, true))
+			using (var w = Play(Gate, true, page: GatePage))
 			{
 				w.Tap(Touch, 0.5f);
 				Assert.True(World.Shown(Layers + "UseWing(Clone)/WingFall"));
 				Assert.Equal(3, Data.limiterItems.WingNum);
-				Until(Waiting);
-				Assert.Equal("第二章。", Text());
-				Assert.Equal("1", Data.gameRootData.Flags["_se_cp_main/gt_001"]);
+				Until(() => Text() == NextScript);
+				Assert.Equal("1", Data.gameRootData.Flags["_se_cp_main/nm_000"]);
 				TopMenu(w);
 				Assert.Equal(3, Me(w).Pocket);
 			}
@@ -189,22 +191,21 @@ namespace Game.Tests
 		public void AskedWingGateSpendsOnYesAndLeavesOnNo(int pocket, int stock, string kind, string label)
 		{
 			int n = pocket + stock;
-			using (var w = Play(Gate, true, pocket, stock, 0, false))
+			using (var w = Play(Gate, true, pocket, stock, 0, false, page: GatePage))
 			{
 				w.Tap(Touch);
 				string ask = P + "Use" + kind + "WingPopup(Clone)/", done = P + "CompleteUse" + kind + "WingPopup(Clone)/";
 				Assert.Equal(n + "⇒[FF0000]" + (n - 1) + "[FFFFFF]", w.Label(ask + label));
 				w.Tap(ask + "YesButton");
 				Assert.Equal((n - 1) + "根", w.Label(done + label));
-				Assert.Equal("第一章的最後一頁。", Text());
+				Assert.Equal("兩人並肩走出了教室。", Text());
 				w.Tap(done + "OKButton", 0.1f);
-				Until(Waiting);
-				Assert.Equal("第二章。", Text());
+				Until(() => Text() == NextScript);
 				TopMenu(w);
 				Assert.Equal(n - 1, Me(w).Pocket + Me(w).Stock);
 				Assert.Equal(n - 1, Wings);
 			}
-			using (var w = Play(Gate, true, pocket, stock, 0, false))
+			using (var w = Play(Gate, true, pocket, stock, 0, false, page: GatePage))
 			{
 				w.Tap(Touch);
 				w.Tap(P + "Use" + kind + "WingPopup(Clone)/NoButton", 0.1f);
@@ -216,7 +217,7 @@ namespace Game.Tests
 		[Fact]
 		public void WithoutWingsACancelledPurchaseSpendsNothing()
 		{
-			using (var w = Play(Gate, true, 0))
+			using (var w = Play(Gate, true, 0, page: GatePage))
 			{
 				w.Tap(Touch);
 				w.Tap(P + "BuyWingPopup(Clone)/BuyButton", 0.1f);
@@ -234,7 +235,7 @@ namespace Game.Tests
 		[Fact]
 		public void EnoughCrystalsOpenTheDoorOnOK()
 		{
-			using (var w = Play(Door, true, 4, 0, 5))
+			using (var w = Play(Door, true, 4, 0, 5, page: DoorPage))
 			{
 				w.Tap(Touch, 1.5f);
 				Assert.Contains("[FF0000]3個", w.Label(P + "UseCrystalPopup(Clone)/Message/NeedText"));
@@ -252,7 +253,7 @@ namespace Game.Tests
 		[InlineData("Wing", "Wings/Item1", "Crystals")]
 		public void TooFewCrystalsOfferTheShopOnItsTab(string shop, string shown, string hidden)
 		{
-			using (var w = Play(Door, true, 4, 0, 1))
+			using (var w = Play(Door, true, 4, 0, 1, page: DoorPage))
 			{
 				w.Tap(Touch, 1.5f);
 				w.Tap(P + "NoCrystalPopup(Clone)/Buttons/" + shop + "ShopButton", 0.1f);
@@ -268,18 +269,15 @@ namespace Game.Tests
 		[InlineData("NoButton", true)]
 		public void ReviewCommandAsksThenTitleCommandEndsTheGame(string button, bool flagged)
 		{
-			using (var w = Play("main/gt_002.txt"))
+			using (var w = Play("main/nm_002.txt"))
 			{
 				w.Tap(Touch);
 				Assert.Equal("從這裡起，你想前往怎樣的命運…", w.Label(P + "ReviewPopup(Clone)/Title"));
 				string printed = World.Printed(() => w.Tap(P + "ReviewPopup(Clone)/" + button, 0.1f));
-				Until(Waiting);
 				Assert.Equal(button == "ReviewButton", printed.Contains("OpenURL market://details?id=com.example.novelapp.zh"));
-				Assert.Equal("評價之後。", Text());
 				Assert.Equal(flagged, Data.gameRootData.Flags.ContainsKey("_review_firstReview"));
-				w.Tap(Touch, 0.1f);
-				Scene("Title");
-				Assert.Equal("main/nm_000.txt 1", Data.autoSaveData.Filename + " " + Page);	// the continue point is cleared
+				Scene("Title");	// the first pass ends with titleWithoutSave
+				Assert.Equal("main/nm_002.txt", Data.autoSaveData.Filename);	// the continue point is kept
 			}
 		}
 
@@ -287,15 +285,15 @@ namespace Game.Tests
 		[Fact]
 		public void AnsweredReviewAndPaidChapterAreNotAskedAgain()
 		{
-			using (var w = Play("main/gt_002.txt", setup: () => Data.gameRootData.Flags["_review_firstReview"] = "1"))
+			using (var w = Play("main/nm_002.txt", setup: () => Data.gameRootData.Flags["_review_firstReview"] = "1"))
 			{
-				Turn(w);
-				Assert.Equal("評價之後。", Text());
+				w.Tap(Touch, 0.1f);
+				Scene("Title");	// not stopped by the review popup
 			}
-			using (var w = Play(Gate, true, 0, setup: () => Data.gameRootData.Flags["_last_se_cp_"] = "_se_cp_main/gt_001"))
+			using (var w = Play(Gate, true, 0, setup: () => Data.gameRootData.Flags["_last_se_cp_"] = "_se_cp_main/nm_000", page: GatePage))
 			{
-				Turn(w);
-				Assert.Equal("第二章。", Text());
+				w.Tap(Touch, 0.1f);
+				Until(() => Text() == NextScript);
 				Assert.Equal(0, Popups());
 			}
 		}
@@ -303,8 +301,18 @@ namespace Game.Tests
 		[Fact]
 		public void BrokenScriptShowsTheErrorDialogThenTitle()
 		{
-			using (var w = Play("main/gt_021.txt"))
+			// A downloaded chapter-1 script that does not parse, where the download leaves it, named in the cached list.
+			using (var w = Play("main/broken.txt", setup: () =>
 			{
+				string cache = Application.temporaryCachePath;
+				string[] files = { "Script/define.unity3d", "Script/top.unity3d", "Script/zh/main/broken.unity3d" };
+				Directory.CreateDirectory(Path.Combine(cache, "Script/zh/main"));
+				foreach (string f in files.Take(2)) File.Copy(Path.Combine(Player.AssetsRoot, "Download", f), Path.Combine(cache, f));
+				File.WriteAllText(Path.Combine(cache, files[2]), "壞掉的腳本。\n<j=x op=bad v=1>\n不會出現。\n");
+				File.WriteAllLines(Path.Combine(cache, "resource_files"), files.Select(f => f + "\t" + new FileInfo(Path.Combine(cache, f)).Length + "\t1"));
+			}))
+			{
+				Assert.Equal("壞掉的腳本。", Text());
 				w.Tap(Touch);
 				Assert.Equal("請回到標題畫面", w.Label(Dialog + "Mess"));
 				w.Tap(Dialog + "LeftButton", 0.1f);

@@ -87,13 +87,10 @@ namespace Game.Tests
 			{
 				Setup(0);
 				w.Load("ChapterJump");
-				if (Resources.Load("Prefabs/Popup/OptionPopup") != null)
-				{
-					w.Tap("ChapterJump/MoveRoot/Header/Option");
-					w.Find("ChapterJump/MoveRoot/Header/Option/OptionPopup(Clone)");
-					w.Tap("ChapterJump/MoveRoot/Header/Option", 2f);
-					Assert.Null(Player.Find("ChapterJump/MoveRoot/Header/Option/OptionPopup(Clone)"));
-				}
+				w.Tap("ChapterJump/MoveRoot/Header/Option");
+				w.Find("ChapterJump/MoveRoot/Header/Option/OptionPopup(Clone)");
+				w.Tap("ChapterJump/MoveRoot/Header/Option", 2f);
+				Assert.Null(Player.Find("ChapterJump/MoveRoot/Header/Option/OptionPopup(Clone)"));
 				w.Tap(L1 + "Next");
 				Assert.Null(Player.Find(L1));
 				w.Tap("ChapterJump/MoveRoot/List2/Tamaki1");

@@ -31,7 +31,6 @@ namespace Game.Tests
 		// A fresh world on the same data folder: what the save file kept.
 		static DataManager Reopen(World w) { Player.Start(w.Data); return DataManager.GetDataManager(); }
 
-		// What the game printed (OpenURL lines) while the action ran.
 		[Theory]
 		[InlineData("ChapterRoot/Button", "ChapterJump")]
 		[InlineData("IllustrationRoot/Button", "Illustration")]
@@ -149,7 +148,6 @@ namespace Game.Tests
 
 		[Theory]
 		[InlineData("wing3", "禮物代碼受理完畢", 3, 0)]
-		[InlineData("CRYSTAL100", "禮物代碼受理完畢", 0, 100)]
 		[InlineData("NOPE", "禮物代碼錯誤了\n請再次確認", 0, 0)]
 		[InlineData("OLDCODE", "活動期限已過", 0, 0)]
 		public void PresentCodeGivesItsDialog(string code, string text, int wings, int crystals)

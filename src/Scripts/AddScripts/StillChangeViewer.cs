@@ -16,7 +16,7 @@ public class StillChangeViewer : MonoBehaviour
     {
         waitTime = 0;
         index = Random.Range(0,filePath.Length);
-        if(filePath.Length > 0) NextStill();
+        NextStill();
     }
     
     // Update is called once per frame

@@ -63,7 +63,8 @@ namespace ScenarioEngine
         {
             base.Clear();
             continuousCharacters.Clear();
-            isProcessing = false; isSkip = false;
+            isProcessing = false;
+            isSkip = false;
             onFinish = null;
             onAddChara = null;
             previousIndex = 0;
