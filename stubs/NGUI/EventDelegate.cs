@@ -23,18 +23,6 @@ public class EventDelegate
 	// For scene/prefab files: the target is the object; the component is found when the delegate first runs.
 	internal EventDelegate (GameObject targetObject, string methodName) { mTargetObject = targetObject; mMethodName = methodName; }
 
-	public MonoBehaviour target
-	{
-		get { Resolve(); return mTarget; }
-		set { mTarget = value; mCallback = null; mTargetObject = null; }
-	}
-
-	public string methodName
-	{
-		get { return mMethodName; }
-		set { mMethodName = value; mCallback = null; }
-	}
-
 	// A callback whose object was destroyed, or a missing target, is not run.
 	public bool isValid
 	{
@@ -61,8 +49,6 @@ public class EventDelegate
 		mMethodName = methodName;
 		mTargetObject = null;
 	}
-
-	public void Clear () { mCallback = null; mTarget = null; mMethodName = null; mTargetObject = null; }
 
 	static MethodInfo FindMethod (System.Type t, string name)
 	{
@@ -138,12 +124,6 @@ public class EventDelegate
 		}
 	}
 
-	public static bool IsValid (List<EventDelegate> list)
-	{
-		if (list != null) foreach (EventDelegate d in list) if (d != null && d.isValid) return true;
-		return false;
-	}
-
 	public static EventDelegate Set (List<EventDelegate> list, Callback callback)
 	{
 		if (list == null) return null;
@@ -151,13 +131,6 @@ public class EventDelegate
 		list.Clear();
 		list.Add(del);
 		return del;
-	}
-
-	public static void Set (List<EventDelegate> list, EventDelegate del)
-	{
-		if (list == null) return;
-		list.Clear();
-		list.Add(del);
 	}
 
 	public static EventDelegate Add (List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
@@ -185,21 +158,5 @@ public class EventDelegate
 		copy.mMethodName = ev.mMethodName;
 		copy.oneShot = oneShot;
 		list.Add(copy);
-	}
-
-	public static bool Remove (List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; ++i)
-			if (list[i] != null && list[i].Equals(callback)) { list.RemoveAt(i); return true; }
-		return false;
-	}
-
-	public static bool Remove (List<EventDelegate> list, EventDelegate ev)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; ++i)
-			if (list[i] != null && list[i].Equals(ev)) { list.RemoveAt(i); return true; }
-		return false;
 	}
 }

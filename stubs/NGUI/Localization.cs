@@ -36,15 +36,4 @@ public static class Localization
 			mDictionary[cells[0]] = values;
 		}
 	}
-
-	public static bool Exists (string key) { Load(); return mDictionary.ContainsKey(key); }
-
-	public static string Get (string key)
-	{
-		Load();
-		string[] values;
-		if (key == null || !mDictionary.TryGetValue(key, out values)) return key;
-		int index = mLanguages != null ? System.Array.IndexOf(mLanguages, language) : -1;
-		return index >= 0 && index < values.Length ? values[index] : key;
-	}
 }

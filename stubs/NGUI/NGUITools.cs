@@ -13,8 +13,6 @@ public static class NGUITools
 	// Plays a clip once on a hidden sound object (kept across scenes, like the listener it stands for).
 	public static AudioSource PlaySound (AudioClip clip) { return PlaySound(clip, 1f, 1f); }
 
-	public static AudioSource PlaySound (AudioClip clip, float volume) { return PlaySound(clip, volume, 1f); }
-
 	public static AudioSource PlaySound (AudioClip clip, float volume, float pitch)
 	{
 		if (clip == null || soundVolume * volume <= 0.01f) return null;
@@ -108,16 +106,6 @@ public static class NGUITools
 			if (comp != null) return comp;
 		}
 		return null;
-	}
-
-	public static T FindInParents<T> (Transform trans) where T : Component { return trans != null ? FindInParents<T>(trans.gameObject) : null; }
-
-	public static GameObject GetRoot (GameObject go)
-	{
-		if (go == null) return null;
-		Transform t = go.transform;
-		while (t.parent != null) t = t.parent;
-		return t.gameObject;
 	}
 
 	// Detaches a game object first, so that its parent's children count drops at once.

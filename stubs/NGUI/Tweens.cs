@@ -40,7 +40,6 @@ public class TweenAlpha : UITweener
 	}
 
 	public override void SetStartToCurrentValue () { from = value; }
-	public override void SetEndToCurrentValue () { to = value; }
 }
 
 public class TweenColor : UITweener
@@ -81,7 +80,6 @@ public class TweenColor : UITweener
 	}
 
 	public override void SetStartToCurrentValue () { from = value; }
-	public override void SetEndToCurrentValue () { to = value; }
 }
 
 public class TweenPosition : UITweener
@@ -107,14 +105,12 @@ public class TweenPosition : UITweener
 	}
 
 	public override void SetStartToCurrentValue () { from = value; }
-	public override void SetEndToCurrentValue () { to = value; }
 }
 
 public class TweenScale : UITweener
 {
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
-	public bool updateTable = false;
 
 	public Vector3 value
 	{
@@ -136,7 +132,6 @@ public class TweenScale : UITweener
 	}
 
 	public override void SetStartToCurrentValue () { from = value; }
-	public override void SetEndToCurrentValue () { to = value; }
 }
 
 public class TweenRotation : UITweener
@@ -165,7 +160,6 @@ public class TweenRotation : UITweener
 	}
 
 	public override void SetStartToCurrentValue () { from = value.eulerAngles; }
-	public override void SetEndToCurrentValue () { to = value.eulerAngles; }
 }
 
 public class TweenVolume : UITweener
@@ -206,5 +200,4 @@ public class TweenVolume : UITweener
 	}
 
 	public override void SetStartToCurrentValue () { from = value; }
-	public override void SetEndToCurrentValue () { to = value; }
 }

@@ -6,8 +6,6 @@ using UnityEngine;
 public class UISpriteData
 {
 	public string name = "Sprite";
-	public int x = 0;
-	public int y = 0;
 	public int width = 0;
 	public int height = 0;
 }
@@ -42,11 +40,4 @@ public class UIAtlas : MonoBehaviour
 
 public class UIFont : MonoBehaviour
 {
-	[SerializeField] UIAtlas mAtlas;
-	[SerializeField] Font mDynamicFont;
-	[SerializeField] int mDynamicFontSize = 16;
-
-	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
-	public Font dynamicFont { get { return mDynamicFont; } set { mDynamicFont = value; } }
-	public int defaultSize { get { return mDynamicFontSize; } }
 }

@@ -7,24 +7,15 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 lastPos;
 		public Vector2 delta;
 		public Vector2 totalDelta;
-		public GameObject last;
-		public GameObject current;
-		public GameObject pressed;
-		public GameObject dragged;
-		public float clickTime = 0f;
-		public bool dragStarted = false;
 	}
 
 	public static MouseOrTouch currentTouch;
 	public static int currentTouchID = -1;
 	public static RaycastHit lastHit;
 	public static UICamera current;
-	public static Camera currentCamera;
 	public static GameObject hoveredObject;
-	public static GameObject fallThrough;
 	public static GameObject genericEventHandler;
 	public static float touchClickThreshold = 40f;
 
@@ -32,12 +23,6 @@ public class UICamera : MonoBehaviour
 
 	public bool useMouse = true;
 	public bool useTouch = true;
-	public bool useKeyboard = true;
-	public bool useController = true;
-	public bool allowMultiTouch = true;
-	public bool debug = false;
-
-	public Camera cachedCamera { get { return GetComponent<Camera>(); } }
 
 	public static GameObject selectedObject
 	{
@@ -76,12 +61,9 @@ public class UICamera : MonoBehaviour
 	static void Press (GameObject go, Vector2 pos)
 	{
 		current = FindObjectOfType<UICamera>();
-		currentCamera = current != null ? current.cachedCamera : null;
 		currentTouchID = 0;
 		currentTouch = new MouseOrTouch();
-		currentTouch.pos = currentTouch.lastPos = pos;
-		currentTouch.current = currentTouch.last = currentTouch.pressed = go;
-		currentTouch.clickTime = Time.realtimeSinceStartup;
+		currentTouch.pos = pos;
 		lastHit = HitOn(go, pos);
 		hoveredObject = go;
 		Notify(go, "OnPress", true);
@@ -102,7 +84,6 @@ public class UICamera : MonoBehaviour
 	{
 		RaycastHit hit = new RaycastHit();
 		hit.collider = go.GetComponent<Collider>();
-		hit.point = new Vector3(pos.x, pos.y, 0f);
 		return hit;
 	}
 
@@ -125,12 +106,9 @@ public class UICamera : MonoBehaviour
 		Vector2 step = new Vector2(dx / steps, dy / steps);
 		for (int i = 0; i < steps && currentTouch != null; ++i)
 		{
-			currentTouch.lastPos = currentTouch.pos;
 			currentTouch.pos += step;
 			currentTouch.delta = step;
 			currentTouch.totalDelta += step;
-			currentTouch.dragged = go;
-			currentTouch.dragStarted = true;
 			Notify(go, "OnDrag", step);
 		}
 		if (currentTouch == null) return;

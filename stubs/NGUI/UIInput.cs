@@ -4,18 +4,12 @@ using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
-	public enum InputType { Standard, AutoCorrect, Password }
-	public enum KeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
-
 	// The input whose onChange/onSubmit is running, and the one being typed into.
 	public static UIInput current;
 	public static UIInput selection;
 
 	public UILabel label;
-	public InputType inputType = InputType.Standard;
-	public KeyboardType keyboardType = KeyboardType.Default;
 	public int characterLimit = 0;
-	public Color activeTextColor = Color.white;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -41,8 +35,6 @@ public class UIInput : MonoBehaviour
 			ExecuteOnChange();
 		}
 	}
-
-	public string text { get { return value; } set { this.value = value; } }
 
 	public bool isSelected
 	{
@@ -98,8 +90,6 @@ public class UIInput : MonoBehaviour
 		if (label == null) return;
 		label.text = string.IsNullOrEmpty(mValue) && !isSelected ? defaultText : mValue;
 	}
-
-	public void RemoveFocus () { isSelected = false; }
 }
 
 public class UIPopupList : MonoBehaviour
@@ -126,8 +116,4 @@ public class UIPopupList : MonoBehaviour
 			current = before;
 		}
 	}
-
-	public string selection { get { return value; } set { this.value = value; } }
-
-	public bool isOpen { get { return false; } }
 }

@@ -3,17 +3,13 @@ using UnityEngine;
 
 public class UILabel : UIWidget
 {
-	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+	public enum Overflow { ShrinkContent, ResizeFreely, ResizeHeight }
 
 	[SerializeField] string mText = "";
 	[SerializeField] int mFontSize = 16;
 	[SerializeField] FontStyle mFontStyle = FontStyle.Normal;
 	[SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
 	[SerializeField] Font mTrueTypeFont;
-	[SerializeField] UIFont mFont;
-
-	public int maxLineCount = 0;
-	public bool supportEncoding = true;
 
 	public string text
 	{
@@ -43,12 +39,6 @@ public class UILabel : UIWidget
 	{
 		get { return mTrueTypeFont; }
 		set { mTrueTypeFont = value; MarkAsChanged(); }
-	}
-
-	public UIFont bitmapFont
-	{
-		get { return mFont; }
-		set { mFont = value; MarkAsChanged(); }
 	}
 
 	protected virtual void Awake () { ProcessText(); }

@@ -1,20 +1,15 @@
-// Stands in for NGUI's UIScrollView, UIDragScrollView, UIScrollBar, UICenterOnChild and SpringPanel: drags move the content at once, no momentum.
+// Stands in for NGUI's UIScrollView, UIScrollBar, UICenterOnChild and SpringPanel: drags move the content at once, no momentum.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
-	public enum DragEffect { None, Momentum, MomentumAndSpring }
+	public enum Movement { Horizontal, Vertical, Custom }
 	public delegate void OnDragFinished ();
 
 	public Movement movement = Movement.Horizontal;
-	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
-	public bool restrictWithinPanel = true;
 	public float scrollWheelFactor = 0.25f;
 	public Vector2 customMovement = new Vector2(1f, 0f);
-	public UIScrollBar horizontalScrollBar;
-	public UIScrollBar verticalScrollBar;
 	public OnDragFinished onDragFinished;
 
 	bool mPressed;
@@ -23,8 +18,6 @@ public class UIScrollView : MonoBehaviour
 	Vector2 mStartOffset;
 
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
-
-	public bool isDragging { get { return mPressed; } }
 
 	void Init ()
 	{
@@ -81,18 +74,6 @@ public class UIScrollView : MonoBehaviour
 	}
 
 	public void UpdateScrollbars () { }
-	public void UpdateScrollbars (bool recalculateBounds) { }
-}
-
-public class UIDragScrollView : MonoBehaviour
-{
-	public UIScrollView scrollView;
-
-	UIScrollView view { get { if (scrollView == null) scrollView = NGUITools.FindInParents<UIScrollView>(gameObject); return scrollView; } }
-
-	void OnPress (bool pressed) { if (enabled && view != null) view.Press(pressed); }
-	void OnDrag (Vector2 delta) { if (enabled && view != null) view.Drag(); }
-	void OnScroll (float delta) { if (enabled && view != null) view.Scroll(delta); }
 }
 
 public class UIScrollBar : MonoBehaviour
@@ -102,7 +83,6 @@ public class UIScrollBar : MonoBehaviour
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] float mValue = 0f;
-	[SerializeField] float mSize = 1f;
 
 	public float value
 	{
@@ -118,8 +98,6 @@ public class UIScrollBar : MonoBehaviour
 			current = before;
 		}
 	}
-
-	public float barSize { get { return mSize; } set { mSize = Mathf.Clamp01(value); } }
 }
 
 public class SpringPanel : MonoBehaviour
@@ -129,7 +107,6 @@ public class SpringPanel : MonoBehaviour
 
 public class UICenterOnChild : MonoBehaviour
 {
-	public float springStrength = 8f;
 	public SpringPanel.OnFinished onFinished;
 
 	UIScrollView mScrollView;

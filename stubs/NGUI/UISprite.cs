@@ -3,8 +3,8 @@ using UnityEngine;
 
 public abstract class UIBasicSprite : UIWidget
 {
-	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-	public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+	public enum Type { Simple, Filled }
+	public enum FillDirection { Horizontal, Radial360 }
 
 	[SerializeField] protected Type mType = Type.Simple;
 	[SerializeField] protected FillDirection mFillDirection = FillDirection.Radial360;
@@ -54,7 +54,6 @@ public class UITexture : UIBasicSprite
 	[SerializeField] Texture mTexture;
 	[SerializeField] Material mMat;
 	[SerializeField] Shader mShader;
-	[SerializeField] Rect mRect = new Rect(0f, 0f, 1f, 1f);
 
 	public override Texture mainTexture
 	{
@@ -73,8 +72,6 @@ public class UITexture : UIBasicSprite
 		get { return mShader != null ? mShader : (mMat != null ? mMat.shader : null); }
 		set { mShader = value; MarkAsChanged(); }
 	}
-
-	public Rect uvRect { get { return mRect; } set { mRect = value; MarkAsChanged(); } }
 
 	public override void MakePixelPerfect ()
 	{

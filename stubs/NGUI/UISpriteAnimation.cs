@@ -16,10 +16,6 @@ public class UISpriteAnimation : MonoBehaviour
 	bool mActive = true;
 	List<string> mSpriteNames = new List<string>();
 
-	public int frames { get { return mSpriteNames.Count; } }
-	public int framesPerSecond { get { return mFPS; } set { mFPS = value; } }
-	public string namePrefix { get { return mPrefix; } set { if (mPrefix != value) { mPrefix = value; RebuildSpriteList(); } } }
-	public bool loop { get { return mLoop; } set { mLoop = value; } }
 	public bool isPlaying { get { return mActive; } }
 
 	protected virtual void Start () { RebuildSpriteList(); }
@@ -62,13 +58,4 @@ public class UISpriteAnimation : MonoBehaviour
 	}
 
 	public void Play () { mActive = true; }
-	public void Pause () { mActive = false; }
-
-	public void ResetToBeginning ()
-	{
-		mActive = true;
-		mIndex = 0;
-		mDelta = 0f;
-		if (mSprite != null && mSpriteNames.Count > 0) SetFrame();
-	}
 }

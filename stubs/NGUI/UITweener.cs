@@ -13,10 +13,8 @@ public abstract class UITweener : MonoBehaviour
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
 	public AnimationCurve animationCurve = DefaultCurve();
-	public bool ignoreTimeScale = true;
 	public float delay = 0f;
 	public float duration = 1f;
-	public bool steeperCurves = false;
 	public int tweenGroup = 0;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	public GameObject eventReceiver;
@@ -31,10 +29,6 @@ public abstract class UITweener : MonoBehaviour
 
 	// Factor change per second, negative when playing in reverse.
 	public float amountPerDelta { get { return (duration > 0f ? 1f / duration : 1000f) * (mForward ? 1f : -1f); } }
-
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
-	public bool isForward { get { return mForward; } }
 
 	protected virtual void Start () { Update(); }
 
@@ -84,11 +78,7 @@ public abstract class UITweener : MonoBehaviour
 
 	protected virtual void OnDisable () { mStarted = false; }
 
-	public void SetOnFinished (EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-	public void SetOnFinished (EventDelegate del) { EventDelegate.Set(onFinished, del); }
-	public void AddOnFinished (EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 	public void AddOnFinished (EventDelegate del) { EventDelegate.Add(onFinished, del); }
-	public void RemoveOnFinished (EventDelegate del) { EventDelegate.Remove(onFinished, del); }
 
 	// Applies the tween at a factor (0..1) after the method and curve.
 	public void Sample (float factor, bool isFinished)
@@ -127,12 +117,6 @@ public abstract class UITweener : MonoBehaviour
 		Update();
 	}
 
-	public void Toggle ()
-	{
-		if (mFactor > 0f) mForward = !mForward;
-		enabled = true;
-	}
-
 	public void ResetToBeginning ()
 	{
 		mStarted = false;
@@ -143,7 +127,6 @@ public abstract class UITweener : MonoBehaviour
 	protected abstract void OnUpdate (float factor, bool isFinished);
 
 	public virtual void SetStartToCurrentValue () { }
-	public virtual void SetEndToCurrentValue () { }
 
 	// Gets or adds the tweener on the object and sets it to play once, forward, from the start.
 	public static T Begin<T> (GameObject go, float duration) where T : UITweener

@@ -5,27 +5,12 @@ public abstract class UIRect : MonoBehaviour
 {
 	public abstract float alpha { get; set; }
 
-	// Alpha as seen on screen: the own alpha times that of the nearest UIRect above (widget or panel).
-	public float finalAlpha
-	{
-		get
-		{
-			float a = alpha;
-			for (Transform t = transform.parent; t != null; t = t.parent)
-			{
-				UIRect r = t.GetComponent<UIRect>();
-				if (r != null) return a * r.finalAlpha;
-			}
-			return a;
-		}
-	}
-
 	public virtual void MarkAsChanged () { }
 }
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { TopLeft, Top, Center, Bottom }
 
 	[SerializeField] protected Color mColor = Color.white;
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
@@ -69,18 +54,9 @@ public class UIWidget : UIRect
 		set { mDepth = value; MarkAsChanged(); }
 	}
 
-	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
-
 	public virtual Texture mainTexture { get { return null; } set { } }
 
 	public virtual Material material { get { return null; } set { } }
 
 	public virtual void MakePixelPerfect () { }
-
-	// Lets a BoxCollider on the widget follow its size.
-	public void ResizeCollider ()
-	{
-		BoxCollider box = GetComponent<BoxCollider>();
-		if (box != null) box.size = new Vector3(mWidth, mHeight, 0f);
-	}
 }

@@ -14,9 +14,6 @@ namespace UnityEngine
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type) { return AssetFiles.LoadResource(path, type ?? typeof(Object)); }
-		public static Object[] LoadAll(string path, Type type) { return AssetFiles.LoadAll(path, type); }
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-		public static void UnloadAsset(Object o) { }
 		public static void UnloadUnusedAssets() { }
 	}
 
@@ -89,12 +86,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static Object[] LoadAll(string path, Type type)
-		{
-			string p = path.Replace('\\', '/').Trim('/').ToLowerInvariant();
-			return Index().Where(e => p == "" || e.Key.StartsWith(p + "/")).Select(e => LoadResource(e.Key, type)).Where(o => o != null).ToArray();
-		}
-
 		static Object LoadFile(string file)
 		{
 			Object o;
@@ -152,8 +143,6 @@ namespace UnityEngine
 			if (file == null) { Debug.LogError("Level '" + name + "' couldn't be loaded because it is not in the build list"); return; }
 			List<GameObject> roots = LoadTree(file, false);
 			Application.loadedLevelName = name;
-			Application.loadedLevel = Array.FindIndex(BuildScenes(), s => s.Equals(name, StringComparison.OrdinalIgnoreCase));
-			Time.levelStart = Time.time;
 			foreach (GameObject r in roots) if (!r.destroyed && r.activeInHierarchy) World.Activate(r);
 		}
 

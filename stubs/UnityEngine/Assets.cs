@@ -1,11 +1,10 @@
 // Stand-in for Unity's engine part: assets (TextAsset, Texture, AudioClip, Font, Material, Shader) and plain components (audio, camera, colliders).
-using System;
 using System.Text;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
+	public enum FilterMode { Point, Bilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
 
 	public class TextAsset : Object
@@ -30,15 +29,13 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; }
 	}
 
 	public class Texture2D : Texture
 	{
 		Color32[] pixels;
-		public TextureFormat format { get; private set; } = TextureFormat.ARGB32;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		// Takes the size from a PNG or JPEG header; the pixels stay blank.
 		public bool LoadImage(byte[] data)
 		{
@@ -73,99 +70,61 @@ namespace UnityEngine
 		}
 		public Color32[] GetPixels32() { return (Color32[])(pixels ?? new Color32[width * height]).Clone(); }
 		public void SetPixels32(Color32[] colors) { pixels = (Color32[])colors.Clone(); }
-		public Color GetPixel(int x, int y) { return pixels == null || x < 0 || y < 0 || x >= width || y >= height ? new Color(0, 0, 0, 0) : (Color)pixels[y * width + x]; }
-		public void SetPixel(int x, int y, Color c) { if (pixels == null) pixels = new Color32[width * height]; if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public bool Resize(int w, int h) { width = w; height = h; pixels = null; return true; }
 	}
 
 	public sealed class AudioClip : Object
 	{
 		public AudioClip() { }
-		public float length { get; set; }
-		public int samples { get; set; }
-		public int channels { get; set; } = 2;
-		public int frequency { get; set; } = 44100;
-		public bool isReadyToPlay { get { return true; } }
 	}
 
 	public sealed class Font : Object
 	{
 		public Font() { }
 		public Font(string name) { this.name = name; }
-		public Material material { get; set; }
-		public bool dynamic { get { return true; } }
 	}
 
 	public class Shader : Object
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
-		public int renderQueue { get; set; } = 3000;
 	}
 
 	public class Material : Object
 	{
-		readonly System.Collections.Generic.Dictionary<string, object> props = new System.Collections.Generic.Dictionary<string, object>();
 		public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
-		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; }
-		public Material(string contents) { }
 		public Shader shader { get; set; }
 		public Texture mainTexture { get; set; }
-		public Color color { get; set; } = Color.white;
-		public int renderQueue { get; set; } = 3000;
-		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
-		public void SetColor(string prop, Color c) { props[prop] = c; if (prop == "_Color") color = c; }
-		public Color GetColor(string prop) { object v; return props.TryGetValue(prop, out v) ? (Color)v : Color.white; }
-		public void SetFloat(string prop, float f) { props[prop] = f; }
-		public float GetFloat(string prop) { object v; return props.TryGetValue(prop, out v) ? (float)v : 0; }
-		public void SetTexture(string prop, Texture t) { props[prop] = t; if (prop == "_MainTex") mainTexture = t; }
-		public Texture GetTexture(string prop) { object v; return props.TryGetValue(prop, out v) ? (Texture)v : null; }
-		public bool HasProperty(string prop) { return true; }
-		public void CopyPropertiesFromMaterial(Material m) { }
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1, pitch = 1, time;
-		public bool loop, mute, playOnAwake = true, ignoreListenerVolume, ignoreListenerPause;
-		public int priority = 128;
+		public bool loop, mute, playOnAwake = true;
 		internal bool playing;
 		public bool isPlaying { get { return playing && clip != null; } }
 		public void Play() { playing = true; time = 0; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); }
 		public void Stop() { playing = false; time = 0; }
 		public void Pause() { playing = false; }
 		public AudioClip lastOneShot { get; private set; }	// stand-in: the last clip played once (for tests)
 		public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}
 
 	public class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1;
-		public static bool pause { get; set; }
 	}
 
 	public class Camera : Behaviour
 	{
 		public static Camera main { get { foreach (Camera c in Object.FindObjectsOfType(typeof(Camera))) if (c.tag == "MainCamera") return c; return null; } }
-		public static Camera current { get { return main; } }
-		public static Camera[] allCameras { get { return Array.ConvertAll(Object.FindObjectsOfType(typeof(Camera)), o => (Camera)o); } }
 		public Color backgroundColor;
-		public bool orthographic = true;
-		public float orthographicSize = 1, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth, aspect = 720f / 1280f;
-		public int cullingMask = -1;
+		public float orthographicSize = 1;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public float pixelWidth { get { return Screen.width * rect.width; } }
 		public float pixelHeight { get { return Screen.height * rect.height; } }
-		public Rect pixelRect { get { return new Rect(0, 0, pixelWidth, pixelHeight); } }
 		// Orthographic mapping: the camera's view spans 2*orthographicSize world units vertically.
 		public Vector3 WorldToScreenPoint(Vector3 p)
 		{
@@ -173,31 +132,20 @@ namespace UnityEngine
 			float u = pixelHeight / (2 * orthographicSize);
 			return new Vector3(l.x * u + pixelWidth / 2, l.y * u + pixelHeight / 2, l.z);
 		}
-		public Vector3 ScreenToWorldPoint(Vector3 p)
-		{
-			float u = (2 * orthographicSize) / pixelHeight;
-			return transform.TransformPoint(new Vector3((p.x - pixelWidth / 2) * u, (p.y - pixelHeight / 2) * u, p.z));
-		}
-		public Vector3 WorldToViewportPoint(Vector3 p) { Vector3 s = WorldToScreenPoint(p); return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z); }
-		public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z)); }
-		public void Render() { }
 	}
 
 	public class Collider : Component
 	{
-		public bool enabled = true, isTrigger;
+		public bool enabled = true;
 	}
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center, size = Vector3.one;
+		public Vector3 size = Vector3.one;
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider { get; set; }
-		public Vector3 point { get; set; }
-		public float distance { get; set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 }

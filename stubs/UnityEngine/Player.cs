@@ -22,21 +22,21 @@ namespace UnityEngine
 			{
 				// Prefab templates stay usable: a loaded asset held by a static (OptionalManagerSettings) outlives the reset.
 				foreach (GameObject g in World.objects.ToArray()) { if (g.asset) continue; foreach (Component c in g.components) c.destroyed = true; g.destroyed = true; }
-				World.objects.Clear(); World.behaviours.Clear(); World.coroutines.Clear(); World.invokes.Clear(); World.pendingDestroy.Clear();
+				World.objects.Clear(); World.behaviours.Clear(); World.coroutines.Clear(); World.pendingDestroy.Clear();
 				foreach (WWW w in WWW.pending.ToArray()) w.Dispose();
 				WWW.pending.Clear();
 			}
 			finally { World.silent = false; }
 			AssetFiles.Reset();
 			pendingScene = null;
-			Time.time = Time.realtimeSinceStartup = Time.levelStart = 0; Time.frameCount = 0; Time.timeScale = 1;
+			Time.time = Time.realtimeSinceStartup = 0; Time.frameCount = 0; Time.timeScale = 1;
 			Application.isQuit = false;
 			Application.platform = RuntimePlatform.Android;
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Application.targetFrameRate = -1;
 			Screen.SetResolution(720, 1280, true);
 			AudioListener.volume = 1;
-			Application.loadedLevelName = ""; Application.loadedLevel = -1;
+			Application.loadedLevelName = "";
 			dataFolder = Path.GetFullPath(dataFolder);
 			Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
 			Application.temporaryCachePath = Path.Combine(dataFolder, "cache");
@@ -44,7 +44,7 @@ namespace UnityEngine
 			Directory.CreateDirectory(Application.temporaryCachePath);
 		}
 
-		/// <summary>One frame: Starts, Update, coroutines and Invokes, LateUpdate, end-of-frame coroutines, deferred destroys, pending LoadLevel.</summary>
+		/// <summary>One frame: Starts, Update, coroutines, LateUpdate, end-of-frame coroutines, deferred destroys, pending LoadLevel.</summary>
 		public static void Frame()
 		{
 			Time.frameCount++;
@@ -62,12 +62,6 @@ namespace UnityEngine
 					}
 			}
 			Each("Update");
-			foreach (var inv in World.invokes.ToArray())
-			{
-				if (inv.at > Time.time + 1e-4f || !World.invokes.Contains(inv)) continue;
-				if (inv.repeat > 0) inv.at += inv.repeat; else World.invokes.Remove(inv);
-				if (!inv.owner.destroyed) { var m = World.FindMethod(inv.owner.GetType(), inv.method, false); if (m != null) World.Invoke(inv.owner, m, null); }
-			}
 			foreach (Coroutine co in World.coroutines.ToArray()) if (co.Ready(false)) co.Step();
 			Each("LateUpdate");
 			foreach (Coroutine co in World.coroutines.ToArray()) if (co.Ready(true)) co.Step();

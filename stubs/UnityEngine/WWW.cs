@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -11,7 +10,7 @@ namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
-		class Result { public byte[] data = new byte[0]; public string error; public Dictionary<string, string> headers = new Dictionary<string, string>(); }
+		class Result { public byte[] data = new byte[0]; public string error; }
 
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		internal static readonly List<WWW> pending = new List<WWW>();
@@ -21,10 +20,7 @@ namespace UnityEngine
 		AssetBundle bundle;
 
 		public WWW(string url) : this(url, null, (IDictionary)null) { }
-		public WWW(string url, byte[] postData) : this(url, postData, (IDictionary)null) { }
 		public WWW(string url, byte[] postData, Hashtable headers) : this(url, postData, (IDictionary)headers) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, (IDictionary)headers) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, (IDictionary)form.headers) { }
 		WWW(string url, byte[] postData, IDictionary headers)
 		{
 			this.url = url;
@@ -61,7 +57,6 @@ namespace UnityEngine
 				using (HttpResponseMessage resp = await client.SendAsync(req).ConfigureAwait(false))
 				{
 					r.data = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					foreach (var h in resp.Headers.Concat(resp.Content.Headers)) r.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
 					if (!resp.IsSuccessStatusCode) r.error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 				}
 			}
@@ -90,17 +85,10 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1 : 0; } }
-		public float uploadProgress { get { return done ? 1 : 0; } }
 		public string error { get { return done ? result.error : null; } }
 		public byte[] bytes { get { return done ? result.data : new byte[0]; } }
-		public int size { get { return bytes.Length; } }
 		public string text { get { return done ? TextAsset.Decode(result.data) : ""; } }
-		public Dictionary<string, string> responseHeaders { get { return done ? result.headers : new Dictionary<string, string>(); } }
-		public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
 		public AssetBundle assetBundle { get { return bundle ?? (bundle = done && result.error == null ? new AssetBundle(url, result.data) : null); } }
-		public AudioClip audioClip { get { return new AudioClip { name = Path.GetFileNameWithoutExtension(url) }; } }
-		public AudioClip GetAudioClip(bool threeD) { return audioClip; }
 
 		public void Dispose()
 		{
@@ -114,15 +102,6 @@ namespace UnityEngine
 		public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' ')); }
 	}
 
-	public class WWWForm
-	{
-		readonly List<string> fields = new List<string>();
-		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
-		public byte[] data { get { return System.Text.Encoding.UTF8.GetBytes(string.Join("&", fields)); } }
-		public void AddField(string name, string value) { fields.Add(WWW.EscapeURL(name) + "=" + WWW.EscapeURL(value)); }
-		public void AddField(string name, int value) { AddField(name, value.ToString()); }
-	}
-
 	// The bundle's one asset is the downloaded file itself, given back as the type asked for.
 	public class AssetBundle : Object
 	{
@@ -132,9 +111,6 @@ namespace UnityEngine
 			this.data = data;
 			name = Path.GetFileNameWithoutExtension(url ?? "");
 		}
-		public Object mainAsset { get { int w, h; return Texture2D.ImageSize(data, out w, out h) ? Load(name, typeof(Texture2D)) : Load(name, typeof(TextAsset)); } }
-		public bool Contains(string assetName) { return true; }
-		public Object Load(string assetName) { return mainAsset; }
 		public Object Load(string assetName, Type type)
 		{
 			if (destroyed) return null;
@@ -143,9 +119,6 @@ namespace UnityEngine
 			if (type == typeof(TextAsset) || type == typeof(Object)) return new TextAsset(assetName, data);
 			return null;
 		}
-		public T Load<T>(string assetName) where T : Object { return Load(assetName, typeof(T)) as T; }
-		public T LoadAsset<T>(string assetName) where T : Object { return Load<T>(assetName); }
-		public Object LoadAsset(string assetName, Type type) { return Load(assetName, type); }
 		public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
 	}
 }

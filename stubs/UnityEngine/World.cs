@@ -9,12 +9,9 @@ namespace UnityEngine
 {
 	internal static class World
 	{
-		internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
-
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 		internal static bool silent;   // while resetting: no game code runs
 
@@ -65,7 +62,7 @@ namespace UnityEngine
 			{
 				if (arg != null && m.GetParameters().Length == 1 && !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg)) m = FindMethod(target.GetType(), m.Name, false);	// the overload that takes no argument, as Unity picks
 				object r = m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null);
-				if (r is IEnumerator e && target is MonoBehaviour mb) return mb.StartCoroutine(e, m.Name);
+				if (r is IEnumerator e && target is MonoBehaviour mb) return mb.StartCoroutine(e);
 				return r;
 			}
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
@@ -102,8 +99,7 @@ namespace UnityEngine
 			if (type == null || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) { Debug.LogError("AddComponent: cannot add '" + type + "'"); return null; }
 			if (type == typeof(Transform)) return go.transform;
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type r in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (r != null && go.GetComponent(r) == null) Add(go, r, fill);
+				if (rc.m_Type0 != null && go.GetComponent(rc.m_Type0) == null) Add(go, rc.m_Type0, fill);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = go;
 			go.components.Add(c);
@@ -188,7 +184,6 @@ namespace UnityEngine
 			{
 				behaviours.Remove(mb);
 				foreach (Coroutine co in coroutines.Where(x => x.owner == mb).ToArray()) co.Stop();
-				invokes.RemoveAll(i => i.owner == mb);
 			}
 		}
 
