@@ -25,21 +25,11 @@ public class UIPanel : UIRect
 
 public class UIRoot : MonoBehaviour
 {
-	public enum Scaling { PixelPerfect }
-
-	public Scaling scalingStyle = Scaling.PixelPerfect;
 	public int manualHeight = 720;
 	public int minimumHeight = 320;
 	public int maximumHeight = 1536;
 
-	public int activeHeight
-	{
-		get
-		{
-			if (scalingStyle != Scaling.PixelPerfect) return manualHeight;
-			return Mathf.Clamp(Screen.height, minimumHeight, maximumHeight);
-		}
-	}
+	public int activeHeight { get { return Mathf.Clamp(Screen.height, minimumHeight, maximumHeight); } }
 }
 
 public class UIAnchor : MonoBehaviour
