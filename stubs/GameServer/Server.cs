@@ -263,7 +263,7 @@ namespace GameServer
 			if (data != null) ans["data"] = data;
 			if (message != null) ans["message"] = message;
 			ans["system"] = 0;
-			ans["app_version_result"] = Older(Arg(a, "current_appversion"), State.AppVersion ?? "") ? "ng" : "ok";
+			ans["app_version_result"] = Older(Arg(a, "current_appversion"), State.AppVersion) ? "ng" : "ok";
 			if (!string.IsNullOrEmpty(State.Maintenance)) ans["maintenance"] = new Dictionary<string, object> { { "mode", 1 }, { "message", State.Maintenance } };
 			return ans;
 		}

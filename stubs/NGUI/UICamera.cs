@@ -12,9 +12,7 @@ public class UICamera : MonoBehaviour
 	}
 
 	public static MouseOrTouch currentTouch;
-	public static int currentTouchID = -1;
 	public static RaycastHit lastHit;
-	public static UICamera current;
 	public static GameObject hoveredObject;
 	public static GameObject genericEventHandler;
 	public static float touchClickThreshold = 40f;
@@ -60,11 +58,9 @@ public class UICamera : MonoBehaviour
 
 	static void Press (GameObject go, Vector2 pos)
 	{
-		current = FindObjectOfType<UICamera>();
-		currentTouchID = 0;
 		currentTouch = new MouseOrTouch();
 		currentTouch.pos = pos;
-		lastHit = HitOn(go, pos);
+		lastHit = HitOn(go);
 		hoveredObject = go;
 		Notify(go, "OnPress", true);
 		if (go.activeInHierarchy) selectedObject = go;
@@ -76,11 +72,9 @@ public class UICamera : MonoBehaviour
 		Notify(go, "OnPress", false);
 		if (click) Notify(go, "OnClick", null);
 		currentTouch = null;
-		currentTouchID = -1;
-		current = null;
 	}
 
-	static RaycastHit HitOn (GameObject go, Vector2 pos)
+	static RaycastHit HitOn (GameObject go)
 	{
 		RaycastHit hit = new RaycastHit();
 		hit.collider = go.GetComponent<Collider>();

@@ -24,7 +24,7 @@ namespace Game.Tests
 		}
 
 		// As TitleManager does: MFRequest.AttachRequest(go), then StartCoroutine(req.StartRequest(api, params)).
-		static MFRequest Request(string api, string param)
+		internal static MFRequest Request(string api, string param)
 		{
 			MFRequest req = MFRequest.AttachRequest(new GameObject("Caller"));
 			req.StartCoroutine(req.StartRequest(api, param));

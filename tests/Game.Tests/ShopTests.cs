@@ -93,9 +93,7 @@ namespace Game.Tests
 					w.Tap(Dialog + "LeftButton", 2f);
 					Assert.Equal(0, PopupCount());
 				}
-				MFRequest receipt = MFRequest.AttachRequest(new GameObject("Receipt"));	// a receipt the store never sent
-				receipt.StartCoroutine(receipt.StartRequest("shop_purchase", "&product_id=" + GameServer.Shop.ByItemId("102").ProductId));
-				Player.Run(1f);
+				MFRequest receipt = NetworkTests.Request("shop_purchase", "&product_id=" + GameServer.Shop.ByItemId("102").ProductId);	// a receipt the store never sent
 				Assert.Equal("4170", receipt.requestData.responseCode.ToString());
 				var u = w.Server.State.Users.Single();
 				Assert.Equal((0, 0, 0, 0), (u.Stock, u.Crystal, dm.limiterItems.StockWingNum, dm.limiterItems.CrystalNum));
