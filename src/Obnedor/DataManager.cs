@@ -215,7 +215,7 @@ public class DataManager : MonoBehaviour
 		{
 			savetext = readTextFromBinaryFile (path);
 
-			decodeData = Json.Deserialize (savetext) as Dictionary<string, System.Object>;
+			decodeData = Json.Deserialize (savetext) as Dictionary<string, System.Object> ?? new Dictionary<string, System.Object>();
 			if(decodeData.ContainsKey("systemSaveData"))
 			{
 				Dictionary<string, System.Object> saveData = ObnedorTools.ToSimpleDictionary(decodeData["systemSaveData"]);
@@ -250,7 +250,7 @@ public class DataManager : MonoBehaviour
 		{
 			savetext = readTextFromBinaryFile (path);
 
-			decodeData = Json.Deserialize (savetext) as Dictionary<string, System.Object>;
+			decodeData = Json.Deserialize (savetext) as Dictionary<string, System.Object> ?? new Dictionary<string, System.Object>();
 			if(decodeData.ContainsKey("autoSaveData"))
 			{
 				Dictionary<string, System.Object> continueData = ObnedorTools.ToSimpleDictionary(decodeData["autoSaveData"]);
@@ -384,7 +384,7 @@ public class DataManager : MonoBehaviour
 			fs.Read(data, 0, data.Length);
 			fs.Close();
 
-			int version = (data[0] << 24) + (data[1] << 16) + (data[2] << 8) + data[3];
+			int version = (data.Length < 4) ? 0 : (data[0] << 24) + (data[1] << 16) + (data[2] << 8) + data[3];
 			if(version == SaveDataVersion)
 			{
 				byte[] works = new byte[data.Length-4];

@@ -61,7 +61,7 @@ namespace Obnedor
 			int i;
 			var lastCollider = UICamera.lastHit.collider;
 			for(i = 0; i < dropColliderName.Length; i++){
-				if(lastCollider.name == dropColliderName[i]){
+				if(lastCollider != null && lastCollider.name == dropColliderName[i]){
 					return i;
 				}
 			}

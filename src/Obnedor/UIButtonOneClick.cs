@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class UIButtonOneClickOnly : MonoBehaviour {
+public class UIButtonOneClick : MonoBehaviour {
 	void OnClick () {
 		gameObject.collider.enabled = false;
 	}

@@ -198,7 +198,12 @@ namespace Obnedor {
 					string	normalPrice	=	string.Empty;
 					CrystalsObject.items[iW00].SetActive(true);
 					if (Crystals[iW00].linkProductID != null && Crystals[iW00].linkProductID.Length > 0) {
-						normalPrice = shopObject.GetItemParameterByItemID(Crystals[iW00].linkProductID).price;
+						StoreData	iW00s	=	shopObject.GetItemParameterByItemID(Crystals[iW00].linkProductID);
+						if (iW00s == null) {
+							bError = true;
+						} else {
+							normalPrice = iW00s.price;
+						}
 					}
 					bool	bMask;
 					if (Crystals[iW00].display > 0) {

@@ -135,7 +135,7 @@ namespace Game.Tests
 				Add<UISpriteChangeButton>(b, "sprite", sp, "spriteName", "on");
 				Add<UIButtonActivate>(b, "target", a, "state", false);
 				Add<UIButtonActivate2>(b, "target", new[] { c, d });
-				Add<UIButtonOneClickOnly>(b);
+				Add<UIButtonOneClick>(b);
 				Add<CallbackPlaySound>(b, "sound", Resources.Load<AudioClip>("Sound/SE/se0"));
 				UICamera.Tap(b);
 				Assert.Equal("on", sp.spriteName);
@@ -297,6 +297,38 @@ namespace Game.Tests
 				Player.Frame();
 				Assert.Equal(new[] { "drop1" }, p.got);
 				Assert.True(item == null);
+
+				item = Btn("Stray", list);
+				Add<UIDragPickPanelContents>(item, "pickDirection", DragPickDirection.VERTICAL);
+				Add<DragPickDropItem>(item, "enableOperation", true, "dropColliderName", new[] { "Bin" });
+				Player.Frame();
+				item.SendMessage("OnPress", true);
+				for (int i = 0; i < 3; i++) item.SendMessage("OnDrag", new Vector2(0, 30));
+				UICamera.lastHit = new RaycastHit();	// dropped where no collider is
+				item.SendMessage("OnPress", false);
+				Player.Frame();
+				Assert.True(item == null);
+			});
+		}
+
+		[Fact]
+		public void ToolsReadLongDigitsAndPositionsUpToTheParentOrAnchor()
+		{
+			InWorld(w =>
+			{
+				Assert.Equal(-1, ObnedorTools.CheckToInt("12345678901", -1));
+				GameObject anchor = Go("Anchor"), mid = Go("Mid", anchor), item = Go("Item", mid);
+				Add<UIAnchor>(anchor);
+				mid.transform.localPosition = new Vector3(10, 0, 0);
+				mid.transform.localScale = new Vector3(2, 2, 2);
+				item.transform.localPosition = new Vector3(1, 2, 0);
+				Assert.Equal(new Vector3(1, 2, 0), ObnedorTools.GetLocalPositionOnBaseObject(item, mid));
+				Assert.Equal(new Vector3(12, 4, 0), ObnedorTools.GetLocalPositionOnBaseObject(item, anchor));
+				Assert.Equal(new Vector3(10, 0, 0), ObnedorTools.GetLocalPositionOnAnchor(mid));
+				GameObject a = Go("A", Go("Top")), b = Go("B", a);
+				a.transform.localPosition = new Vector3(5, 0, 0);
+				b.transform.localPosition = new Vector3(1, 1, 0);
+				Assert.Equal(new Vector3(6, 1, 0), ObnedorTools.GetLocalPositionOnAnchor(b));	// no anchor: up to the root
 			});
 		}
 
@@ -470,6 +502,8 @@ namespace Game.Tests
 		{
 			WithResources(w =>
 			{
+				var culture = System.Globalization.CultureInfo.CurrentCulture;
+				System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");	// a device with comma decimals
 				var data = Add<SwfTextures>(Go("Data"), "MovieClips", new[] { Resources.Load<TextAsset>("Swf/walk") },
 					"Textures", Enumerable.Range(0, 3).Select(i => (Texture)new Texture2D(8, 8) { name = "f" + i }).ToArray());
 				var view = Add<UITexture>(Go("View"));
@@ -492,7 +526,8 @@ namespace Game.Tests
 				Player.Run(0.3f);
 				Assert.Equal(3, finished);
 				Assert.Equal("f2 f1 f2", string.Join(" ", seen.Select(x => x.Substring(0, 2))));
-			}, "Swf/walk.txt", "1,2,3\n1,0,0,0,1,1,0,255,a\n1,1,10,0,2,1,0,255,a\n1,2,20,0,1,1,0,255,a");
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}, "Swf/walk.txt", "1,2,3\n1,0,0,0,1,1,0,255,a\n1,1,10,0,2.0,1.0,0,255,a\n1,2,20,0,1,1,0,255,a");
 		}
 
 		[Fact]

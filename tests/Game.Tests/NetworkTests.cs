@@ -104,8 +104,10 @@ namespace Game.Tests
 				Directory.CreateDirectory(dir);
 				File.WriteAllText(Path.Combine(dir, "index.php"), "<html>502 Bad Gateway</html>");
 				MFRequest.BaseURL = "file://" + dir;
-				APICallForceMainStatus api = Call<APICallForceMainStatus>();
+				APICallForceMainStatus api = Call<APICallForceMainStatus>(4f);
 				Assert.Equal(MFRequestErrorType.SunServer | MFRequestErrorType.InvalidJSON, api.GetComponent<MFRequest>().requestData.errorType);
+				Assert.Equal(5, api.GetComponent<MFRequest>().retryCount);	// sent again, as after a time-out
+				Assert.False(api.GetComponent<MFRequest>().requestData.responseCode == new MFResponseCode("2000"));	// no code came
 				Assert.Equal(APICallForceMainStatus.ResponseType.NetworkError, api.responseType);
 				Assert.Equal(NetworkErrorText, w.Label(Popup + "/Mess"));
 				foreach (Transform t in w.Find("GamePopupUIRoot(Clone)/PopupRoot").transform) UnityEngine.Object.Destroy(t.gameObject);

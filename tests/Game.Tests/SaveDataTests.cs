@@ -191,7 +191,9 @@ namespace Game.Tests
 				foreach (byte[] bad in new[] { new byte[0], new byte[] { 1, 0, 0, 0, 0x41, 0x42, 0x43 }, new byte[] { 2, 0, 0, 0 } })
 				{
 					File.WriteAllBytes(PathOf(SaveFile), bad);
-					DataManager dm = Start(w);
+					File.WriteAllBytes(PathOf(ContinueFile), bad);
+					DataManager dm = null;
+					Assert.DoesNotContain("[Exception]", World.Printed(() => dm = Start(w)));
 					Assert.Equal(new[] { 0, 4 }, new[] { dm.systemSaveData.UserID, dm.limiterItems.WingNum });
 					Assert.Equal(4L, Read(SaveFile, "limiterItems")["WingNum"]);
 				}

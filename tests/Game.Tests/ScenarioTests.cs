@@ -70,6 +70,10 @@ namespace Game.Tests
 				Assert.Equal("bg_001", Tex("BackGround"));
 				Assert.True(Audio("BGMPlayer").isPlaying);
 				Assert.Equal("bgm_daily", Audio("BGMPlayer").clip.name);
+				BGMPlayer.Pause(1f);
+				BGMPlayer.Stop();	// while it fades out towards the pause
+				Assert.False(Audio("BGMPlayer").isPlaying);
+				BGMPlayer.Play();
 				w.Tap(Touch, 0.1f);
 				Assert.Equal(first, Text("Text"));
 

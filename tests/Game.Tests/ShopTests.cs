@@ -48,6 +48,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACrystalPackLinkedToAnUnknownItemGivesTheErrorDialog()
+		{
+			GameServer.Product crystal = GameServer.Shop.ByItemId("104");
+			crystal.LinkItemId = "999";
+			try
+			{
+				using (var w = new World())
+				{
+					OpenShop(w);
+					Assert.Equal("Item的情報取得失敗了\n將回到首頁畫面", w.Label(Dialog + "Mess"));
+				}
+			}
+			finally { crystal.LinkItemId = null; }
+		}
+
+		[Fact]
 		public void NothingToRestoreOpensTheShopOnTheAskedTabWithoutTapjoy()
 		{
 			using (var w = new World())

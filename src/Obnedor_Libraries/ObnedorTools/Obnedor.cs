@@ -43,9 +43,10 @@ public static class ObnedorTools
         {
             return errorValue;
         }
-        if (Regex.IsMatch(temp, "^-?[0-9]+$"))
+        int value;
+        if (Regex.IsMatch(temp, "^-?[0-9]+$") && int.TryParse(temp, out value))
         {
-            return int.Parse(temp);
+            return value;
         }
         return errorValue;
     }
@@ -221,13 +222,13 @@ public static class ObnedorTools
         Vector3 localPosition = new Vector3(target.transform.localPosition.x, target.transform.localPosition.y, target.transform.localPosition.z);
 
         target = target.transform.parent.gameObject;
-        do
+        while (target.GetComponent<UIAnchor>() == null && target.transform.parent != null)
         {
             localPosition = MulVector(localPosition, target.transform.localScale);
             localPosition += target.transform.localPosition;
             target = target.transform.parent.gameObject;
 
-        } while (target.GetComponent<UIAnchor>() == null);
+        }
 
         return localPosition;
     }
@@ -237,13 +238,13 @@ public static class ObnedorTools
         Vector3 localPosition = new Vector3(target.transform.localPosition.x, target.transform.localPosition.y, target.transform.localPosition.z);
 
         target = target.transform.parent.gameObject;
-        do
+        while (target != baseObject)
         {
             localPosition = MulVector(localPosition, target.transform.localScale);
             localPosition += target.transform.localPosition;
             target = target.transform.parent.gameObject;
 
-        } while (target != baseObject);
+        }
 
         return localPosition;
     }

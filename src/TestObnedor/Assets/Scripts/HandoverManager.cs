@@ -69,14 +69,14 @@ namespace Obnedor
             {
                 DataManager.GetDataManager().systemSaveData.HandoverLockOFF();
 
-                TwoButtonPopup popup = TwoButtonPopup.Create();
-                popup.SetButtonLeft("OK", () => { SceneChange("Title", FadeType.Now_Now); });
-                popup.SetTexts("通知", "資料繼承完畢");
-
                 APIUserDataResult uddata = new APIUserDataResult(req.requestData.data.ToSimpleDictionary());
 
                 yield return StartCoroutine(DataManager.GetDataManager().SetDataFromAPIResult(uddata));
                 DataManager.GetDataManager().WriteSaveData(); // セーブ処理もここに入れておく
+
+                TwoButtonPopup popup = TwoButtonPopup.Create();
+                popup.SetButtonLeft("OK", () => { SceneChange("Title", FadeType.Now_Now); });
+                popup.SetTexts("通知", "資料繼承完畢");
                 yield break;
             }
             else if (req.requestData.errorType == MFRequestErrorType.SunServer || req.requestData.errorType == MFRequestErrorType.None)

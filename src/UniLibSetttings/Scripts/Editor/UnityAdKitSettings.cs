@@ -34,6 +34,8 @@ public class UniLibSettings : ScriptableObject {
 					instance = ScriptableObject.CreateInstance<UniLibSettings>();
 					
 					#if UNITY_EDITOR
+					System.IO.Directory.CreateDirectory(Application.dataPath + "/" + settingsPath);
+					AssetDatabase.CreateAsset(instance, "Assets/" + settingsPath + "/" + settingsAssetName + settingsAssetExtension);
 					EditorUtility.SetDirty(instance);
 					#endif
 				}

@@ -230,18 +230,16 @@ public class MFRequest : MonoBehaviour
         yield return StartCoroutine(SendRequestInternal(request_code, request_parm, mode));
 
         DeviceConsole.Log("-OZ-:MFRequest SendRequestInternal out");
-        if (requestData.errorType == MFRequestErrorType.SunServer ||
-            requestData.errorType == MFRequestErrorType.Http ||
-            requestData.errorType == MFRequestErrorType.NotConnect)
+        if ((requestData.errorType & (MFRequestErrorType.SunServer | MFRequestErrorType.Http | MFRequestErrorType.NotConnect)) != 0)
         {
             DeviceConsole.Log("-OZ-:MFRequest autoRetry");
             while (isAutoRetry)
             {
-                if (requestData.errorType == MFRequestErrorType.SunServer)
+                if ((requestData.errorType & MFRequestErrorType.SunServer) != 0)
                 {
-                    if (requestData.responseCode.canResend)
+                    if ((object)requestData.responseCode == null || requestData.responseCode.canResend)
                     {
-                        if (retryCount < MaxRetryCount || requestData.responseCode.isWait)
+                        if (retryCount < MaxRetryCount || ((object)requestData.responseCode != null && requestData.responseCode.isWait))
                         {
                             yield return new WaitForSeconds(RetryWait);
                             retryCount++;
@@ -261,8 +259,7 @@ public class MFRequest : MonoBehaviour
                         break;
                     }
                 }
-                else if (requestData.errorType == MFRequestErrorType.Http ||
-                          requestData.errorType == MFRequestErrorType.NotConnect)
+                else if ((requestData.errorType & (MFRequestErrorType.Http | MFRequestErrorType.NotConnect)) != 0)
                 {
                     if (retryCount < MaxRetryCount)
                     {

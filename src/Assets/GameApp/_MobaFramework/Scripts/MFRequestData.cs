@@ -96,7 +96,7 @@ namespace Obnedor
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return code == null ? 0 : code.GetHashCode();
         }
 
         public override string ToString()
@@ -106,11 +106,13 @@ namespace Obnedor
 
         public static bool operator ==(MFResponseCode rc1, MFResponseCode rc2)
         {
+            if ((object)rc1 == null || (object)rc2 == null) return (object)rc1 == (object)rc2;
             return rc1.code == rc2.code;
         }
 
         public static bool operator !=(MFResponseCode rc1, MFResponseCode rc2)
         {
+            if ((object)rc1 == null || (object)rc2 == null) return (object)rc1 != (object)rc2;
             return rc1.code != rc2.code;
         }
 

@@ -67,8 +67,8 @@ public class SwfMovieClipFrames
 				SOT[i].OBJECTID = int.Parse(buf2[1]);
 				SOT[i].X    = int.Parse(buf2[2]);
 				SOT[i].Y    = int.Parse(buf2[3]);
-				SOT[i].SX   = float.Parse(buf2[4]);
-				SOT[i].SY   = float.Parse(buf2[5]);
+				SOT[i].SX   = float.Parse(buf2[4], System.Globalization.CultureInfo.InvariantCulture);
+				SOT[i].SY   = float.Parse(buf2[5], System.Globalization.CultureInfo.InvariantCulture);
 				SOT[i].ROT  = int.Parse(buf2[6]);
 				SOT[i].ALPHA    = int.Parse(buf2[7]);
 				string[] buf3;

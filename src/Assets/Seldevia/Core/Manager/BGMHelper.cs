@@ -227,6 +227,14 @@ internal class BGMHelper{
 			helper.state = new BGMHelper.FadeInState(helper, fadeTime);
 		}
 
+		internal override void Stop(){
+			helper.state = new BGMHelper.WaitState(helper);
+		}
+
+		internal override void Stop(float fadeTime){
+			next = Next.Wait;
+		}
+
 		internal override void Pause(){
 			helper.state = new BGMHelper.PauseState(helper, this);
 		}

@@ -35,7 +35,7 @@ public class Emitter_Cone : EmitterBase {
 		Vector3 v;
 		if(ecPrm.CenterVector.x != ecPrm.CenterVector.y) v = new Vector3(ecPrm.CenterVector.y, ecPrm.CenterVector.x, ecPrm.CenterVector.z);
 		else if (ecPrm.CenterVector.x != ecPrm.CenterVector.z) v = new Vector3(ecPrm.CenterVector.z, ecPrm.CenterVector.x, ecPrm.CenterVector.x);
-		else v = new Vector3(ecPrm.CenterVector.x, ecPrm.CenterVector.z, ecPrm.CenterVector.y);
+		else v = new Vector3(ecPrm.CenterVector.x, -ecPrm.CenterVector.z, ecPrm.CenterVector.y);
 		v = Vector3.Cross(v ,ecPrm.CenterVector);
 		v.Normalize();
 		float angle = ObnedorTools.random10000(ecPrm.AngleDegree);

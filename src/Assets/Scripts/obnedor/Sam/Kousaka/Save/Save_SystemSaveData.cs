@@ -324,6 +324,7 @@ namespace Obnedor
 			if ( savedDay != nowDay )	
 			{
 				nowTime	+=	24;	// 保存時とズレがある場合は、翌日の扱い（例：5/5日AM2:00 -> 24 + 2 時間扱い )
+				if ( nowDateTime.AddDays( -1 ).ToString( "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture ).ToInt() > savedDay ) nowTime += 24;	// 2日以上ズレている場合
 			}
 			
 			if ( savedTime < PassTimeForForceGoTitle )	// 4:00以下
