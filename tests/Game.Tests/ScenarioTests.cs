@@ -202,5 +202,51 @@ namespace Game.Tests
 				Assert.Equal("1", SaveData.system.flags["_pass_main/nm_000_2"]);
 			}
 		}
+
+		[Fact]
+		public void ParserReadsShortFlagTagsDoubleSpacesInQuotesAndHexColours()
+		{
+			using (var w = new World())
+			{
+				w.Load("GameMain", 0.5f);
+				var t = Parse("<j012><j0101><b txt=\"a  b\" k='c  d'>");
+				Assert.Equal("012 equal 0 slot|0101 equal 0 global", string.Join("|", t.Take(2).Select(x => string.Join(" ", x.option["def"], x.option["op"], x.option["v"], x.option.ContainsKey("slot") ? "slot" : "global"))));
+				Assert.Equal(new[] { "a  b", "c  d" }, new[] { t[2].option["txt"], t[2].option["k"] });
+				Assert.Equal(new Color(1f, 128 / 255f, 0f), Utility.CreateColor("#FF8000"));
+			}
+		}
+
+		[Fact]
+		public void CallbacksThatRemoveOrAddThemselvesRunOnceAndTheRestGoOn()
+		{
+			using (var w = new World())
+			{
+				w.Load("GameMain", 0.5f);
+				Until(() => Actor.isStopUntilTouch);
+				Actor actor = Actor;
+				var ran = new List<string>();
+				Action<Dictionary<string, string>> quit = null;
+				quit = o => { ran.Add("quit"); actor.RemovePrePlugin("LineBreak", quit); };
+				actor.RegisterPrePlugin("LineBreak", quit, false);
+				actor.RegisterPrePlugin("Text", o => ran.Add(o["def"]), false);
+				actor.InsertTokensNext(Parse("A<r>B<r>C"));
+				w.Tap(Touch, 2f);
+				Assert.Equal(new[] { "A", "quit", "B", "C" }, ran.Take(4));
+
+				int delayed = 0, again = 0;
+				Utility.DelayUpdate(() => { delayed++; Utility.DelayUpdate(() => again++); });
+				Utility.DelayUpdate(() => delayed++);
+				Player.Run(0.5f);
+				Assert.Equal("2 1", delayed + " " + again);
+
+				int flicks = 0;
+				Action flick = null;
+				flick = () => { if (++flicks < 10) Flicker.Register(Flicker.Direction.Left, flick); };
+				Flicker.Register(Flicker.Direction.Left, flick);
+				Flicker.Dispatch(Flicker.Direction.Left);
+				Flicker.Dispatch(Flicker.Direction.Left);
+				Assert.Equal(2, flicks);
+			}
+		}
 	}
 }

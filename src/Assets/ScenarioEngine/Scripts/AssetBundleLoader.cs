@@ -81,7 +81,9 @@ namespace ScenarioEngine
 				} else if (textCallback != null) {
 					string TexObjectName = Path.GetFileNameWithoutExtension(name);
 					TextAsset TA = assetBundle.Load(TexObjectName, typeof(TextAsset)) as TextAsset;
-					text = TA.text;
+					if (TA != null) {
+						text = TA.text;
+					}
 				}
 				assetBundle.Unload(false);
 				assetBundle = null;

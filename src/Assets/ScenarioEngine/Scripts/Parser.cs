@@ -867,7 +867,7 @@ namespace ScenarioEngine {
 			int operationIndex = 4;
 			int valueIndex = 3;
 
-			if ( ! IsOperationString( item.Substring(4, 1) ) && IsOperationString( item.Substring(5, 1) )) {
+			if (item.Length > 4 && ! IsOperationString( item.Substring(4, 1) ) && (item.Length == 5 || IsOperationString( item.Substring(5, 1) ))) {
         		operationIndex += 1;
         		valueIndex += 1;
 			}
@@ -875,7 +875,7 @@ namespace ScenarioEngine {
 			string value =  item.Substring(1, valueIndex);
             items[0] = easchKey + "=" + value;
 			
-            if (item.Length >= 5)
+            if (item.Length > operationIndex)
             {
                 string ope = item.Substring(operationIndex, 1);
                 switch (ope)
@@ -943,7 +943,7 @@ namespace ScenarioEngine {
                 if (isSingle)
                 {
                     int isEndOfSingle = s.LastIndexOf("'");
-                    if (isEndOfSingle == s.Length - 1)
+                    if (isEndOfSingle != -1 && isEndOfSingle == s.Length - 1)
                     {
                         string value = connectingValue.Remove(connectingValueStartIndexOfQuote, 1) + s.Remove(isEndOfSingle, 1);
                         items.Add(value);
@@ -959,7 +959,7 @@ namespace ScenarioEngine {
                 else if (isDouble)
                 {
                     int isEndOfDouble = s.LastIndexOf("\"");
-                    if (isEndOfDouble == s.Length - 1)
+                    if (isEndOfDouble != -1 && isEndOfDouble == s.Length - 1)
                     {
                         string value = connectingValue.Remove(connectingValueStartIndexOfDoubleQuote, 1) + s.Remove(isEndOfDouble, 1);
                         items.Add(value.Replace("^[\"]", string.Empty).Replace("[\"]$", string.Empty));

@@ -40,7 +40,7 @@ namespace ScenarioEngine
 
 		public static Color CreateColor(string color)
 		{
-			return CreateColor(color, 10);
+			return CreateColor(color, 16);
 		}
 
 		public static Color CreateColor(string color, int format)
@@ -66,7 +66,7 @@ namespace ScenarioEngine
 
 		public static Color CreateColor(string red, string green, string blue, int format)
 		{
-			return CreateColor(red, green, blue, "255", format);
+			return CreateColor(red, green, blue, Convert.ToString(COLOR_MAX_INT, format), format);
 		}
 
 		public static Color CreateColor(string red, string green, string blue, string alpha)
@@ -119,7 +119,7 @@ namespace ScenarioEngine
 		{
 			if (Singleton<Utility>.instance.delayUpdateList.Count > 0) {
 				float time = Time.time;
-				foreach (var item in delayUpdateList) {
+				foreach (var item in new List<DelayItem>(delayUpdateList)) {
 					if (item.endTime <= time) {
 						item.callback();
 						removeList.AddLast(item);

@@ -348,20 +348,21 @@ public class Actor
 			return;
 		}
 
+		List<ListenerInfo> list = listeners[pluginName];
 		int i = 0;
 		
-		while(i < listeners[pluginName].Count) {
-			ListenerInfo info = listeners[pluginName][i];
+		while(i < list.Count) {
+			ListenerInfo info = list[i];
 			info.callback(option);
 			
 			if (info.isOnce) {
-				listeners[pluginName].Remove(info);
+				list.Remove(info);
 			} else {
 				i ++;
 			}
 		}
 	
-		if (listeners[pluginName].Count == 0) {
+		if (listeners.ContainsKey(pluginName) && listeners[pluginName].Count == 0) {
 			listeners.Remove(pluginName);
 		}
 	}

@@ -134,12 +134,14 @@ public class Flicker : MonoBehaviour {
 		List<FlickerItem> removeList = list[direction];
 		
 		int i = 0;
-		while (removeList.Count > i) {
+		int count = removeList.Count;
+		while (count > i && removeList.Count > i) {
 			FlickerItem item = removeList[i];
 			System.Action callback = item.callback;
 			
 			if (item.isAutoDelete) {
 				Unregister(direction, callback);
+				count --;
 				callback();
 			} else {
 				callback();
