@@ -349,6 +349,10 @@ public class SetImage : Plugin
                 return;
             }
         }
+        else
+        {
+            texture = trgt.mainTexture;
+        }
 
         SetPosition();
         ToDrawAction();

@@ -290,7 +290,7 @@ public class SetImageList : Plugin
         this.isOnSkipFinish = isOnSkipFinish;
 
         int i;
-        string filename = OPTION["def"];
+        string filename = OPTION.ContainsKey("def") ? OPTION["def"] : string.Empty;
 
         Layer = "BackGround";
         posX = 0;
@@ -365,9 +365,9 @@ public class SetImageList : Plugin
                 actor.StopAnalyze();
             }
             System.Action<Texture>[] callback = { CallBack0, CallBack1, CallBack2, CallBack3, CallBack4 };
-            texture = new Texture[filenames.Length];
+            texture = new Texture[System.Math.Min(filenames.Length, callback.Length)];
             textureLoad = 0;
-            for (i = 0; i < filenames.Length; i++)
+            for (i = 0; i < texture.Length; i++)
             {
                 texture[i] = null;
                 ResourceManager.LoadTextureQueue(filenames[i], callback[i]);
@@ -375,6 +375,7 @@ public class SetImageList : Plugin
             return;
         }
 
+        texture = new Texture[] { trgt[0].mainTexture };
         SetPosition();
         ToDrawAction();
     }

@@ -248,5 +248,33 @@ namespace Game.Tests
 				Assert.Equal(2, flicks);
 			}
 		}
+
+		[Fact]
+		public void ImageCommandsTakePositionOnlyAndLongListsAndSkippedErasesApply()
+		{
+			using (var w = new World())
+			{
+				w.Load("GameMain", 0.5f);
+				Until(() => Actor.isStopUntilTouch);
+				Actor actor = Actor;
+				var ran = new List<string>();
+				actor.RegisterPrePlugin("Text", o => ran.Add(o["def"]), false);
+				actor.InsertTokensNext(Parse("<e=stands/kenji_body.png p=0,0 l=Chara><e p=c,c l=Chara>A<e2=stands/misaki_body.png p=0,0 l=CharaL><e2 p=c,c l=CharaL>B<e2= p=r,c l=CharaL>C"
+					+ "<e2=stands/misaki_body.png,stands/misaki_smile.png,stands/misaki_sweat.png,stands/kenji_body.png,stands/kenji_normal.png,stands/kenji_body.png l=CharaR>D"));
+				w.Tap(Touch, 2f);
+				Assert.Equal(new[] { "A", "B", "C", "D" }, ran.Take(4));
+				Texture kenji = LayerManager.GetLayer<Layer>("Chara").GetComponentInChildren<UITexture>().mainTexture;
+				Vector3 at = LayerManager.GetLayer<Layer>("Chara").transform.localPosition;
+				Assert.Equal(new Vector2(360 - kenji.width / 2, kenji.height / 2 - 569), new Vector2(at.x, at.y));
+				Assert.Equal("misaki_body,misaki_smile,misaki_sweat,kenji_body,kenji_normal", Tex("CharaR"));
+
+				var erase = new ScenarioEngine.Plugin.EraseImage(actor);
+				erase.Skip(new Dictionary<string, string> { { "def", "0" }, { "l", "CharaL" } }, new Actor.SystemOption());
+				erase.Skip(new Dictionary<string, string> { { "def", "0" } }, new Actor.SystemOption());
+				erase.OnSkipFinish();
+				Assert.Equal(0f, LayerManager.GetLayer<Layer>("CharaL").GetComponentInChildren<UITexture>().alpha);
+				Assert.Equal(0f, LayerManager.GetLayer<Layer>("Chara").GetComponentInChildren<UITexture>().alpha);
+			}
+		}
 	}
 }

@@ -7,25 +7,25 @@ namespace ScenarioEngine.Plugin
 	public class EraseImage : Plugin
 	{
 		public EraseImage(Actor actor) : base(actor) {}
-		private string layerNameOnSkip;
+		private List<string> layerNamesOnSkip = new List<string>();
 
 		public override void Skip(Dictionary<string, string> option, Actor.SystemOption systemOption) {
+			var layerName = "Chara";
 			if( option.ContainsKey("l") ) {
-				layerNameOnSkip = option["l"];
+				layerName = option["l"];
 			}
+			layerNamesOnSkip.Add(layerName);
 		}
 
 		public override void OnSkipFinish() {
-			if( layerNameOnSkip == null ) {
-				return;
-			}
+			foreach( var layerNameOnSkip in layerNamesOnSkip ) {
+				var texture0   = LayerManager.GetLayer<Layer>(layerNameOnSkip).transform.GetChild(0).GetComponent<UITexture>();
+				if( texture0 == null ) {
+					continue;
+				}
 
-			var texture0   = LayerManager.GetLayer<Layer>(layerNameOnSkip).transform.GetChild(0).GetComponent<UITexture>();
-			if( texture0 == null ) {
-				return;
+				texture0.alpha = 0.0f;
 			}
-
-			texture0.alpha = 0.0f;
 		}
 
 		private const float alphaTime_Slow  = 0.5f;
