@@ -276,5 +276,31 @@ namespace Game.Tests
 				Assert.Equal(0f, LayerManager.GetLayer<Layer>("Chara").GetComponentInChildren<UITexture>().alpha);
 			}
 		}
+
+		[Fact]
+		public void AMultiTextShownAgainWhileFadingOutStays()
+		{
+			using (var w = new World())
+			{
+				w.Load("GameMain", 0.5f);
+				Until(() => Actor.isStopUntilTouch);
+				Actor.InsertTokensNext(Parse("<d=AB id=1></d=1 id=1 d=500><d=CD id=1>"));
+				w.Tap(Touch, 1f);
+				var layer = Player.Find("GameMain/ScenarioEngine/RootLayer/MultiText1").GetComponent<TextLayer>();
+				Assert.Equal("CD", string.Concat(layer.characters.Where(c => c.gameObject.activeInHierarchy).Select(c => c.chara)));
+			}
+		}
+
+		[Fact]
+		public void EngineSaveDataReadsTheSavedStringAndRecordsProgressInANewChapter()
+		{
+			SaveData.Initialize("default", "{\"default\":{\"system\":{\"chapter\":2,\"paragraph\":5,\"flags\":{\"0101\":\"1\"}},"
+				+ "\"autosave\":{\"chapter\":2,\"paragraph\":5,\"script\":\"main/nm_001.txt\",\"title\":\"t\",\"page\":4,\"time\":7,\"flags\":{\"love\":\"2\"}}}}");
+			Assert.Equal("2 5 1 main/nm_001.txt t 4 7 2", string.Join(" ", SaveData.system.chapter, SaveData.system.paragraph, SaveData.system.flags["0101"],
+				SaveData.autosave.script, SaveData.autosave.title, SaveData.autosave.page, SaveData.autosave.time, SaveData.autosave.flags["love"]));
+			SaveData.SetChapter(3);
+			SaveData.SetParagraph(1);
+			Assert.Equal("3 1", SaveData.system.chapter + " " + SaveData.system.paragraph);
+		}
 	}
 }

@@ -36,6 +36,24 @@ public static class SaveData
 		system = new System();
 		autosave = new Autosave();
 		isSkip = false;
+
+		var root = Utility.JsonToDictionary<object>(Utility.DeserializeJson(json));
+		if (!root.ContainsKey(ns)) {
+			return;
+		}
+		var data = Utility.JsonToDictionary<object>(root[ns]);
+		var s = Utility.JsonToDictionary<object>(data["system"]);
+		var a = Utility.JsonToDictionary<object>(data["autosave"]);
+		system.chapter = global::System.Convert.ToInt32(s["chapter"]);
+		system.paragraph = global::System.Convert.ToInt32(s["paragraph"]);
+		system.flags = Utility.JsonToDictionary<string>(s["flags"]);
+		autosave.chapter = global::System.Convert.ToInt32(a["chapter"]);
+		autosave.paragraph = global::System.Convert.ToInt32(a["paragraph"]);
+		autosave.script = (string)a["script"];
+		autosave.title = (string)a["title"];
+		autosave.page = global::System.Convert.ToInt32(a["page"]);
+		autosave.time = global::System.Convert.ToInt64(a["time"]);
+		autosave.flags = Utility.JsonToDictionary<string>(a["flags"]);
 	}
 
 	public static bool HasAutosaveScript()
@@ -69,6 +87,7 @@ public static class SaveData
 		autosave.chapter = chapter;
 		if (system.chapter < chapter) {
 			system.chapter = chapter;
+			system.paragraph = 0;
 		}
 	}
 

@@ -28,8 +28,12 @@ public class MultiText : Plugin {
 
 		if (!IsStart(option)) {
 			if (option["def"] == "1" && duration > 0f) {
-				TweenAlpha.Begin(layer.gameObject, duration, 0f);
-				Utility.Delay(duration, () => layer.Clear());
+				TweenAlpha tween = TweenAlpha.Begin(layer.gameObject, duration, 0f);
+				Utility.Delay(duration, () => {
+					if (tween.to == 0f) {	// その間に出し直された文字は消さない
+						layer.Clear();
+					}
+				});
 			} else {
 				layer.Clear();
 			}
