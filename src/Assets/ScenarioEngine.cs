@@ -102,7 +102,7 @@ namespace ScenarioEngine {
 
     private void TellException(ScenarioEngineException e) {
       Debugger.Log("Scenario engine error!", e.Message);
-      Debugger.Log("error stack trace is", e.StackTrace);
+      Debugger.Log("error stack trace is", e.InnerException != null ? e.InnerException.StackTrace : e.StackTrace);
       isException = true;
 
       if(_exceptionListener != null) {
@@ -111,7 +111,7 @@ namespace ScenarioEngine {
     }
 
     private void TellException(Exception e) {
-      TellException(new ScenarioEngineException(e.Message));
+      TellException(new ScenarioEngineException(e.Message, e));
     }
   }
 

@@ -333,7 +333,7 @@ public class SetImage : Plugin
                 texture = Utility.LoadWhiteTexture();
                 bPlaneTexture = true;
             }
-            else if (Regex.IsMatch(filename, "#[0-9a-fA-F]{6}"))
+            else if (Regex.IsMatch(filename, "^#[0-9a-fA-F]{6}"))
             {
                 float r = int.Parse(filename.Substring(1, 2), System.Globalization.NumberStyles.HexNumber) / 255.0f;
                 float g = int.Parse(filename.Substring(3, 2), System.Globalization.NumberStyles.HexNumber) / 255.0f;

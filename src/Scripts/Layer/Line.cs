@@ -103,8 +103,10 @@ namespace ScenarioEngine
 				numOfHanging--;
 			}
 
+			height = 0;
 			foreach (Character tmp in characters) {
 				tmp.x -= first.cellWidth;
+				UpdateHeight (tmp);
 			}
 
 			nextX -= first.cellWidth;
@@ -126,6 +128,11 @@ namespace ScenarioEngine
 			}
 
 			nextX -= last.cellWidth;
+
+			height = 0;
+			foreach (Character tmp in characters) {
+				UpdateHeight (tmp);
+			}
 
 			return last;
 		}

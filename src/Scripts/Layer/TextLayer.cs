@@ -305,7 +305,7 @@ namespace ScenarioEngine
 
 		private static bool IsPermittedAtStartAndEndCharacter (Character c)
 		{
-			return IsNotPermittedAtStartOrEndCharacter (c);
+			return !IsNotPermittedAtStartOrEndCharacter (c);
 		}
 
 		private static bool IsNotPermittedAtStartCharacter (Character c)

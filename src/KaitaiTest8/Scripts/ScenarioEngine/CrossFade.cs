@@ -167,6 +167,9 @@ namespace ScenarioEngine.Plugin
 					});
 
 				}
+				else {
+					UnityEngine.Object.Destroy( backGround1 );
+				}
 			}
 
 			StateController.SetTextureName("BackGround",  filename[1]);

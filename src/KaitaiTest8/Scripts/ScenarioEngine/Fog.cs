@@ -53,7 +53,7 @@ namespace ScenarioEngine.Plugin
 			}
 
 			if( ! target.ContainsKey(layerName) ) {
-				var obj = LayerManager.GetLayer<Layer>(layerName).gameObject;
+				var obj = LayerManager.GetLayer<Layer>(layerName);
 
 				if( obj == null ) {
 					target[layerName] = null;
