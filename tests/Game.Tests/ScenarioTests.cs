@@ -206,5 +206,105 @@ namespace Game.Tests
 				Assert.Equal("1", SaveData.system.flags["_pass_main/nm_000_2"]);
 			}
 		}
+
+		[Fact]
+		public void ParserReadsShortFlagTagsDoubleSpacesInQuotesAndHexColours()
+		{
+			using (var w = new World())
+			{
+				w.Load("GameMain", 0.5f);
+				var t = Parse("<j012><j0101><b txt=\"a  b\" k='c  d'>");
+				Assert.Equal("012 equal 0 slot|0101 equal 0 global", string.Join("|", t.Take(2).Select(x => string.Join(" ", x.option["def"], x.option["op"], x.option["v"], x.option.ContainsKey("slot") ? "slot" : "global"))));
+				Assert.Equal(new[] { "a  b", "c  d" }, new[] { t[2].option["txt"], t[2].option["k"] });
+				Assert.Equal(new Color(1f, 128 / 255f, 0f), Utility.CreateColor("#FF8000"));
+			}
+		}
+
+		[Fact]
+		public void CallbacksThatRemoveOrAddThemselvesRunOnceAndTheRestGoOn()
+		{
+			using (var w = new World())
+			{
+				w.Load("GameMain", 0.5f);
+				Until(() => Actor.isStopUntilTouch);
+				Actor actor = Actor;
+				var ran = new List<string>();
+				Action<Dictionary<string, string>> quit = null;
+				quit = o => { ran.Add("quit"); actor.RemovePrePlugin("LineBreak", quit); };
+				actor.RegisterPrePlugin("LineBreak", quit, false);
+				actor.RegisterPrePlugin("Text", o => ran.Add(o["def"]), false);
+				actor.InsertTokensNext(Parse("A<r>B<r>C"));
+				w.Tap(Touch, 2f);
+				Assert.Equal(new[] { "A", "quit", "B", "C" }, ran.Take(4));
+
+				int delayed = 0, again = 0;
+				Utility.DelayUpdate(() => { delayed++; Utility.DelayUpdate(() => again++); });
+				Utility.DelayUpdate(() => delayed++);
+				Player.Run(0.5f);
+				Assert.Equal("2 1", delayed + " " + again);
+
+				int flicks = 0;
+				Action flick = null;
+				flick = () => { if (++flicks < 10) Flicker.Register(Flicker.Direction.Left, flick); };
+				Flicker.Register(Flicker.Direction.Left, flick);
+				Flicker.Dispatch(Flicker.Direction.Left);
+				Flicker.Dispatch(Flicker.Direction.Left);
+				Assert.Equal(2, flicks);
+			}
+		}
+
+		[Fact]
+		public void ImageCommandsTakePositionOnlyAndLongListsAndSkippedErasesApply()
+		{
+			using (var w = new World())
+			{
+				w.Load("GameMain", 0.5f);
+				Until(() => Actor.isStopUntilTouch);
+				Actor actor = Actor;
+				var ran = new List<string>();
+				actor.RegisterPrePlugin("Text", o => ran.Add(o["def"]), false);
+				actor.InsertTokensNext(Parse("<e=stands/kenji_body.png p=0,0 l=Chara><e p=c,c l=Chara>A<e2=stands/misaki_body.png p=0,0 l=CharaL><e2 p=c,c l=CharaL>B<e2= p=r,c l=CharaL>C"
+					+ "<e2=stands/misaki_body.png,stands/misaki_smile.png,stands/misaki_sweat.png,stands/kenji_body.png,stands/kenji_normal.png,stands/kenji_body.png l=CharaR>D"));
+				w.Tap(Touch, 2f);
+				Assert.Equal(new[] { "A", "B", "C", "D" }, ran.Take(4));
+				Texture kenji = LayerManager.GetLayer<Layer>("Chara").GetComponentInChildren<UITexture>().mainTexture;
+				Vector3 at = LayerManager.GetLayer<Layer>("Chara").transform.localPosition;
+				Assert.Equal(new Vector2(360 - kenji.width / 2, kenji.height / 2 - 569), new Vector2(at.x, at.y));
+				Assert.Equal("misaki_body,misaki_smile,misaki_sweat,kenji_body,kenji_normal", Tex("CharaR"));
+
+				var erase = new ScenarioEngine.Plugin.EraseImage(actor);
+				erase.Skip(new Dictionary<string, string> { { "def", "0" }, { "l", "CharaL" } }, new Actor.SystemOption());
+				erase.Skip(new Dictionary<string, string> { { "def", "0" } }, new Actor.SystemOption());
+				erase.OnSkipFinish();
+				Assert.Equal(0f, LayerManager.GetLayer<Layer>("CharaL").GetComponentInChildren<UITexture>().alpha);
+				Assert.Equal(0f, LayerManager.GetLayer<Layer>("Chara").GetComponentInChildren<UITexture>().alpha);
+			}
+		}
+
+		[Fact]
+		public void AMultiTextShownAgainWhileFadingOutStays()
+		{
+			using (var w = new World())
+			{
+				w.Load("GameMain", 0.5f);
+				Until(() => Actor.isStopUntilTouch);
+				Actor.InsertTokensNext(Parse("<d=AB id=1></d=1 id=1 d=500><d=CD id=1>"));
+				w.Tap(Touch, 1f);
+				var layer = Player.Find("GameMain/ScenarioEngine/RootLayer/MultiText1").GetComponent<TextLayer>();
+				Assert.Equal("CD", string.Concat(layer.characters.Where(c => c.gameObject.activeInHierarchy).Select(c => c.chara)));
+			}
+		}
+
+		[Fact]
+		public void EngineSaveDataReadsTheSavedStringAndRecordsProgressInANewChapter()
+		{
+			SaveData.Initialize("default", "{\"default\":{\"system\":{\"chapter\":2,\"paragraph\":5,\"flags\":{\"0101\":\"1\"}},"
+				+ "\"autosave\":{\"chapter\":2,\"paragraph\":5,\"script\":\"main/nm_001.txt\",\"title\":\"t\",\"page\":4,\"time\":7,\"flags\":{\"love\":\"2\"}}}}");
+			Assert.Equal("2 5 1 main/nm_001.txt t 4 7 2", string.Join(" ", SaveData.system.chapter, SaveData.system.paragraph, SaveData.system.flags["0101"],
+				SaveData.autosave.script, SaveData.autosave.title, SaveData.autosave.page, SaveData.autosave.time, SaveData.autosave.flags["love"]));
+			SaveData.SetChapter(3);
+			SaveData.SetParagraph(1);
+			Assert.Equal("3 1", SaveData.system.chapter + " " + SaveData.system.paragraph);
+		}
 	}
 }
