@@ -26,6 +26,7 @@ namespace ScenarioEngine.Plugin
 
 				texture0.alpha = 0.0f;
 			}
+			layerNamesOnSkip.Clear();
 		}
 
 		private const float alphaTime_Slow  = 0.5f;
