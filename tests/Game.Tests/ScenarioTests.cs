@@ -157,6 +157,20 @@ namespace Game.Tests
 			return tokens.TakeWhile(t => t.className != "ChapterController").ToList();
 		}
 
+		// GameMain stopped at its first page plays the script's tokens on a tap: the texts it shows, in order.
+		// first runs before, with that list.
+		static List<string> Played(World w, string script, Action<List<string>> first = null)
+		{
+			w.Load("GameMain", 0.5f);
+			Until(() => Actor.isStopUntilTouch);
+			var ran = new List<string>();
+			if (first != null) first(ran);
+			Actor.RegisterPrePlugin("Text", o => ran.Add(o["def"]), false);
+			Actor.InsertTokensNext(Parse(script));
+			w.Tap(Touch, 2f);
+			return ran;
+		}
+
 		static string Names(List<Parser.Token> tokens) { return string.Join(" ", tokens.Select(t => t.className)); }
 
 		[Fact]
@@ -192,14 +206,8 @@ namespace Game.Tests
 		{
 			using (var w = new World())
 			{
-				w.Load("GameMain", 0.5f);
-				Until(() => Actor.isStopUntilTouch);
-				Actor actor = Actor;
-				var ran = new List<string>();
-				actor.RegisterPrePlugin("Text", o => ran.Add(o["def"]), false);
-				actor.InsertTokensNext(Parse("<e2=stands/none.png p=1/4,b l=CharaL><j0101=5><j0101+3><j0101-1>" + "<i0101=7>T<i0101>9>X</i><else>E</i>" + "<i0101<5>L<else>G</i>"
-					+ "<j=love op=plus v=2><j=love op=plus v=2><i=love op=equal v=4>S</i>" + "<x=L>skipped<i0101=7>no</i></x=L>after" + "<pass num=2>"));
-				w.Tap(Touch, 2f);
+				List<string> ran = Played(w, "<e2=stands/none.png p=1/4,b l=CharaL><j0101=5><j0101+3><j0101-1>" + "<i0101=7>T<i0101>9>X</i><else>E</i>" + "<i0101<5>L<else>G</i>"
+					+ "<j=love op=plus v=2><j=love op=plus v=2><i=love op=equal v=4>S</i>" + "<x=L>skipped<i0101=7>no</i></x=L>after" + "<pass num=2>");
 				Assert.Equal(new[] { "T", "G", "S", "after" }, ran.Take(4));
 				Assert.Equal("7", SaveData.system.flags["0101"]);
 				Assert.Equal("4", SaveData.autosave.flags["love"]);
@@ -225,16 +233,12 @@ namespace Game.Tests
 		{
 			using (var w = new World())
 			{
-				w.Load("GameMain", 0.5f);
-				Until(() => Actor.isStopUntilTouch);
-				Actor actor = Actor;
-				var ran = new List<string>();
 				Action<Dictionary<string, string>> quit = null;
-				quit = o => { ran.Add("quit"); actor.RemovePrePlugin("LineBreak", quit); };
-				actor.RegisterPrePlugin("LineBreak", quit, false);
-				actor.RegisterPrePlugin("Text", o => ran.Add(o["def"]), false);
-				actor.InsertTokensNext(Parse("A<r>B<r>C"));
-				w.Tap(Touch, 2f);
+				List<string> ran = Played(w, "A<r>B<r>C", got =>
+				{
+					quit = o => { got.Add("quit"); Actor.RemovePrePlugin("LineBreak", quit); };
+					Actor.RegisterPrePlugin("LineBreak", quit, false);
+				});
 				Assert.Equal(new[] { "A", "quit", "B", "C" }, ran.Take(4));
 
 				int delayed = 0, again = 0;
@@ -258,21 +262,15 @@ namespace Game.Tests
 		{
 			using (var w = new World())
 			{
-				w.Load("GameMain", 0.5f);
-				Until(() => Actor.isStopUntilTouch);
-				Actor actor = Actor;
-				var ran = new List<string>();
-				actor.RegisterPrePlugin("Text", o => ran.Add(o["def"]), false);
-				actor.InsertTokensNext(Parse("<e=stands/kenji_body.png p=0,0 l=Chara><e p=c,c l=Chara>A<e2=stands/misaki_body.png p=0,0 l=CharaL><e2 p=c,c l=CharaL>B<e2= p=r,c l=CharaL>C"
-					+ "<e2=stands/misaki_body.png,stands/misaki_smile.png,stands/misaki_sweat.png,stands/kenji_body.png,stands/kenji_normal.png,stands/kenji_body.png l=CharaR>D"));
-				w.Tap(Touch, 2f);
+				List<string> ran = Played(w, "<e=stands/kenji_body.png p=0,0 l=Chara><e p=c,c l=Chara>A<e2=stands/misaki_body.png p=0,0 l=CharaL><e2 p=c,c l=CharaL>B<e2= p=r,c l=CharaL>C"
+					+ "<e2=stands/misaki_body.png,stands/misaki_smile.png,stands/misaki_sweat.png,stands/kenji_body.png,stands/kenji_normal.png,stands/kenji_body.png l=CharaR>D");
 				Assert.Equal(new[] { "A", "B", "C", "D" }, ran.Take(4));
 				Texture kenji = LayerManager.GetLayer<Layer>("Chara").GetComponentInChildren<UITexture>().mainTexture;
 				Vector3 at = LayerManager.GetLayer<Layer>("Chara").transform.localPosition;
 				Assert.Equal(new Vector2(360 - kenji.width / 2, kenji.height / 2 - 569), new Vector2(at.x, at.y));
 				Assert.Equal("misaki_body,misaki_smile,misaki_sweat,kenji_body,kenji_normal", Tex("CharaR"));
 
-				var erase = new ScenarioEngine.Plugin.EraseImage(actor);
+				var erase = new ScenarioEngine.Plugin.EraseImage(Actor);
 				erase.Skip(new Dictionary<string, string> { { "def", "0" }, { "l", "CharaL" } }, new Actor.SystemOption());
 				erase.Skip(new Dictionary<string, string> { { "def", "0" } }, new Actor.SystemOption());
 				erase.OnSkipFinish();
