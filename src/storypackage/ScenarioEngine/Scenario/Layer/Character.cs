@@ -230,8 +230,7 @@ namespace ScenarioEngine
 
         public virtual void Release()
         {
-            float fzero = 0;
-            z = y = x = fzero;
+            z = y = x = 0;
             depth = 0;
             underlineWidth = DEFAULT_UNDERLINE_WIDTH;
             background = DEFAULT_BACKGROUND;
