@@ -83,7 +83,7 @@ namespace ScenarioEngine.Plugin
 				//------fadein instance------//
 				Layer layer = Layer.CreateLayer<Layer>();
 
-				var fi = null as FadeInBase;
+				FadeInBase fi = null;
 
 				switch (op) {
 				case 0:
