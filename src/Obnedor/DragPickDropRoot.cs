@@ -11,7 +11,7 @@ namespace Obnedor
 
 			for (; t != null; t = t.parent)
 			{
-				rootPanel = t.gameObject.GetComponent<UIPanel>() as UIPanel;
+				rootPanel = t.gameObject.GetComponent<UIPanel>();
 				if (rootPanel != null) break;
 			}
 		}

@@ -473,7 +473,7 @@ public static class ObnedorTools
     public static float random10000(float src)
     {
         float random = UnityEngine.Random.Range(0f, 10000f);
-        return (float)(src * random / 10000.0f);
+        return src * random / 10000.0f;
     }
 
     // UIのPanelのRefreshをかける

@@ -520,7 +520,7 @@ public class MFRequest : MonoBehaviour
 
         if (json.ContainsKey(DataKey))
         {
-            requestData.data = json[DataKey] as object;
+            requestData.data = json[DataKey];
         }
 
         if (json.ContainsKey("message"))
