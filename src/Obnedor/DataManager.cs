@@ -426,15 +426,15 @@ public class DataManager : MonoBehaviour
 		{
 			if(!File.Exists(path))
 			{
-				using(FileStream ggg = new FileStream(path, FileMode.Create))
+				using(FileStream fs = new FileStream(path, FileMode.Create))
 				{
 				}
 			}
 
 			string target = path + "_temp";
-			using (FileStream ggg = new FileStream(target, FileMode.Create))
+			using (FileStream fs = new FileStream(target, FileMode.Create))
 			{
-				ggg.Write (works, 0, works.Length);
+				fs.Write (works, 0, works.Length);
 			}
 
 			FileInfo info = new FileInfo(target);

@@ -250,8 +250,8 @@ namespace Obnedor
 
 			dataManager.WriteSaveData();
 
-			var vanish		= ObnedorTools.CreateFromResourcePrefabInParent("Prefabs/Popup/GameMenuPopup", commonManager.popupRoot);
-			GameMenuPopup gm = vanish.GetComponent<GameMenuPopup>();
+			var popup		= ObnedorTools.CreateFromResourcePrefabInParent("Prefabs/Popup/GameMenuPopup", commonManager.popupRoot);
+			GameMenuPopup gm = popup.GetComponent<GameMenuPopup>();
 			gm.setGameMainObject( this.gameObject );
 			gm.SetCancelCallback(()=>{
 				isPopup = false;
@@ -291,9 +291,9 @@ namespace Obnedor
 		}
 
 		public void OnScenarioEngineException( ScenarioEngineException option ){
-			var vanish = ObnedorTools.CreateFromResourcePrefabInParent<TwoButtonPopup>("Prefabs/Popup/TwoButtonPopup", commonManager.popupRoot);
-			vanish.SetTexts( "發生了內不錯誤", "請回到標題畫面" );
-			vanish.SetButtonLeft( "OK", ()=>{
+			var popup = ObnedorTools.CreateFromResourcePrefabInParent<TwoButtonPopup>("Prefabs/Popup/TwoButtonPopup", commonManager.popupRoot);
+			popup.SetTexts( "發生了內不錯誤", "請回到標題畫面" );
+			popup.SetButtonLeft( "OK", ()=>{
 				ObnedorTools.FindObject<SceneBase>().SceneChange( "Title", FadeType.Normal );
 			});
 		}
@@ -460,10 +460,10 @@ namespace Obnedor
 				return;
 			}
 			scenarioEngine.actor.StopAnalyze();
-			var vanish = ObnedorTools.CreateFromResourcePrefabInParent<ReviewPopup>("Prefabs/Popup/ReviewPopup", commonManager.popupRoot);
-			vanish.title = title;
-			vanish.message = text;
-			vanish.reviewCallback = ()=>{
+			var popup = ObnedorTools.CreateFromResourcePrefabInParent<ReviewPopup>("Prefabs/Popup/ReviewPopup", commonManager.popupRoot);
+			popup.title = title;
+			popup.message = text;
+			popup.reviewCallback = ()=>{
 				SaveData.system.flags.Add( flagName, "1" );
 				SaveData.Save();
 				OpenStoreReview();
@@ -471,12 +471,12 @@ namespace Obnedor
 					scenarioEngine.actor.StartAnalyze();
 				});
 			};
-			vanish.laterReviewCallback = ()=>{
+			popup.laterReviewCallback = ()=>{
 				Utility.Delay( 0.8f, ()=>{
 					scenarioEngine.actor.StartAnalyze();
 				});
 			};
-			vanish.noReviewCallback = ()=>{
+			popup.noReviewCallback = ()=>{
 				SaveData.system.flags.Add( flagName, "1" );
 				SaveData.Save();
 				Utility.Delay( 0.8f, ()=>{
