@@ -50,13 +50,13 @@ public class TheFirstDownload : MonoBehaviour {
 	}
 
 	int isExistsEXpack() {
-		string	iW00	=	GooglePlayDownloader.GetExpansionFilePath();
-		if (iW00 == null) {
+		string	expPath	=	GooglePlayDownloader.GetExpansionFilePath();
+		if (expPath == null) {
 			DeviceConsole.Log("no strage");
 			return 1;
 		}
-		string	iW01	=	GooglePlayDownloader.GetMainOBBPath( iW00 );
-		if (iW01 == null) {
+		string	mainPath	=	GooglePlayDownloader.GetMainOBBPath( expPath );
+		if (mainPath == null) {
 			DeviceConsole.Log("no package");
 			return 2;
 		}
