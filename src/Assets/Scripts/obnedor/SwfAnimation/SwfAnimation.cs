@@ -195,8 +195,8 @@ public class SwfAnimation : MonoBehaviour
 				// PivotObjectでの切り出しに置いて、欠けて表示されているように見える原因はそれ
 				// このパッチを掛けた場合、PivotObject以外はこちらを使うべき。フレームごとのサイズ差分が発生するので
 				UIT.MakePixelPerfect();
-				SampleTexture.transform.localPosition = new Vector3((float)(SWF_DT.X[i]),(float)(SWF_DT.Y[i]),0);
-				SampleTexture.transform.localScale = new Vector3((float)(SWF_DT.Width[i]),(float)(SWF_DT.Height[i]),1);
+				SampleTexture.transform.localPosition = new Vector3(SWF_DT.X[i],SWF_DT.Y[i],0);
+				SampleTexture.transform.localScale = new Vector3(SWF_DT.Width[i],SWF_DT.Height[i],1);
 				break;
 			}
 		}
