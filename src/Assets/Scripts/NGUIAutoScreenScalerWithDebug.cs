@@ -55,11 +55,11 @@ public class NGUIAutoScreenScalerWithDebug : MonoBehaviour {
 		int createHeight = manualHeight;
 
 		// リターナブル領域（広い画面域）の指定サイズ（manualWidth, manualHeight）に対する、ゲーム本体（解析）サイズの割合
-		float k = (float)(SCREEN_HEIGHT * manualWidth) / (float)(SCREEN_WIDTH * manualHeight);
+		float rateManualSizeHW = (float)(SCREEN_HEIGHT * manualWidth) / (float)(SCREEN_WIDTH * manualHeight);
 
 		// 広い画面域（必要解析サイズ）でゲーム解析を作成することになるため、そのサイズに広告枠を指定する
-		if (k > 1f) {
-			createHeight = (int)(createHeight * k);
+		if (rateManualSizeHW > 1f) {
+			createHeight = (int)(createHeight * rateManualSizeHW);
 		}
 
 		// ゲーム本体の解析に、解析サイズを設定する
