@@ -141,7 +141,7 @@ namespace Obnedor
             }
             else
             {
-                SceneBase splashScene = (SceneBase)ObnedorTools.FindObject<SceneBase>();
+                SceneBase splashScene = ObnedorTools.FindObject<SceneBase>();
                 splashScene.SceneChange("Splash", FadeType.Now_Now);
             }
         }
