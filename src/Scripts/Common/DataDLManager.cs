@@ -42,7 +42,7 @@ namespace Obnedor
 			ContinueData savedata = DataManager.GetDataManager ().autoSaveData;
 			int loadChapter = GameRootData.NextLoadChapter (savedata.Chapter , savedata.SubChapter);
 			bdl.StopAndStartDownload(
-				global::Aspect.isOverFULLHDbyWidth(),
+				Aspect.isOverFULLHDbyWidth(),
 				false,
 				6,
 				loadChapter,
