@@ -88,10 +88,10 @@ public static class Aspect{
 		ResolutionWidth.Add(Aspect.ScreenResolution.QHD_9v16_540x960, 540);
 		ResolutionHeight.Add(Aspect.ScreenResolution.QHD_9v16_540x960, IPHONE4_DISPLAY_HEIGHT);
 		
-        ResolutionWidth.Add(Aspect.ScreenResolution.IPHONE4_2v3_640x960, 640);
+        ResolutionWidth.Add(Aspect.ScreenResolution.IPHONE4_2v3_640x960, IPHONE4_DISPLAY_WIDTH);
         ResolutionHeight.Add(Aspect.ScreenResolution.IPHONE4_2v3_640x960, IPHONE4_DISPLAY_HEIGHT);
 
-		ResolutionWidth.Add(Aspect.ScreenResolution.IPHONE5_9v16_640x1136, 640);
+		ResolutionWidth.Add(Aspect.ScreenResolution.IPHONE5_9v16_640x1136, IPHONE5_DISPLAY_WIDTH);
 		ResolutionHeight.Add(Aspect.ScreenResolution.IPHONE5_9v16_640x1136, IPHONE5_DISPLAY_HEIGHT);
 
 		ResolutionWidth.Add(Aspect.ScreenResolution.WXGA_9v16_720x1240, 720);
