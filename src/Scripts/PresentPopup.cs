@@ -34,7 +34,7 @@ namespace Obnedor
         }
 
 		// プレゼント送信後の呼び出し先
-		private GameObject SetPresentKey;
+		private GameObject PresentBack;
 		// 呼び出すメッセージ
 		private string CallMessage;
 
@@ -50,9 +50,9 @@ namespace Obnedor
 				});
 			}else{
 				// プレゼントを送る
-				if(SetPresentKey != null)
+				if(PresentBack != null)
 				{
-					SetPresentKey.SendMessage(CallMessage, this.PresentCode.text);
+					PresentBack.SendMessage(CallMessage, this.PresentCode.text);
 				}
 			}
 		}
@@ -67,7 +67,7 @@ namespace Obnedor
 		// プレゼント送信後の呼び出し先を設定する
 		public void SetPresentBack(GameObject preBack, string mess)
 		{
-			SetPresentKey = preBack;
+			PresentBack = preBack;
 			CallMessage = mess;
 		}
 
