@@ -284,10 +284,7 @@ namespace Game.Tests
 		{
 			using (var w = new World())
 			{
-				w.Load("GameMain", 0.5f);
-				Until(() => Actor.isStopUntilTouch);
-				Actor.InsertTokensNext(Parse("<d=AB id=1></d=1 id=1 d=500><d=CD id=1>"));
-				w.Tap(Touch, 1f);
+				Played(w, "<d=AB id=1></d=1 id=1 d=500><d=CD id=1>");
 				var layer = Player.Find("GameMain/ScenarioEngine/RootLayer/MultiText1").GetComponent<TextLayer>();
 				Assert.Equal("CD", string.Concat(layer.characters.Where(c => c.gameObject.activeInHierarchy).Select(c => c.chara)));
 			}
